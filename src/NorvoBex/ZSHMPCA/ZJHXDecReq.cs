@@ -1,5 +1,5 @@
 using System;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace NorvoBex.ZSHMPCA
 {

@@ -1,0 +1,58 @@
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
+using System;
+using System.IO;
+using System.Security.Cryptography.X509Certificates;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// Certificates made at run time (RSA, self-signed) and written as PFX into the stand-in certificate
+    /// folder.
+    /// </summary>
+    public static class TestCerts
+    {
+        private static readonly SecureRandom random = new SecureRandom();
+
+        public static X509Certificate2 Make(string subject, int keyUsage, DateTime notBefore, DateTime notAfter)
+        {
+            RsaKeyPairGenerator gen = new RsaKeyPairGenerator();
+            gen.Init(new KeyGenerationParameters(random, 2048));
+            AsymmetricCipherKeyPair keys = gen.GenerateKeyPair();
+            X509V3CertificateGenerator cg = new X509V3CertificateGenerator();
+            cg.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
+            cg.SetSubjectDN(new X509Name(subject));
+            cg.SetIssuerDN(new X509Name(subject));
+            cg.SetNotBefore(notBefore.ToUniversalTime());
+            cg.SetNotAfter(notAfter.ToUniversalTime());
+            cg.SetPublicKey(keys.Public);
+            cg.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(keyUsage));
+            Org.BouncyCastle.X509.X509Certificate cert = cg.Generate(new Asn1SignatureFactory("SHA256WITHRSA", keys.Private, random));
+            Pkcs12Store store = new Pkcs12StoreBuilder().Build();
+            store.SetKeyEntry("key", new AsymmetricKeyEntry(keys.Private), new[] { new X509CertificateEntry(cert) });
+            using (MemoryStream ms = new MemoryStream())
+            {
+                store.Save(ms, "1234".ToCharArray(), random);
+                return new X509Certificate2(ms.ToArray(), "1234", X509KeyStorageFlags.Exportable);
+            }
+        }
+
+        /// <summary>
+        /// Writes the certificate with its key into the stand-in certificate folder.
+        /// </summary>
+        public static string Install(X509Certificate2 cert)
+        {
+            string dir = StandIns.CertFolder.Path;
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, cert.SerialNumber + ".pfx");
+            File.WriteAllBytes(path, cert.Export(X509ContentType.Pfx, "1234"));
+            return path;
+        }
+    }
+}
