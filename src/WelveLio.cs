@@ -1,11 +1,8 @@
 using System;
-using AXSecurityLib;
-using HebcaSvsClient;
 using System.Management;
 using System.Text;
 using System.Web;
 using System.Reflection;
-using ThoughtWorks.QRCode.Codec;
 using System.Collections.Generic;
 using NorvoBex;
 
@@ -452,7 +449,7 @@ public class WelveLio
         }
         else if (CAType == 95)
         {
-            instance = new CertSigning.CertSignProvider();
+            instance = new CertificateSigning.CertCaProvider();
         }
         else if (CAType == 96)
         {
@@ -841,7 +838,7 @@ public class WelveLio
         }
         else if (CAType == 195)
         {
-            instance = new CaVendor195.CaProviderBase();
+            instance = new CertificateClient.CaProviderBase();
         }
         else if (CAType == 196)
         {
@@ -1513,7 +1510,7 @@ public class WelveLio
         }
         else if (CAType == 364)
         {
-            instance = new CaVendor364.CaVendor364Backend();
+            instance = new ClientScripts.CaVendor364Backend();
         }
         else if (CAType == 365)
         {
@@ -1657,9 +1654,9 @@ public class WelveLio
         // reads below throw.
         CABase cabase = GetCAInstance(CAType);
         // 如果构建者声明给出的是浏览器信息
-        if(extInfo!=null&&extInfo.ContainsKey("BrowserInfo")&&extInfo["BrowserInfo"].ToString().ToLower()=="ie")
+        if(extInfo!=null&&extInfo.ContainsKey("BrowserInfo")&&extInfo["BrowserInfo"].ToString().ToLower()!="ie")
         {
-            // Under IE, a backend that supports URL protocol calls is replaced by the URL-protocol
+            // Outside IE, a backend that supports URL protocol calls is replaced by the URL-protocol
             // backend (code 999).
             if (cabase.URLProtocolSupport)
             {
@@ -1672,9 +1669,14 @@ public class WelveLio
             else
             {
                 // When URL protocol calls are not supported, the requested backend is kept and its
-                // IE flag is cleared.
+                // IE flag is cleared, so it writes its non-IE script.
                 cabase.IsIEBrowser = false;   
             }
+        }
+        // The caller's options reach the backend that is handed out.
+        if (cabase != null)
+        {
+            cabase.ExtInfo = extInfo;
         }
         // This overload returns the backend but does not store it in cABase or currentCAType.
         return cabase;

@@ -1,7 +1,11 @@
 using NorvoBex;
 using NorvoBex.TBFile;
 using System;
+using Newtonsoft.Json;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 
 namespace CaAbstractions
 {
@@ -502,6 +506,45 @@ namespace CaAbstractions
         public override int SM4DecryptFile(string strData, string inFilepath, string outFilepath)
         {
             return -1;
+        }
+
+        /// <summary>
+        /// Writes the bid-file container: a zip with the header fields as header.json and the files, in order,
+        /// as file0, file1, ... (each passed through transform when one is given). False when a file cannot be
+        /// read or the container cannot be written.
+        /// </summary>
+        protected bool WriteContainer(string path, Dictionary<string, string> header, IList<string> files, Func<byte[], byte[]> transform = null)
+        {
+            try
+            {
+                using (FileStream fs = File.Create(path))
+                using (ZipArchive zip = new ZipArchive(fs, ZipArchiveMode.Create))
+                {
+                    using (StreamWriter w = new StreamWriter(zip.CreateEntry("header.json").Open(), new UTF8Encoding(false)))
+                    {
+                        w.Write(JsonConvert.SerializeObject(header));
+                    }
+                    for (int i = 0; i < files.Count; i++)
+                    {
+                        byte[] data = File.ReadAllBytes(files[i]);
+                        data = transform == null ? data : transform(data);
+                        using (Stream entry = zip.CreateEntry("file" + i).Open())
+                        {
+                            entry.Write(data, 0, data.Length);
+                        }
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                WriteLog(LogLevel.Error, "WriteContainer " + path + ": " + ex.Message);
+                if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+                return false;
+            }
         }
 
         protected static RtnMsg NoDevice()

@@ -6,8 +6,8 @@ using System.Configuration;
 using NorvoBex;
 using NorvoBex.TBFile;
 using System.Windows.Forms;
-using Epsoft.Json;
-using Epsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System.IO;
 using System.Net.Security;
 using AlvorioServiceSecurity.Auth;
@@ -16,7 +16,7 @@ using System.Net;
 
 namespace CaClient
 {
-    class CaDeviceProvider : CaVendor195.CaProviderBase
+    class CaDeviceProvider : CertificateClient.CaProviderBase
     {
 
         string[] progIds = new string[] { "SGCAKEYENV.SGCAKEYCtrl" };

@@ -9,13 +9,11 @@ using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Net.Security;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 using NorvoBex.TBFile;
 using NorvoBex;
-using SelectionUi;
-using CaVendor195;
-using ErrorHandling;
+using CertificateClient;
 
 namespace CaSigningBridge
 {

@@ -12,7 +12,7 @@ using NorvoBex.TBFile;
 
 namespace CaVendor321
 {
-    internal class CaProvider : CaVendor195.CaProviderBase
+    internal class CaProvider : CertificateClient.CaProviderBase
     {
         private string[] extraValues;
 

@@ -9,8 +9,8 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Diagnostics;
-using Calletro.Json.Linq;
-using Calletro.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
 using EpSignature.epsignature.utils;
 using AxWebPDFLib;
 
@@ -36,7 +36,7 @@ namespace CaVendor66
 			int result;
 			try
 			{
-				Type typeFromProgID = Type.GetTypeFromProgID("HebcaSDOC.SDOCOpen.1");
+				Type typeFromProgID = NorvoBex.ComFunction.GetTypeFromProgID("HebcaSDOC.SDOCOpen.1");
 				this.sdocObject = Activator.CreateInstance(typeFromProgID);
 				typeFromProgID.InvokeMember("set_CAVersion", BindingFlags.SetProperty, null, this.sdocObject, new object[]
 				{
@@ -430,7 +430,7 @@ namespace CaVendor66
 			int result;
 			try
 			{
-				Type typeFromProgID = Type.GetTypeFromProgID("HebcaSDOC.SDOCOpen.1");
+				Type typeFromProgID = NorvoBex.ComFunction.GetTypeFromProgID("HebcaSDOC.SDOCOpen.1");
 				this.sdocObject = Activator.CreateInstance(typeFromProgID);
 				typeFromProgID.InvokeMember("set_CAVersion", BindingFlags.SetProperty, null, this.sdocObject, new object[]
 				{
@@ -486,7 +486,7 @@ namespace CaVendor66
 			string findStr1;
 			try
 			{
-				Type typeFromProgID = Type.GetTypeFromProgID("HebcaSDOC.SDOCOpen.1");
+				Type typeFromProgID = NorvoBex.ComFunction.GetTypeFromProgID("HebcaSDOC.SDOCOpen.1");
 				this.sdocObject = Activator.CreateInstance(typeFromProgID);
 				typeFromProgID.InvokeMember("set_CAVersion", BindingFlags.SetProperty, null, this.sdocObject, new object[]
 				{
@@ -520,7 +520,7 @@ namespace CaVendor66
 			string result;
 			try
 			{
-				Type typeFromProgID = Type.GetTypeFromProgID("HebcaSDOC.SDOCOpen.1");
+				Type typeFromProgID = NorvoBex.ComFunction.GetTypeFromProgID("HebcaSDOC.SDOCOpen.1");
 				this.sdocObject = Activator.CreateInstance(typeFromProgID);
 				typeFromProgID.InvokeMember("set_CAVersion", BindingFlags.SetProperty, null, this.sdocObject, new object[]
 				{

@@ -2,7 +2,6 @@
 // CaAbstractions.CaProviderBase under its CA type code (a desktop twin ends in Alt).
 namespace CaVendor0 { internal class CaVendor0Backend : CaAbstractions.CaProviderBase { public override int CAType() { return 0; } } }
 namespace CaVendor1 { internal class CaVendor1Backend : CaAbstractions.CaProviderBase { public override int CAType() { return 1; } } }
-namespace CaVendor2 { internal class CaVendor2Backend : CaAbstractions.CaProviderBase { public override int CAType() { return 2; } } }
 namespace CaVendor3 { internal class CaVendor3Backend : CaAbstractions.CaProviderBase { public override int CAType() { return 3; } } }
 namespace CaVendor4 { internal class CaVendor4Backend : CaAbstractions.CaProviderBase { public override int CAType() { return 4; } } }
 namespace CaVendor5 { internal class CaVendor5Backend : CaAbstractions.CaProviderBase { public override int CAType() { return 5; } } }

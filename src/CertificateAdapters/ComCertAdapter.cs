@@ -46,7 +46,7 @@ namespace CertificateAdapters
         {
             try
             {
-                obj = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920)));
+                obj = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920)));
                 g_obj = Activator.CreateInstance(obj);
 
                 return 1;
@@ -82,7 +82,7 @@ namespace CertificateAdapters
             // This lazy re-creation lets certificate reads work after CAClose or without CAInit.
             if (g_obj == null)
             {
-                obj = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920)));
+                obj = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920)));
                 g_obj = Activator.CreateInstance(obj);
             }
             string val = g_obj.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(79620),
@@ -611,7 +611,7 @@ namespace CertificateAdapters
         public override string GetDeviceNum()
         {
             object SnCOM;
-            SnCOM = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920))));
+            SnCOM = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920))));
             try {
                 string sn = "";
                 int snCount = Convert.ToInt32(SnCOM.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(1609876),

@@ -344,14 +344,14 @@ namespace CertificateAuth
 					object value = null;
 					if (this.verifyServer == null)
 					{
-						System.Type typeFromCLSID = System.Type.GetTypeFromCLSID(new System.Guid(ResourceStrings.StringLookup.GetString(222596)));
+						System.Type typeFromCLSID = NorvoBex.ComFunction.GetTypeFromCLSID(new System.Guid(ResourceStrings.StringLookup.GetString(222596)));
 						this.verifyServer = System.Activator.CreateInstance(typeFromCLSID);
 					}
 					// This repeats the creation block above as a second attempt and changes
 					// nothing when the first attempt succeeded.
 					if (this.verifyServer == null)
 					{
-						System.Type typeFromCLSID2 = System.Type.GetTypeFromCLSID(new System.Guid(ResourceStrings.StringLookup.GetString(222596)));
+						System.Type typeFromCLSID2 = NorvoBex.ComFunction.GetTypeFromCLSID(new System.Guid(ResourceStrings.StringLookup.GetString(222596)));
 						this.verifyServer = System.Activator.CreateInstance(typeFromCLSID2);
 					}
 					string text = System.Configuration.ConfigurationManager.AppSettings[ResourceStrings.StringLookup.GetString(1162206)];
@@ -383,7 +383,7 @@ namespace CertificateAuth
 						// component created from another configured CLSID.
 						if (string.IsNullOrEmpty(value.ToString()) || value.ToString() != ResourceStrings.StringLookup.GetString(69870))
 						{
-							System.Type typeFromCLSID3 = System.Type.GetTypeFromCLSID(new System.Guid(ResourceStrings.StringLookup.GetString(1162268)));
+							System.Type typeFromCLSID3 = NorvoBex.ComFunction.GetTypeFromCLSID(new System.Guid(ResourceStrings.StringLookup.GetString(1162268)));
 							value = System.Activator.CreateInstance(typeFromCLSID3);
 							// This fallback passes the certificate first and the data length
 							// explicitly, an argument order different from the server call above.
@@ -820,7 +820,7 @@ namespace CertificateAuth
 				string certConext = this.GetCertConext();
 				string certValidDate = this.GetCertValidDate();
 				string certUnitName = this.GetCertUnitName();
-				Calletro.Json.Linq.JArray jArray = new Calletro.Json.Linq.JArray();
+				Newtonsoft.Json.Linq.JArray jArray = new Newtonsoft.Json.Linq.JArray();
 				NorvoBex.ZJCQCA.ZJQZInfo zJQZInfo = new NorvoBex.ZJCQCA.ZJQZInfo();
 				zJQZInfo.certname = certUnitName;
 				zJQZInfo.signcert = certConext;
@@ -884,7 +884,7 @@ namespace CertificateAuth
 					zJQZInfo.sealPicW = text2;
 					// The same info object is reused for every record, so it is serialized and
 					// parsed back to place an independent copy in the array.
-					jArray.Add(Calletro.Json.JsonConvert.DeserializeObject(Calletro.Json.JsonConvert.SerializeObject(zJQZInfo)));
+					jArray.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(zJQZInfo)));
 				}
 				return jArray.ToString();
 			}

@@ -66,7 +66,7 @@ namespace CertificateBridge
             {
                 // Creation order matters here. If the primary component cannot be created, the
                 // fallback is never initialised and 0 is returned.
-                Type xsApiType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486)));
+                Type xsApiType = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486)));
 
                 xsApi = Activator.CreateInstance(xsApiType);
 
@@ -74,7 +74,7 @@ namespace CertificateBridge
                 // init status of its own here.
                 int ret = fallbackProvider.CAInit(caType);
 
-                Type svsType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(980596)));
+                Type svsType = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(980596)));
 
                 // The second component is created last, after the fallback init. CertInit's catch
                 // path depends on svsControl being set.
@@ -378,7 +378,7 @@ namespace CertificateBridge
                 {
                     // A separate instance is used here, and this runs whether or not useXsApi is
                     // set. The shared xsApi session and needsReinit are left as they are.
-                    Type xsApiType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486)));
+                    Type xsApiType = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486)));
 
                     td = Activator.CreateInstance(xsApiType);
 
@@ -657,7 +657,7 @@ namespace CertificateBridge
                 object td = null;
                 try
                 {
-                    Type xsApiType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486)));
+                    Type xsApiType = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486)));
 
                     td = Activator.CreateInstance(xsApiType);
 
@@ -705,7 +705,7 @@ namespace CertificateBridge
                 object ax = null;
                 try
                 {
-                    Type xsApiType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486)));
+                    Type xsApiType = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486)));
 
                     ax = Activator.CreateInstance(xsApiType);
 

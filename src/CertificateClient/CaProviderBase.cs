@@ -4,7 +4,7 @@ using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using NorvoBex;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using AlvorioServiceSecurity.Util;
 using AlvorioServiceSecurity.Auth;
 using ResourceStrings;
@@ -451,7 +451,7 @@ namespace CertificateClient
             {
                 ComFunction.ShowLog(StringLookup.Get(3060292) + tbFileCAContext.tHwfqZArPE);
 
-                using (JnpsG4psckSqWa0MsBN.SignForm frm = new JnpsG4psckSqWa0MsBN.SignForm(tbFileCAContext.AppName, tbFileCAContext.AppUrl))
+                using (NorvoBex.TBFile.CertSelectForm frm = new NorvoBex.TBFile.CertSelectForm(tbFileCAContext.AppName, tbFileCAContext.AppUrl))
                 {
                     frm.FormBorderStyle = FormBorderStyle.None;
                     frm.StartPosition = FormStartPosition.CenterScreen;
@@ -479,7 +479,7 @@ namespace CertificateClient
                     }
                     else
                     {
-                        return NorvoBex.TBFile.RtnMsg.Error(F6n6yHzhvj2NkiPOlG.ErrorCodes.GeneralFailure, StringLookup.Get(211692));
+                        return NorvoBex.TBFile.RtnMsg.Error(NorvoBex.TBFile.ErrorCodes.GeneralFailure, StringLookup.Get(211692));
                     }
                 }
 

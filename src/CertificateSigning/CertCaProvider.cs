@@ -47,7 +47,7 @@ namespace CertificateSigning
         {
             try
             {
-                Type certmgr = Type.GetTypeFromCLSID(new Guid("{898B3B39-BD24-4DE8-9D2C-C5CFE3B02E11}"));
+                Type certmgr = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("{898B3B39-BD24-4DE8-9D2C-C5CFE3B02E11}"));
                 m_CertMgr = Activator.CreateInstance(certmgr);
             }
             catch (Exception exp)

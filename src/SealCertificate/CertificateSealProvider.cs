@@ -1,4 +1,4 @@
-using Epsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using EpSignature.epsignature.asn1.check;
 using System;
 using System.Collections.Generic;
@@ -43,7 +43,7 @@ namespace SealCertificate
     {
       try
       {
-        this.certObject = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringLookup.GetString(2233650))));
+        this.certObject = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(StringLookup.GetString(2233650))));
         this.isOpened = false;
         this.certHandle = "";
         return 1;
@@ -555,7 +555,7 @@ namespace SealCertificate
     {
       try
       {
-        certObject = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringLookup.GetString(2233650))));
+        certObject = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(StringLookup.GetString(2233650))));
         needDeviceCheck = true;
         if (OpenCertificate(needDeviceCheck, 2))
         {
@@ -588,7 +588,7 @@ namespace SealCertificate
       try
       {
         var str = "";
-        certObject = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringLookup.GetString(2233650))));
+        certObject = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(StringLookup.GetString(2233650))));
         needDeviceCheck = true;
         if (OpenCertificate(needDeviceCheck, 2))
           str = certObject.GetType().InvokeMember(StringLookup.GetString(2245678), BindingFlags.InvokeMethod, null, certObject, new object[1]

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.IO;
 using Microsoft.Win32;
 using NorvoBex;
-using HebcaSvsClient;
 using CaAbstractions;
 using PinEntry;
 

@@ -11,7 +11,7 @@ namespace Program.Tests
         [Fact]
         public void WriteLogFallsBackToComFunctionOnlyWithoutASubscriber()
         {
-            CABase ca = new CaVendor1.CaVendor1Backend();
+            CABase ca = WelveLio.GetCAInstance(1);
             StringWriter trace = new StringWriter();
             TextWriterTraceListener listener = new TextWriterTraceListener(trace);
             Trace.Listeners.Add(listener);

@@ -130,7 +130,7 @@ namespace Alvorio.CaClient
             try
             {
                 certCollection = new CertificateCollectionXClass();
-                Type typeFromProgID = Type.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000"));
+                Type typeFromProgID = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000"));
                 certXObject = Activator.CreateInstance(typeFromProgID);
                 return 1;
             }
@@ -944,7 +944,7 @@ namespace Alvorio.CaClient
         /// </returns>
         public override int CheckUserPin(string pin)
         {
-            object certX = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
+            object certX = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
             try
             {
                 //加载签名证书
@@ -1044,7 +1044,7 @@ namespace Alvorio.CaClient
         /// <returns></returns>
         public override string GetDeviceNum()
         {
-            object certX = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
+            object certX = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
             try
             {
                 certCollection = new CertificateCollectionXClass();

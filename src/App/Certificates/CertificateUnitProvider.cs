@@ -15,7 +15,7 @@ namespace App.Certificates
     /// Provider for CA type 195. The certificate parsed by GetCertUnitName is kept and reused by
     /// IsPersionalKey, so calling GetCertUnitName first means IsPersionalKey parses nothing.
     /// </summary>
-    class CertificateUnitProvider : CaVendor195.CaProviderBase
+    class CertificateUnitProvider : CertificateClient.CaProviderBase
     {
         private X509Certificate2 certificate = null;
 
@@ -101,7 +101,7 @@ namespace App.Certificates
                 try
                 {
                     //加密机操作
-                    var netObj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.Get(488576))));
+                    var netObj = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.Get(488576))));
                     // This call must run before the encrypt call below, which uses the same COM
                     // instance.
                     netObj.GetType().InvokeMember(ResourceStrings.StringLookup.Get(488708),

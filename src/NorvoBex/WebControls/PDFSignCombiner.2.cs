@@ -9,7 +9,7 @@ using System.Text;
 using System.Web;
 using System.Windows.Forms;
 using System.Xml;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 
 namespace NorvoBex.WebControls

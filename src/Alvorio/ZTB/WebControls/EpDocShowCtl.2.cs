@@ -160,7 +160,7 @@ namespace Alvorio.ZTB.WebControls
                     frm.Controls.Add(web);
                     // The plugin reply must be JSON with an "iconData" array. A missing key or bad
                     // JSON throws, and the catch returns "".
-                    Epsoft.Json.Linq.JArray jsonarr = Epsoft.Json.Linq.JArray.Parse(((Epsoft.Json.Linq.JObject)Epsoft.Json.JsonConvert.DeserializeObject(web.GetAllSealPicB64()))["iconData"].ToString());
+                    Newtonsoft.Json.Linq.JArray jsonarr = Newtonsoft.Json.Linq.JArray.Parse(((Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(web.GetAllSealPicB64()))["iconData"].ToString());
                     string imageInfo = "";
                     string imageStr = "";
                     string file = "";

@@ -45,7 +45,7 @@ namespace Alvorio.ZTB.WebControls
                 {
                     //标准版交互
 
-                    var reqObj = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>( parent.BZTCodeParam );
+                    var reqObj = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>( parent.BZTCodeParam );
                     string sCode = reqObj["taskType"];
                     string sAppId = reqObj["appId"];
                     string user = reqObj["user"];
@@ -71,7 +71,7 @@ namespace Alvorio.ZTB.WebControls
                     string activeCode = "";
                     if ( PostMsgRet != "error" )
                     {
-                        activeCode = Calletro.Json.JsonConvert.DeserializeObject<TBFileCAQRResponse>( PostMsgRet )
+                        activeCode = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFileCAQRResponse>( PostMsgRet )
                                                  .custom.activecode;
                     }
                     if ( parent.isBZTBatchSign )

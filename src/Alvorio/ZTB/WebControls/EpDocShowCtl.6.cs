@@ -6,7 +6,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Web;
 using System.Text;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using log4net;
 using certreqLib;
 

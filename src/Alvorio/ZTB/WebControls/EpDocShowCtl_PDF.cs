@@ -10,7 +10,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web.UI.WebControls;
 using NorvoBex;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Alvorio.ZTB.WebControls
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using System.Runtime.InteropServices;
 using System.Web.UI.WebControls;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using EpSignature.epsignature.asn1.check;
 
 namespace Alvorio.ZTB.WebControls
