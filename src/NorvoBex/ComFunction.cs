@@ -65,9 +65,14 @@ namespace NorvoBex
         /// </summary>
         public static string HashString(string text, Encoding enc, WelveLioType.EpCreateTBFileHashMode mode)
         {
+            return HashBytes(enc.GetBytes(text), mode);
+        }
+
+        internal static string HashBytes(byte[] data, WelveLioType.EpCreateTBFileHashMode mode)
+        {
             using (HashAlgorithm hash = CreateHash(mode))
             {
-                return ToHex(hash.ComputeHash(enc.GetBytes(text)));
+                return ToHex(hash.ComputeHash(data));
             }
         }
 
@@ -188,7 +193,7 @@ namespace NorvoBex
         /// <summary>
         /// One WMI property of every instance of the class; where WMI is missing (Mono), null.
         /// </summary>
-        private static List<string> Wmi(string wmiClass, string property)
+        internal static List<string> Wmi(string wmiClass, string property)
         {
             try
             {
@@ -212,7 +217,7 @@ namespace NorvoBex
             }
         }
 
-        private static string ReadSys(string path)
+        internal static string ReadSys(string path)
         {
             try
             {

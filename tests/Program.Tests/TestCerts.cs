@@ -1,7 +1,9 @@
+using Org.BouncyCastle.Asn1.GM;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
@@ -41,6 +43,25 @@ namespace Program.Tests
                 store.Save(ms, "1234".ToCharArray(), random);
                 return new X509Certificate2(ms.ToArray(), "1234", X509KeyStorageFlags.Exportable);
             }
+        }
+
+        /// <summary>
+        /// An SM2 certificate (SM3withSM2, self-signed) as DER, with its private key.
+        /// </summary>
+        public static byte[] MakeSM2(string subject, out ECPrivateKeyParameters privateKey)
+        {
+            ECKeyPairGenerator gen = new ECKeyPairGenerator();
+            gen.Init(new ECKeyGenerationParameters(GMObjectIdentifiers.sm2p256v1, random));
+            AsymmetricCipherKeyPair keys = gen.GenerateKeyPair();
+            X509V3CertificateGenerator cg = new X509V3CertificateGenerator();
+            cg.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
+            cg.SetSubjectDN(new X509Name(subject));
+            cg.SetIssuerDN(new X509Name(subject));
+            cg.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            cg.SetNotAfter(DateTime.UtcNow.AddYears(1));
+            cg.SetPublicKey(keys.Public);
+            privateKey = (ECPrivateKeyParameters)keys.Private;
+            return cg.Generate(new Asn1SignatureFactory("SM3WITHSM2", keys.Private, random)).GetEncoded();
         }
 
         /// <summary>
