@@ -143,7 +143,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void SMAlgorithmsAndRegistrationStrings()
+        public void HashesSMAlgorithmsFilesAndRegistrationStrings()
         {
             Assert.Equal("66C7F0F462EEEDD9D1F2D46BDC10E4E24167C4875CF2F7A2297DA02B8F4BA8E0", WelveLio.SM3Data("abc"));
             string plain = Write("plain.txt", "abc");
@@ -154,6 +154,14 @@ namespace Program.Tests
             Assert.Equal(1, WelveLio.SM4DecryptFile(key, plain + ".sm4", plain + ".back"));
             Assert.Equal("abc", File.ReadAllText(plain + ".back"));
             Assert.Equal(-1, WelveLio.SM4DecryptFile("other", plain + ".sm4", plain + ".bad"));
+
+            Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", WelveLio.HashFile(plain));
+            Assert.Equal("|", WelveLio.GetSeparatorC());
+            Assert.Equal(";", WelveLio.GetSeparator());
+            Assert.Equal("true", WelveLio.WriteFile(plain + ".seal", "AQID"));
+            Assert.Equal("true", WelveLio.IsFileExists(plain + ".seal"));
+            Assert.Equal("true", WelveLio.DeleteFile(plain + ".seal"));
+            Assert.Equal("false", WelveLio.IsFileExists(plain + ".seal"));
 
             StringBuilder text = new StringBuilder();
             Assert.Equal("licence", WelveLio.DecryptEx(WelveLio.EncryptStr(WelveLio.GetMACAddr(), "licence"), text));
