@@ -1,6 +1,9 @@
-// Stand-in for the AGW signature-verification gateway's SOAP proxy: WS_P1Verify checks the PKCS#1 signature
-// over the UTF-8 original data with the signer's certificate (result 1 valid, 0 not).
+// Stand-in for the AGW signature-verification gateway: the SOAP proxy AGWService posts each request as JSON to
+// its Url, and AgwGateway, a loopback stand-in of the gateway, checks the PKCS#1 signature (SHA-1) over the
+// UTF-8 original data with the signer's certificate and answers {"result":1} when it is valid, else 0.
+using Newtonsoft.Json;
 using StandIns;
+using System.Net;
 using System.Text;
 
 namespace AGWServiceZGJN
@@ -13,7 +16,12 @@ namespace AGWServiceZGJN
 
         public P1VerifyResp WS_P1Verify(P1VerifyReq req)
         {
-            return new P1VerifyResp { result = SoftKey.Verify(SoftKey.FromBase64(req.sigCert), Encoding.UTF8.GetBytes(req.orgData), req.signedData) ? 1 : 0 };
+            using (WebClient client = new WebClient())
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                client.Encoding = Encoding.UTF8;
+                return JsonConvert.DeserializeObject<P1VerifyResp>(client.UploadString(Url, JsonConvert.SerializeObject(req)));
+            }
         }
     }
 
@@ -36,5 +44,22 @@ namespace AGWServiceZGJN
         public string orgData;
         public string sigCert;
         public string signedData;
+    }
+}
+
+namespace StandIns
+{
+    public class AgwGateway : LoopbackServer
+    {
+        public AgwGateway(string url) : base(url)
+        {
+        }
+
+        protected override string Answer(HttpListenerRequest request, string body)
+        {
+            AGWServiceZGJN.P1VerifyReq req = JsonConvert.DeserializeObject<AGWServiceZGJN.P1VerifyReq>(body);
+            bool valid = SoftKey.Verify(SoftKey.FromBase64(req.sigCert), Encoding.UTF8.GetBytes(req.orgData), req.signedData);
+            return JsonConvert.SerializeObject(new AGWServiceZGJN.P1VerifyResp { result = valid ? 1 : 0 });
+        }
     }
 }

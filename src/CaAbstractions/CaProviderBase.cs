@@ -14,6 +14,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -180,17 +181,18 @@ namespace CaAbstractions
 
         public override string DataVerifyOnServerJsonModel(string OrgDate, string Cer, string Ds)
         {
-            return "";
+            return JsonConvert.SerializeObject(new { result = DataVerifyOnServer(OrgDate, Cer, Ds) });
         }
 
         public override string SignFile(string strFileName, WelveLioType.EpCreateTBFileHashMode nDigest)
         {
-            return "";
+            // The file's digest (hex) is what gets signed, so FileVerify checks the same text.
+            return SignData(ComFunction.HashBytes(File.ReadAllBytes(strFileName), nDigest), (short)nDigest);
         }
 
         public override string FileVerify(string strFileName, string strCer, string StrDs, short nDigest, string strAddress, short intPort, short intSerVerify)
         {
-            return "";
+            return DataVerify(ComFunction.HashBytes(File.ReadAllBytes(strFileName), (WelveLioType.EpCreateTBFileHashMode)nDigest), strCer, StrDs, nDigest, strAddress, intPort, intSerVerify);
         }
 
         public override RtnMsg ProcessTBFileRequest(TBFileCAContext request)
@@ -815,6 +817,15 @@ namespace CaAbstractions
                 }
                 return false;
             }
+        }
+
+        /// <summary>
+        /// A certificate given as text: PEM, or the Base64 of its DER, which Windows reads as text and Mono
+        /// does not.
+        /// </summary>
+        protected static X509Certificate2 CertFromText(string text)
+        {
+            return text.TrimStart().StartsWith("-----") ? new X509Certificate2(Encoding.UTF8.GetBytes(text)) : new X509Certificate2(Convert.FromBase64String(text));
         }
 
         protected static RtnMsg NoDevice()

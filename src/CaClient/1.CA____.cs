@@ -141,8 +141,10 @@ namespace CaClient
                     str = skKey.Substring(i * 128, 128);
                     startList.Add(str);
                 }
-                str = skKey.Substring(i * 128, skKey.Length - i * 128);
-                startList.Add(str);
+                if (i * 128 < skKey.Length)
+                {
+                    startList.Add(skKey.Substring(i * 128));
+                }
             }
             else
             {
@@ -152,7 +154,7 @@ namespace CaClient
             foreach (var item in startList)
             {
                 Dictionary<string, object> map1 = new Dictionary<string, object>();
-                map1["index"] = 1;
+                map1["index"] = jArray.Count + 1;
                 map1["data"] = item;
                 map1["signeddata"] = "";
                 jArray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(map1)));
@@ -271,6 +273,11 @@ namespace CaClient
             return sb;
         }
 
+        public override string GetDeviceNum()
+        {
+            return deviceNum;
+        }
+
         public override int CheckUserPin(string pwd)
         {
             return 1;
@@ -297,8 +304,8 @@ namespace CaClient
                     {
                         if (tbCtx.body != null && tbCtx.body.qrinfo != null && tbCtx.body.qrinfo.certobject != null)
                         {
-                            this.signCert = new X509Certificate2(Encoding.UTF8.GetBytes(tbCtx.body.qrinfo.certobject.signcert));
-                            this.encryptCert = new X509Certificate2(Encoding.UTF8.GetBytes(tbCtx.body.qrinfo.certobject.decryptcert));
+                            this.signCert = CertFromText(tbCtx.body.qrinfo.certobject.signcert);
+                            this.encryptCert = CertFromText(tbCtx.body.qrinfo.certobject.decryptcert);
                             this.deviceNum = tbCtx.body.qrinfo.certobject.devicenum;
                             this.orgCode = tbCtx.tHwfqZArPE;
                             this.workCode = tbCtx.ec0fV548C1;

@@ -44,6 +44,11 @@ namespace CaVendor321
             return 321;
         }
 
+        public override string GetDeviceNum()
+        {
+            return deviceNum;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertSN()
         {
@@ -419,11 +424,9 @@ namespace CaVendor321
                         // certificate methods can throw afterwards.
                         if (tbContext.body != null && tbContext.body.qrinfo != null && tbContext.body.qrinfo.certobject != null)
                         {
-                            // The certificate fields are decoded as UTF-8 bytes, so the
-                            // X509Certificate2 constructor receives the text form (for example PEM
-                            // or Base64), not raw DER.
-                            signCert = new X509Certificate2(Encoding.UTF8.GetBytes(tbContext.body.qrinfo.certobject.signcert));
-                            encryptCert = new X509Certificate2(Encoding.UTF8.GetBytes(tbContext.body.qrinfo.certobject.decryptcert));
+                            // The certificate fields are text: PEM or the Base64 of the DER.
+                            signCert = CertFromText(tbContext.body.qrinfo.certobject.signcert);
+                            encryptCert = CertFromText(tbContext.body.qrinfo.certobject.decryptcert);
                             deviceNum = tbContext.body.qrinfo.certobject.devicenum;
                             sessionKey = tbContext.SessionKey;
                             sessionId = tbContext.SessionId;

@@ -93,9 +93,9 @@ namespace CertificateClient
             {
                 string subject = signCert.Subject;
                 int indexOu = subject.IndexOf(StringLookup.Get(636426));
-                int indexDot = subject.IndexOf(",", indexOu);
+                int indexDot = subject.IndexOf(",", Math.Max(indexOu, 0));
                 // When the marker is absent, IndexOf returns -1, so the substring starts at 2 and
-                // takes the text from there to the first comma; it does not throw.
+                // takes the text from there to the first comma.
                 if (indexDot == -1)
                 {
                     // The 3 skips the marker text. For subject "CN=a, OU=Acme", with the marker at
@@ -462,11 +462,9 @@ namespace CertificateClient
                         // certificates, which may be null.
                         if (tbFileCAContext.body != null && tbFileCAContext.body.qrinfo != null && tbFileCAContext.body.qrinfo.certobject != null)
                         {
-                            // The certificate text is converted to UTF-8 bytes before loading, so
-                            // the same string form must be accepted by the X509Certificate2
-                            // constructor.
-                            signCert = new X509Certificate2(System.Text.Encoding.UTF8.GetBytes(tbFileCAContext.body.qrinfo.certobject.signcert));
-                            encryptCert = new X509Certificate2(System.Text.Encoding.UTF8.GetBytes(tbFileCAContext.body.qrinfo.certobject.decryptcert));
+                            // The certificate text is PEM or the Base64 of the DER.
+                            signCert = CertFromText(tbFileCAContext.body.qrinfo.certobject.signcert);
+                            encryptCert = CertFromText(tbFileCAContext.body.qrinfo.certobject.decryptcert);
                             
                             deviceNum = tbFileCAContext.body.qrinfo.certobject.devicenum;
                             appId = tbFileCAContext.tHwfqZArPE;
@@ -652,15 +650,15 @@ namespace CertificateClient
 
         #region 私有函数
         /// <summary>
-        /// This method round-trips the exported certificate through UTF-8 bytes to load a fresh
-        /// copy, so it depends on GetCertConext and a non-null signCert.
+        /// This method loads a fresh copy of the exported certificate, so it depends on
+        /// GetCertConext and a non-null signCert.
         /// </summary>
         private string GetUnitNameFromExtensions()
         {
                     try
                     {
                         string unitName = "";
-                        X509Certificate2 cert = new X509Certificate2(System.Text.Encoding.UTF8.GetBytes(GetCertConext()));
+                        X509Certificate2 cert = CertFromText(GetCertConext());
                         if (cert.Subject.Contains(StringLookup.Get(80400)) && cert.Subject.Contains(StringLookup.Get(2432920)))
                         {
                             X509ExtensionEnumerator extEnumerator = cert.Extensions.GetEnumerator();

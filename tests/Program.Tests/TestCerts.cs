@@ -9,6 +9,7 @@ using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 
@@ -21,6 +22,8 @@ namespace Program.Tests
     public static class TestCerts
     {
         private static readonly SecureRandom random = new SecureRandom();
+        // The PFX of each certificate made here, by serial number (Mono's own PFX export may drop the key).
+        private static readonly Dictionary<string, byte[]> pfx = new Dictionary<string, byte[]>();
 
         public static X509Certificate2 Make(string subject, int keyUsage, DateTime notBefore, DateTime notAfter)
         {
@@ -41,6 +44,7 @@ namespace Program.Tests
             using (MemoryStream ms = new MemoryStream())
             {
                 store.Save(ms, "1234".ToCharArray(), random);
+                pfx[cert.SerialNumber.ToString(16).ToUpperInvariant()] = ms.ToArray();
                 return new X509Certificate2(ms.ToArray(), "1234", X509KeyStorageFlags.Exportable);
             }
         }
@@ -65,15 +69,35 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// Writes the certificate with its key into the stand-in certificate folder.
+        /// Empties the stand-in certificate folder (the key) and writes the certificates with their keys into it.
         /// </summary>
-        public static string Install(X509Certificate2 cert)
+        public static void Install(params X509Certificate2[] certs)
         {
             string dir = StandIns.CertFolder.Path;
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
             Directory.CreateDirectory(dir);
-            string path = Path.Combine(dir, cert.SerialNumber + ".pfx");
-            File.WriteAllBytes(path, cert.Export(X509ContentType.Pfx, "1234"));
-            return path;
+            foreach (X509Certificate2 cert in certs)
+            {
+                File.WriteAllBytes(Path.Combine(dir, cert.SerialNumber + ".pfx"), pfx[cert.SerialNumber.TrimStart('0')]);
+            }
+        }
+
+        /// <summary>
+        /// A key holding a signing and an encryption certificate of the subject: { sign, encrypt }.
+        /// </summary>
+        public static X509Certificate2[] InsertKey(string subject)
+        {
+            X509Certificate2[] key = { Make(subject, 0xC0, DateTime.Now.AddDays(-1), DateTime.Now.AddYears(1)), Make(subject, 0x30, DateTime.Now.AddDays(-1), DateTime.Now.AddYears(1)) };
+            Install(key);
+            return key;
+        }
+
+        public static string Pem(X509Certificate2 cert)
+        {
+            return "-----BEGIN CERTIFICATE-----\r\n" + Convert.ToBase64String(cert.RawData, Base64FormattingOptions.InsertLineBreaks) + "\r\n-----END CERTIFICATE-----\r\n";
         }
     }
 }

@@ -200,7 +200,7 @@ namespace Alvorio.CaClient
                     certXObject.GetType().InvokeMember("EpCertXInit", BindingFlags.InvokeMethod, null, certXObject, new object[0]);
                     //加载签名证书
                     string signcertList = certXObject.GetType().InvokeMember("Alvorio_SignListCert", BindingFlags.InvokeMethod, null, certXObject, new object[0]).ToString();
-                    certId = signcertList.Substring(signcertList.IndexOf("/id:") + 2, signcertList.Length - signcertList.IndexOf("/id:") - 2);
+                    certId = signcertList.Substring(signcertList.IndexOf("/id:") + 4, signcertList.Length - signcertList.IndexOf("/id:") - 4);
                     num = 1;
                 }
             }
@@ -300,7 +300,7 @@ namespace Alvorio.CaClient
                 {
                     string certName = certXObject.GetType().InvokeMember("Alvorio_GetCertNameByID", BindingFlags.InvokeMethod, null, certXObject, new object[] { certId }).ToString();
                     string certInfo = certXObject.GetType().InvokeMember("Alvorio_GetProtectInfo", BindingFlags.InvokeMethod, null, certXObject, new object[] { certName, 6 }).ToString();
-                    certInfo = certInfo.Substring(certInfo.IndexOf("NotAfter: ") + 9, certInfo.Length - certInfo.IndexOf("NotAfter: ") - 9);
+                    certInfo = certInfo.Substring(certInfo.IndexOf("NotAfter: ") + 10, certInfo.Length - certInfo.IndexOf("NotAfter: ") - 10);
                     result = certInfo;
                 }
             }
@@ -494,7 +494,7 @@ namespace Alvorio.CaClient
         {
             try
             {
-                X509Certificate2 cert = new X509Certificate2(Encoding.UTF8.GetBytes(encCert));
+                X509Certificate2 cert = CertFromText(encCert);
                 if (cert.Issuer.Contains(GetIssuer()))
                 {
                     if (certXObject.GetType().InvokeMember("Alvorio_PKCS1VerifyCert", BindingFlags.InvokeMethod, null, certXObject, new object[] { encCert, source, sigData }).ToString() == "6")
@@ -512,9 +512,9 @@ namespace Alvorio.CaClient
                     signCertificate = certCollection.CreateCertificateBase64(encCert);
                     if (signCertificate.PKCS1Verify(sigData, source).ToString() == "False")
                     {
-                        return "True";
+                        return "False";
                     }
-                    return "False";
+                    return "True";
                 }
             }
             catch (Exception e)
@@ -539,7 +539,7 @@ namespace Alvorio.CaClient
             string operid = "";//验签服务（10P1/20PCadesBes/30P7/50PdfSign）
             try
             {
-                X509Certificate2 cert = new X509Certificate2(Encoding.UTF8.GetBytes(encCert));
+                X509Certificate2 cert = CertFromText(encCert);
                 if (cert.Issuer.Contains(GetIssuer()))
                 {
                     //初始化验证服务
@@ -636,11 +636,9 @@ namespace Alvorio.CaClient
                 ShowLog("加密0");
                 //方法一：
                 string cert = System.IO.File.ReadAllText(certList).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
-                cert = cert.Replace("/", "");
-                cert = cert.Replace("+", "");
 
-                X509Certificate2 cert2 = new X509Certificate2(Encoding.UTF8.GetBytes(cert));
-                if (cert2.Issuer == "ebctrust")
+                X509Certificate2 cert2 = CertFromText(cert);
+                if (cert2.Issuer.Contains("ebctrust"))
                 {
                     isNewCert = true;
                 }
@@ -648,8 +646,6 @@ namespace Alvorio.CaClient
                 {
                     if (isNewCert)
                     {
-                        cert = cert.Replace("/", "");
-                        cert = cert.Replace("+", "");
                         encryptCertificate = certCollection.CreateCertificateBase64(cert);
                         return encryptCertificate.PublicEncrypt(source);
                     }
@@ -917,7 +913,7 @@ namespace Alvorio.CaClient
             //旧证书的数字签名控件安装
             StringBuilder sbResult = new StringBuilder();
 
-            string downLoadPath = HttpContext.Current.Request.ApplicationPath + "/oldControl/EpClientOld.exe";
+            string downLoadPath = (HttpContext.Current != null ? HttpContext.Current.Request.ApplicationPath : "") + "/oldControl/EpClientOld.exe";
             sbResult.AppendLine("<script type=\"text/javascript\">");
             sbResult.AppendLine("  window.location = '" + downLoadPath + "'; "); 
             sbResult.AppendLine("</script>");
@@ -944,7 +940,7 @@ namespace Alvorio.CaClient
         /// </returns>
         public override int CheckUserPin(string pin)
         {
-            object certX = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
+            object certX = null;
             try
             {
                 //加载签名证书
@@ -953,9 +949,11 @@ namespace Alvorio.CaClient
                 LoadSigningCert();
                 if (signCertificate == null)
                 {
+                    // Only an old certificate needs the old EpCertX control.
+                    certX = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
                     certX.GetType().InvokeMember("EpCertXInit", BindingFlags.InvokeMethod, null, certX, new object[0]);
                     string signcertList = certX.GetType().InvokeMember("Alvorio_SignListCert", BindingFlags.InvokeMethod, null, certX, new object[0]).ToString();
-                    certId = signcertList.Substring(signcertList.IndexOf("/id:") + 2, signcertList.Length - signcertList.IndexOf("/id:") - 2);
+                    certId = signcertList.Substring(signcertList.IndexOf("/id:") + 4, signcertList.Length - signcertList.IndexOf("/id:") - 4);
                     if (certX.GetType().InvokeMember("Alvorio_Login", BindingFlags.InvokeMethod, null, certX, new object[] { certId, pin }).ToString() == "6")
                     {
                         userPin = pin;
@@ -1044,16 +1042,18 @@ namespace Alvorio.CaClient
         /// <returns></returns>
         public override string GetDeviceNum()
         {
-            object certX = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
+            object certX = null;
             try
             {
                 certCollection = new CertificateCollectionXClass();
                 LoadSigningCert();
                 if (signCertificate == null)
                 {
+                    // Only an old certificate needs the old EpCertX control.
+                    certX = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
                     certX.GetType().InvokeMember("EpCertXInit", BindingFlags.InvokeMethod, null, certX, new object[0]);
                     string signcertList = certX.GetType().InvokeMember("Alvorio_SignListCert", BindingFlags.InvokeMethod, null, certX, new object[0]).ToString();
-                    certId = signcertList.Substring(signcertList.IndexOf("/id:") + 2, signcertList.Length - signcertList.IndexOf("/id:") - 2);
+                    certId = signcertList.Substring(signcertList.IndexOf("/id:") + 4, signcertList.Length - signcertList.IndexOf("/id:") - 4);
                     string result = certX.GetType().InvokeMember("Alvorio_GetCertInfo", BindingFlags.InvokeMethod, null, certX, new object[] { certId, 520 }).ToString();
                     if (!string.IsNullOrEmpty(result))
                     {

@@ -39,7 +39,7 @@ namespace App.Certificates
             string unitName = "";
             // Each call replaces the cached certificate with a fresh parse of the current
             // certificate text.
-            certificate = new X509Certificate2(Encoding.UTF8.GetBytes(sCert));
+            certificate = CertFromText(sCert);
             string Subject = certificate.Subject;
             // The subject is lower-cased for this test only. Parsing below runs on the original
             // casing, so the looked-up markers must match the subject exactly as written.
@@ -215,7 +215,7 @@ namespace App.Certificates
                 if (certificate == null)
                 {
                     string sCert = GetCertConext();
-                    certificate = new X509Certificate2(Encoding.UTF8.GetBytes(sCert));
+                    certificate = CertFromText(sCert);
                 }
 
                 string Subject = certificate.Subject;
