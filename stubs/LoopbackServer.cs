@@ -1,6 +1,7 @@
 // Base of the stand-ins for the servers the program calls: an HttpListener on the 127.0.0.1 URL that the
 // program's own setting names, answering each request on a worker thread.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -24,6 +25,27 @@ namespace StandIns
         /// The reply to one request, given its URL path and its body as UTF-8 text.
         /// </summary>
         protected abstract string Answer(HttpListenerRequest request, string body);
+
+        /// <summary>
+        /// The fields of a form-encoded body (Mono's HttpUtility would swap the process's configuration for
+        /// web.config).
+        /// </summary>
+        protected static Dictionary<string, string> Form(string body)
+        {
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            foreach (string pair in body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] kv = pair.Split(new[] { '=' }, 2);
+                form[Uri.UnescapeDataString(kv[0].Replace('+', ' '))] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+            }
+            return form;
+        }
+
+        protected static string Field(Dictionary<string, string> form, string name)
+        {
+            string value;
+            return form.TryGetValue(name, out value) ? value : "";
+        }
 
         private void Serve()
         {

@@ -10,7 +10,6 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Web;
 
 namespace StandIns
 {
@@ -48,26 +47,26 @@ namespace StandIns
 
         protected override string Answer(HttpListenerRequest request, string body)
         {
-            System.Collections.Specialized.NameValueCollection form = HttpUtility.ParseQueryString(body);
+            Dictionary<string, string> form = Form(body);
             lock (waiting)
             {
                 if (request.Url.AbsolutePath.EndsWith("/session"))
                 {
-                    if (!ValidToken(form["token"], secret))
+                    if (!ValidToken(Field(form, "token"), secret))
                     {
                         return "{\"error\":\"bad token\"}";
                     }
                     string id = Guid.NewGuid().ToString("N");
                     waiting.Add(id);
-                    exts[id] = JsonConvert.DeserializeObject<Dictionary<string, string>>(form["ext"] ?? "{}") ?? new Dictionary<string, string>();
+                    exts[id] = JsonConvert.DeserializeObject<Dictionary<string, string>>(Field(form, "ext")) ?? new Dictionary<string, string>();
                     return JsonConvert.SerializeObject(new { sessionid = id, qrcode = url + "scan?sessionid=" + id });
                 }
                 object answer;
-                if (answers.TryGetValue(form["sessionid"] ?? "", out answer))
+                if (answers.TryGetValue(Field(form, "sessionid"), out answer))
                 {
                     return JsonConvert.SerializeObject(answer);
                 }
-                return waiting.Contains(form["sessionid"]) ? "{\"status\":\"wait\"}" : "{\"status\":\"cancel\"}";
+                return waiting.Contains(Field(form, "sessionid")) ? "{\"status\":\"wait\"}" : "{\"status\":\"cancel\"}";
             }
         }
 

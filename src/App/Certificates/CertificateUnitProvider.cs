@@ -68,7 +68,7 @@ namespace App.Certificates
             {
                 string aStr = Subject;
                 int ouPos = aStr.IndexOf(ResourceStrings.StringLookup.Get(636426));
-                int commaPos = aStr.IndexOf(',', ouPos);//返回第一次出现在字符串中的位置//如果没找到，返回-1
+                int commaPos = aStr.IndexOf(',', Math.Max(ouPos, 0));//返回第一次出现在字符串中的位置//如果没找到，返回-1
                 if (commaPos == -1)
                 {
                     // This branch skips a 3-character marker, so the offsets here are 3 instead of
