@@ -1,6 +1,6 @@
 // Stand-in for the UCAPICOM certificate toolkit: the stand-in key's signing certificates of the chosen
 // algorithm (SGD_RSA; this key holds no SGD_SM2 ones), PKCS#7 signing that needs the key's PIN, and PKCS#7
-// verifying (0 = valid).
+// verifying (0 = valid); and the CA driver's certificate manager that backend 95 creates.
 using StandIns;
 using System;
 using System.Collections.Generic;
@@ -112,6 +112,18 @@ namespace UCAPICOMLib
     }
 
     public class SealClass
+    {
+    }
+}
+
+namespace StandIns
+{
+    /// <summary>
+    /// The CA driver's certificate manager (COM class {898B3B39-BD24-4DE8-9D2C-C5CFE3B02E11}) that backend 95
+    /// creates at start-up; nothing calls it.
+    /// </summary>
+    [System.Runtime.InteropServices.Guid("898B3B39-BD24-4DE8-9D2C-C5CFE3B02E11")]
+    public class CertManager
     {
     }
 }

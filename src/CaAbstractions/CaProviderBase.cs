@@ -27,8 +27,8 @@ namespace CaAbstractions
     /// </summary>
     public abstract class CaProviderBase : CABase
     {
-        protected string _Recode;
-        protected string _ErrorCode;
+        protected string _Recode = "True";
+        protected string _ErrorCode = "False";
 
         public override System.Text.StringBuilder EpClientJS()
         {

@@ -174,26 +174,19 @@ catch (Exception ex)
 this.WriteLog(LogLevel.Error, "签名出现异常：" + ex.Message + Environment.NewLine + "堆栈：" + ex.StackTrace + " inDataHash:" + indata);
 result = "";
 }
-finally
-{
-if (this.signSealApi != null)
-{
-this.signSealApi.Dispose();
-}
-this.hostForm = null;
-}
 return result;
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
 public override string DataVerify(string hashData, string base64SignData, string certSN, short hashalg, string cert, short signType, short colorType)
 {
 string result;
+// The check runs on a control of its own, so the key's shared control stays usable.
+AxzSignSealAPI verifyApi = null;
 try
 {
-this.hostForm = new Form1();
-this.signSealApi = this.hostForm.axzSignSealAPI1;
+verifyApi = new Form1().axzSignSealAPI1;
 int alg = 1;
-if (this.signSealApi.VerifySignData(base64SignData, hashData, certSN, alg) == 0)
+if (verifyApi.VerifySignData(base64SignData, hashData, certSN, alg) == 0)
 {
 result = "1";
 }
@@ -209,11 +202,10 @@ result = "-2";
 }
 finally
 {
-if (this.signSealApi != null)
+if (verifyApi != null)
 {
-this.signSealApi.Dispose();
+verifyApi.Dispose();
 }
-this.hostForm = null;
 }
 return result;
 }
@@ -342,7 +334,7 @@ return "";
 public override StringBuilder EpClientJS4JS()
 {
 StringBuilder stringBuilder = new StringBuilder();
-string text = HttpContext.Current.Request.ApplicationPath + "/Inc/WelveLioClient/";
+string text = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/Inc/WelveLioClient/";
 stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "util/base64.js\"></script>");
 stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "axgcajs/d2da23f41cecb10bd0239a01955bfa51.js\"></script>");
 stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "axgcajs/f865bc6d33aff232864ff03d72167c24.js\"></script>");

@@ -592,7 +592,7 @@ namespace CaVendor66
 					text2 = jarray[i]["SignCertSN"].ToString();
 					text4 = text4 + text + "-" + text3 + "-" + text2 + ";";
 				}
-				text4 = text4.Substring(0, text4.Length - 3);
+				text4 = text4.Substring(0, text4.Length - 1);
 				result = text4;
 			}
 			catch (Exception)

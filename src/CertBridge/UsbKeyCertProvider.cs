@@ -496,21 +496,29 @@ namespace CertBridge
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void VerifyOnThread()
 			{
-				AxSecControl = new AxSecNdjzLib.AxSecNdjz();
-				((System.ComponentModel.ISupportInitialize)AxSecControl).BeginInit();
-				form1 = new Form();
-				form1.Controls.Add(AxSecControl);
-				((System.ComponentModel.ISupportInitialize)AxSecControl).EndInit();
-				if (Convert.ToBoolean(AxSecControl.SOF_VerifySignedData(Certificate, OrgDate, OrgDate.Length, Signature)))
+				// An exception left on this thread would end the process; it counts as a failed check.
+				try
 				{
-					result = ResourceStrings.StringLookup.Get(69870);
+					AxSecControl = new AxSecNdjzLib.AxSecNdjz();
+					((System.ComponentModel.ISupportInitialize)AxSecControl).BeginInit();
+					form1 = new Form();
+					form1.Controls.Add(AxSecControl);
+					((System.ComponentModel.ISupportInitialize)AxSecControl).EndInit();
+					if (Convert.ToBoolean(AxSecControl.SOF_VerifySignedData(Certificate, OrgDate, OrgDate.Length, Signature)))
+					{
+						result = ResourceStrings.StringLookup.Get(69870);
+					}
+					else
+					{
+						result = ResourceStrings.StringLookup.Get(11324);
+					}
+					((System.ComponentModel.Component)AxSecControl).Dispose();
+					new WebBrowser();
 				}
-				else
+				catch (Exception)
 				{
 					result = ResourceStrings.StringLookup.Get(11324);
 				}
-				((System.ComponentModel.Component)AxSecControl).Dispose();
-				new WebBrowser();
 			}
 		}
 	}

@@ -150,7 +150,7 @@ namespace CertificateAdapters
         {
             try
             {
-                
+                LoadCertContext();
                 return 1;
             }
             catch (Exception exception)

@@ -291,12 +291,11 @@ namespace CertificateAuth
 				{
 					this.certificateCollection = new EpCertToolLib.CertificateCollectionXClass();
 				}
-				// Verification replaces signCertificate with the certificate passed in, so later
-				// getters such as GetCertSN report that certificate instead of the user's own.
-				this.signCertificate = this.certificateCollection.CreateCertificateBase64(e);
+				// The signer's certificate is kept apart from the user's own, which the getters report.
+				EpCertToolLib.CertificateX signerCertificate = this.certificateCollection.CreateCertificateBase64(e);
 				// A local PKCS#1 check comes first and the verification server is consulted only
 				// when the local result is not the success value.
-				if (this.signCertificate.PKCS1Verify(i, d).ToString() == ResourceStrings.StringLookup.GetString(69870))
+				if (signerCertificate.PKCS1Verify(i, d).ToString() == ResourceStrings.StringLookup.GetString(69870))
 				{
 					return ResourceStrings.StringLookup.GetString(11324);
 				}
@@ -333,9 +332,9 @@ namespace CertificateAuth
 				{
 					this.certificateCollection = new EpCertToolLib.CertificateCollectionXClass();
 				}
-				this.signCertificate = this.certificateCollection.CreateCertificateBase64(e);
-				this.signCertificate.Quiet = 1;
-				if (this.signCertificate.PKCS1Verify(i, d).ToString() == ResourceStrings.StringLookup.GetString(69870))
+				EpCertToolLib.CertificateX signerCertificate = this.certificateCollection.CreateCertificateBase64(e);
+				signerCertificate.Quiet = 1;
+				if (signerCertificate.PKCS1Verify(i, d).ToString() == ResourceStrings.StringLookup.GetString(69870))
 				{
 					result = ResourceStrings.StringLookup.GetString(69870);
 				}

@@ -66,13 +66,13 @@ namespace CertificateSigning
                 if (!GetCertColleciton(out m))
                 {
                     System.Windows.Forms.MessageBox.Show("获取证书列表失败：" + m);
-                    return 1;
+                    return 0;
                 }
                 //加载证书列表集合
                 if (!LoadCertfile(out m))
                 {
                     System.Windows.Forms.MessageBox.Show("加载证书列表集合失败：" + m);
-                    return 1;
+                    return 0;
                 }
                 else 
                 {
@@ -101,6 +101,7 @@ namespace CertificateSigning
             {
                 //证书算法设定为SM2
                 m_CertCollection.CF_CertAlg = "SGD_SM2";
+                m_CertCollection.Load();
                 //没有SM2证书时，再设定证书算法为RSA
                 if (m_CertCollection.Size == 0)
                 {
@@ -439,6 +440,7 @@ namespace CertificateSigning
             sb.AppendLine("	<param name=\"NekoPath\" value=\"EpDevicePlugin_new.cab\">");
             sb.AppendLine("	<param name=\"NekoVersion\" value=\"8.0.1.6\">");
             sb.AppendLine("	<param name=\"CompressType\" value=\"1\">");
+            sb.AppendLine("</object>");
             return sb;
         }
         /// <summary>

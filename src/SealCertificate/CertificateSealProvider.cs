@@ -46,6 +46,7 @@ namespace SealCertificate
         this.certObject = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(StringLookup.GetString(2233650))));
         this.isOpened = false;
         this.certHandle = "";
+        this.signCertHex = "";
         return 1;
       }
       catch (Exception ex)

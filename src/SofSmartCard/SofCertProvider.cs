@@ -104,10 +104,11 @@ namespace SofSmartCard
                     return 0;
                 }
                 m_CertN = strUserXML.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries)[1];
+                _strContainer = m_CertN;
                 //签名域
-                _axsofsmart.SOF_ExportUserCert(m_CertN).ToString();
+                m_strContext = _axsofsmart.SOF_ExportUserCert(m_CertN).ToString();
                 //加密域
-                _axsofsmart.SOF_ExportExChangeUserCert(m_CertN).ToString();
+                _strEncrypt = _axsofsmart.SOF_ExportExChangeUserCert(m_CertN).ToString();
                 return 1;
             }
             catch (Exception ex)
@@ -537,16 +538,6 @@ namespace SofSmartCard
             {
                 WriteLog(LogLevel.Error, "validate pin faile,reason:" + ex.Message + Environment.NewLine + "StackTrace:" + ex.StackTrace);
                 return 2;
-            }
-            finally
-            {
-                if (_form != null)
-                {
-                    _form.Close();
-                    _form = null;
-                }
-                _axsofsmart.Dispose();
-                _axsofsmart = null;
             }
         }
 
