@@ -41,14 +41,15 @@ namespace AxWebPDFLib
         }
 
         /// <summary>
-        /// {"sealInfo":[{"SealName","ValidEnd","SignCertSN","iconData"}]}
+        /// {"sealInfo":[{"SealName","ValidEnd","SignCertSN"}],"iconData":[{"imageInfo","file","imageStr"}]}
         /// </summary>
         public string GetAllSealPicB64()
         {
             X509Certificate2 cert = SoftKey.Cert(true);
             return JsonConvert.SerializeObject(new
             {
-                sealInfo = SealImages.All().Select(s => new { SealName = s.Item1, ValidEnd = cert.NotAfter.ToString("yyyy-MM-dd"), SignCertSN = cert.SerialNumber, iconData = s.Item2 })
+                sealInfo = SealImages.All().Select(s => new { SealName = s.Item1, ValidEnd = cert.NotAfter.ToString("yyyy-MM-dd"), SignCertSN = cert.SerialNumber }),
+                iconData = SealImages.All().Select(s => new { imageInfo = s.Item1, file = s.Item1 + ".png", imageStr = s.Item2 })
             });
         }
     }

@@ -1,9 +1,10 @@
 // Stand-in for the UCAPICOM certificate toolkit: the stand-in key's signing certificates of the chosen
 // algorithm (SGD_RSA; this key holds no SGD_SM2 ones), PKCS#7 signing that needs the key's PIN, and PKCS#7
-// verifying (0 = valid); and the CA driver's certificate manager that backend 95 creates.
+// verifying (0 = valid), the key's seals; and the CA driver's certificate manager that backend 95 creates.
 using StandIns;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -39,6 +40,27 @@ namespace UCAPICOMLib
         public object GetAt(int index)
         {
             return index < loaded.Count ? loaded[index] : null;
+        }
+
+        private SealClass[] seals = new SealClass[0];
+
+        /// <summary>
+        /// Loads the key's seals (the path is the seal store, unused here); 0 on success.
+        /// </summary>
+        public int LoadSeal(string path)
+        {
+            seals = SealImages.All().Select(s => new SealClass(s.Item2)).ToArray();
+            return 0;
+        }
+
+        public int SealSize
+        {
+            get { return seals.Length; }
+        }
+
+        public object GetAtSeal(int index)
+        {
+            return seals[index];
         }
     }
 
@@ -113,6 +135,17 @@ namespace UCAPICOMLib
 
     public class SealClass
     {
+        private readonly string image;
+
+        public SealClass(string image)
+        {
+            this.image = image;
+        }
+
+        public string getImageBase64()
+        {
+            return image;
+        }
     }
 }
 

@@ -175,7 +175,7 @@ namespace Alvorio.ZTB.WebControls
                         // (i2,f2,s2) build "i1_f1_s1;i2_f2_s2;" before trimming.
                         sealid = sealid + imageInfo + "_" + file + "_" + imageStr + ";";
                     }
-                    sealid = sealid.Substring(0, sealid.Length - 3);
+                    sealid = sealid.Substring(0, sealid.Length - 1);
                     return sealid;
                 }
                 catch (Exception)

@@ -170,7 +170,7 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder sbJs = new StringBuilder();
 
-                sbJs.AppendLine( parent.ID + " = function (cloudUrl, zipFile, ik005) {" );
+                sbJs.AppendLine( parent.ID + "_CreateFile = function (cloudUrl, zipFile, ik005) {" );
                 sbJs.AppendLine( "var vscratchs = [];" );
                 sbJs.AppendLine( "vscratchs[0] = \"<VSCRATCH_LICENSE>\";" );
                 sbJs.AppendLine( "MaxWaitTime = 1000;" );
@@ -182,7 +182,7 @@ namespace Alvorio.ZTB.WebControls
                 sbJs.AppendLine( "}" );
                 sbJs.AppendLine( "return true; };" );
 
-                sbJs.AppendLine( parent.ID + " = function (storePath) {" );
+                sbJs.AppendLine( parent.ID + "_SendHttpFile = function (storePath) {" );
                 sbJs.AppendLine( "try{" );
                 sbJs.AppendLine( "EpoWebOcx1.SetWebFileName(\"TemplateFile\", \"\");" );
                 sbJs.AppendLine( "EpoWebOcx1.SetWebFileVal();" );
@@ -201,7 +201,7 @@ namespace Alvorio.ZTB.WebControls
                 sbJs.AppendLine( "return true;" );
                 sbJs.AppendLine( "} catch(e) { return false; } return true; };" );
 
-                sbJs.AppendLine( parent.ID + " = function (filePath) {" );
+                sbJs.AppendLine( parent.ID + "_ReadPDFSealsInfo = function (filePath) {" );
                 sbJs.AppendLine( "if(filePath=='') return \"文件名参数为空\";" );
                 sbJs.AppendLine( "try{" );
                 sbJs.AppendLine( "var fileInfo;" );
@@ -210,56 +210,56 @@ namespace Alvorio.ZTB.WebControls
                 sbJs.AppendLine( "if(fileInfo == false) return \"\";" );
                 sbJs.AppendLine( "else return fileInfo;" );
                 sbJs.AppendLine( "} catch(e) { return \"\";}};" );
-                sbJs.AppendLine( "} catch(e) { return \"\";}};var EpoWebOcx1=document.getElementById('XSPDFComSDKEpUD');");
+                sbJs.AppendLine( "var EpoWebOcx1=document.getElementById('XSPDFComSDKEpUD');");
 
-                sbJs.AppendLine( parent.ID + " = function () {" );
-                sbJs.AppendLine( "return CE_InitSign(" + CloudAddr + "sealservice"+ ");" );
+                sbJs.AppendLine( parent.ID + "_InitSign = function () {" );
+                sbJs.AppendLine( "return CE_InitSign('" + HttpUtility.JavaScriptStringEncode( CloudAddr + "sealservice" ) + "');" );
                 sbJs.AppendLine( "};" );
 
 
-                sbJs.AppendLine( parent.ID + " = function (filePath, pageNo, xCoord, yCoord, width, height, sealID) {" );
+                sbJs.AppendLine( parent.ID + "_InsertImg = function (filePath, pageNo, xCoord, yCoord, width, height, sealID) {" );
                 sbJs.AppendLine( "return InsertImg(filePath, pageNo, xCoord, yCoord, width, height, sealID);" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function (filePath,signListPath,ssoLoginID) {" );
-                sbJs.AppendLine( "return InsertSign(filePath, signListPath, sssoLoginID);" );
+                sbJs.AppendLine( parent.ID + "_InsertSign = function (filePath,signListPath,ssoLoginID) {" );
+                sbJs.AppendLine( "return InsertSign(filePath, signListPath, ssoLoginID);" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function (filePath,signServerIP,key,keyid,sssoLoginID) {" );
+                sbJs.AppendLine( parent.ID + "_InsertSignByDev = function (filePath,signServerIP,key,keyid,sssoLoginID) {" );
                 sbJs.AppendLine( "return InsertSignByDev(filePath, signServerIP, key, keyid, sssoLoginID);" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function () {" );
+                sbJs.AppendLine( parent.ID + "_GetCurSealInfo = function () {" );
                 sbJs.AppendLine( "GetCurSealInfo();" );
                 sbJs.AppendLine( "return returnMeaasge + \"\";" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function () {" );
+                sbJs.AppendLine( parent.ID + "_GetCurSealCount = function () {" );
                 sbJs.AppendLine( "GetCurSealCount();" );
                 sbJs.AppendLine( "return returnMeaasge + \"\";" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function(filePath, license) {" );
+                sbJs.AppendLine( parent.ID + "_InsertSign_Sync = function(filePath, license) {" );
                 sbJs.AppendLine( "return InsertSign_Sync(filePath, license);" );
                 sbJs.AppendLine( "};" );
 
 
-                sbJs.AppendLine( parent.ID + " = function(filePath, license) {" );
+                sbJs.AppendLine( parent.ID + "_OnlySign_Sync = function(filePath, license) {" );
                 sbJs.AppendLine( "OnlySign_Sync(filePath, license);" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function(license, action) {" );
+                sbJs.AppendLine( parent.ID + "_BZT_Sign = function(license, action) {" );
                 sbJs.AppendLine( "return BZT_Sign(license, action);" );
                 sbJs.AppendLine( "};" );
 
 
                 
 
-                sbJs.AppendLine( parent.ID + " = function(page, license, action) {" );
+                sbJs.AppendLine( parent.ID + "_BZT_InsertSign = function(page, license, action) {" );
                 sbJs.AppendLine( "return BZT_InsertSign(page, license, action);" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function(fileList,license) {" );
+                sbJs.AppendLine( parent.ID + "_BZT_multiSign = function(fileList,license) {" );
                 sbJs.AppendLine( "return BZT_multiSign(fileList, license);" );
                 sbJs.AppendLine( "};" );
 
@@ -267,46 +267,40 @@ namespace Alvorio.ZTB.WebControls
 
 
 
-                sbJs.AppendLine( parent.ID + " = function(filePath) {" );
+                sbJs.AppendLine( parent.ID + "_SignForVerify_Sync = function(filePath) {" );
                 sbJs.AppendLine( "return SignForVerify_Sync(filePath);" );
                 sbJs.AppendLine( "};" );
 
 
 
-                sbJs.AppendLine( parent.ID + " = function (filePath, license) {" );
+                sbJs.AppendLine( parent.ID + "_IsFileHasSeal = function (filePath, license) {" );
                 sbJs.AppendLine( "if(filePath == '') return false;" );
                 sbJs.AppendLine( "return IsFileHasSeal(filePath,license);" );
                 sbJs.AppendLine( "};" );
-                sbJs.AppendLine( "return true;" );
-                sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function (authList) {" );
+                sbJs.AppendLine( parent.ID + "_AddAuthInfo = function (authList) {" );
                 sbJs.AppendLine( "return AddAuthInfo(authList);" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function () {" );
+                sbJs.AppendLine( parent.ID + "_GetPdfType = function () {" );
                 sbJs.AppendLine( "return \"38\";" );
                 sbJs.AppendLine( "};" );
 
-                sbJs.AppendLine( parent.ID + " = function(slidesPath,width,height,format) {" );
+                sbJs.AppendLine( parent.ID + "_SaveSlidesAsImages = function(slidesPath,width,height,format) {" );
                 sbJs.AppendLine( "return SaveSlidesAsImages(slidesPath,width,height,format);" );
                 sbJs.AppendLine( "};" );
-                sbJs.AppendLine( "return true; };" );
 
-                sbJs.AppendLine( parent.ID + " = function(slidesPath) {" );
+                sbJs.AppendLine( parent.ID + "_OpenSlides = function(slidesPath) {" );
                 sbJs.AppendLine( "return OpenSlides(slidesPath);" );
                 sbJs.AppendLine( "};" );
-                sbJs.AppendLine( "return true; };" );
 
-                sbJs.AppendLine( parent.ID + " = function() {" );
+                sbJs.AppendLine( parent.ID + "_PrintSlides = function() {" );
                 sbJs.AppendLine( "return PrintSlides();" );
                 sbJs.AppendLine( "};" );
-                sbJs.AppendLine( "return true; };" );
 
-                sbJs.AppendLine( parent.ID + " = function() {" );
+                sbJs.AppendLine( parent.ID + "_SetPrinter = function() {" );
                 sbJs.AppendLine( "return SetPrinter();" );
                 sbJs.AppendLine( "};" );
-                sbJs.AppendLine( "return true; };" );
 
                 return sbJs.ToString();
             }

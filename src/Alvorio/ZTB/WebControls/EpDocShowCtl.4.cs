@@ -311,9 +311,10 @@ namespace Alvorio.ZTB.WebControls
             {
                 string objectEnd = "\r\n";
                 // ObjId becomes the element id, and SignEvent uses it again to call AfterSign on
-                // this object. The CLSID must match the one used in GetSealCnt.
+                // this object. The CLSID must match the one used in GetSealCnt. The tag is left
+                // open for the PARAMs that InitScript writes.
                 string ctls = @"<OBJECT id=""" + parent.ObjId + @"""  width=""" + Width.ToString() + @""" height=""" + Height.ToString() + @""" top=""" + parent.PDFTip + @"""
-				CLASSID=""clsid:E77E049B-23FC-4DB8-B756-60529A35FAD5"" VIEWASTEXT></OBJECT>" + objectEnd;
+				CLASSID=""clsid:E77E049B-23FC-4DB8-B756-60529A35FAD5"" VIEWASTEXT>" + objectEnd;
                 return ctls;
             }
 
@@ -369,6 +370,8 @@ namespace Alvorio.ZTB.WebControls
                 {
                     sb.Append(@"document.writeln(""<PARAM NAME=\""CursorType\"" VALUE=\""0\"">"");");
                 }
+                // The OBJECT that CreateObjScript opened closes after its PARAMs.
+                sb.Append(@"document.writeln(""</OBJECT>"");");
 
                 return sb.ToString();
 
@@ -456,7 +459,7 @@ namespace Alvorio.ZTB.WebControls
                 {
                     // The COM object is created from the same CLSID as the OBJECT tag and called
                     // late-bound through InvokeMember, so no interop assembly is needed.
-                    axPdf = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("E77E049B-23FC-4DB8-B756-60529A35FAD5")));
+                    axPdf = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("E77E049B-23FC-4DB8-B756-60529A35FAD5")));
 
                     // The plug-in takes the path as Base64 of its UTF-8 bytes. For example,
                     // "a.pdf" is sent as "YS5wZGY=".

@@ -233,7 +233,7 @@ namespace Alvorio.ZTB.WebControls
             public override string FunctionScript(ZTB.WebControls.EpDocShowCtl parent)
             {
                 StringBuilder sbScript = new StringBuilder();
-                sbScript.AppendLine(parent.ID + "_MyOCX.attachEvent('ReturnMessage',ProcMsg);");
+                sbScript.AppendLine(parent.ObjId + "_MyOCX.attachEvent('ReturnMessage',ProcMsg);");
                 sbScript.AppendLine("function ProcMsg(RMessage){");
                 sbScript.AppendLine("try{");
                 sbScript.AppendLine("document.getElementById('" + parent.ID + "').CloseFile();");
@@ -287,7 +287,7 @@ namespace Alvorio.ZTB.WebControls
             {
                 try
                 {
-                    object sealObj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486))));
+                    object sealObj = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(4007486))));
                     string imgData = "";
                     try
                     {

@@ -120,7 +120,7 @@ namespace Alvorio.ZTB.WebControls
 			public string GetImgStr( int idx, string strLicenseKey)
 			{
 				// Any exception here is not caught by the try below and goes to the caller.
-				Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
+				Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
 				string strSealPath = string.Empty;
 				try{
 					strSealPath = "";

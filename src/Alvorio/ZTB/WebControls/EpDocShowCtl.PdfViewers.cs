@@ -120,7 +120,7 @@ namespace Alvorio.ZTB.WebControls
                     // The COM class is looked up by CLSID at run time, so the viewer assembly
                     // needs no compile-time reference to it; if the class is not registered, the
                     // catch below returns 0.
-                    Type comType = Type.GetTypeFromCLSID(new Guid(StringLookup.R8Cb3r2Forv(4894644)));
+                    Type comType = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(StringLookup.R8Cb3r2Forv(4894644)));
                     object sealReader = Activator.CreateInstance(comType);
                     // The path is passed to the COM method as Base64 of its UTF-8 bytes, not as
                     // the raw string.
