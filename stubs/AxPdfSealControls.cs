@@ -1,12 +1,13 @@
 // Stand-ins for the PDF seal plug-ins' ActiveX controls (WinForms wrappers) that backends 66 and 381 ask for
 // the key's seals: the seal images (*.png) of the stand-in certificate folder, each belonging to the key's
-// signing certificate.
+// signing certificate; AxZJGGZYPDFPlugInCtrl also opens a PDF and signs it at a keyword with the key.
 using Newtonsoft.Json;
 using StandIns;
 using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Windows.Forms;
 
 namespace StandIns
@@ -67,6 +68,44 @@ namespace AxZJGGZYPDFSignatureLib
 
         public void EndInit()
         {
+        }
+
+        private string file;
+        private int added;
+
+        public void Ep_ShowToolBarButton(int id, int show)
+        {
+        }
+
+        /// <summary>
+        /// 1 when the file is a PDF.
+        /// </summary>
+        public int Ep_OpenFile(string path, string user, string password)
+        {
+            file = File.Exists(path) && Encoding.ASCII.GetString(File.ReadAllBytes(path).Take(4).ToArray()) == "%PDF" ? path : null;
+            added = 0;
+            return file == null ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Signs the open PDF at the keyword with the key's seal certificate; 0 when the PIN is the key's and
+        /// the keyword is in the file.
+        /// </summary>
+        public int Ep_AddSignatureFromKeyWord(string keyword, int index, string pin, int x, int y)
+        {
+            X509Certificate2 cert = SoftKey.Cert(true);
+            if (file == null || cert == null || pin != SoftKey.Pin || !File.ReadAllText(file).Contains(keyword))
+            {
+                return 1;
+            }
+            SoftKey.Sign(cert, File.ReadAllBytes(file));
+            added++;
+            return 0;
+        }
+
+        public int Ep_GetSignatureCount()
+        {
+            return file == null ? 0 : PdfSignatures.Count(file) + added;
         }
 
         public void Ep_InitOpenApiServer(string server)

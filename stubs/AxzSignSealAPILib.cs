@@ -2,6 +2,7 @@
 // number as key id, its certificates and their facts, PIN check, signing (0 = valid on verify) and encryption.
 using StandIns;
 using System;
+using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
@@ -31,6 +32,15 @@ namespace AxzSignSealAPILib
         {
             Alive();
             return SoftKey.Present ? SoftKey.DeviceNumber : "";
+        }
+
+        /// <summary>
+        /// The key's seals as "name,imageBase64" entries joined by "|".
+        /// </summary>
+        public string ReadSealInfo(string keyId)
+        {
+            Alive();
+            return keyId == SoftKey.DeviceNumber ? string.Join("|", SealImages.All().Select(s => s.Item1 + "," + s.Item2)) : "";
         }
 
         public string GetSignCert(string keyId)

@@ -71,4 +71,27 @@ namespace EpSignature.epsignature.asn1.check
             });
         }
     }
+
+    public class EpStampCheckApi
+    {
+        /// <summary>
+        /// The seal's name; "" when the data is not a seal.
+        /// </summary>
+        public SealCheckResult GetSeal(string base64Seal)
+        {
+            try
+            {
+                return new SealCheckResult { sealname = (string)Newtonsoft.Json.Linq.JObject.Parse(new EpStampCheckApiUtil().parseSeal(base64Seal))["name"] };
+            }
+            catch (Exception)
+            {
+                return new SealCheckResult { sealname = "" };
+            }
+        }
+    }
+
+    public class SealCheckResult
+    {
+        public string sealname;
+    }
 }

@@ -168,14 +168,14 @@ namespace Alvorio.ZTB.WebControls
 
                 //页面改变后
                 //OnPageChanged
-                sbFunction.AppendLine(parent.ID + @"_OnPageChanged(nPageNo, strContentType, blSuccessful, strErrorMsg, strTag){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_OnPageChanged(nPageNo, strContentType, blSuccessful, strErrorMsg, strTag){};");
 
                 //移除盖章
-                sbFunction.AppendLine(parent.ID + @"_RemoveSignature(signatureName, blSuccessful, strErrorMsg){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_RemoveSignature(signatureName, blSuccessful, strErrorMsg){};");
 
                 //数字签名
                 //SignComplete
-                sbFunction.AppendLine(parent.ID + @"_SignComplete(strSigName, strSigString, strErrorMsg){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_SignComplete(strSigName, strSigString, strErrorMsg){};");
 
                 return sbFunction.ToString();
             }
@@ -337,7 +337,7 @@ namespace Alvorio.ZTB.WebControls
 
                 if (imgResult.Length >= 3)
                 {
-                    imgResult = imgResult.Substring(0, imgResult.Length - 3);
+                    imgResult = imgResult.Substring(0, imgResult.Length - 1);
                 }
 
                 return imgResult;
@@ -430,28 +430,19 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder sbFunction = new StringBuilder();
                 //关闭文档
-                sbFunction.AppendLine(parent.ID + @"_OnCloseFile(bSuccessful, strErrorMsg, strTag){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_OnCloseFile(bSuccessful, strErrorMsg, strTag){};");
                 //移除盖章
-                sbFunction.AppendLine(parent.ID + @"_OnRemoveSeal(bVal, strErrorMsg,strTag){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_OnRemoveSeal(bVal, strErrorMsg,strTag){};");
                 //印章签章
-                sbFunction.AppendLine(parent.ID + @"_OnSignWithSeal(bSuccessful, strErrorMsg,strTag){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_OnSignWithSeal(bSuccessful, strErrorMsg,strTag){};");
                 //Pin类数字签章
-                sbFunction.AppendLine(parent.ID + @"_OnSignWithCADigitalSignaturePin(bSuccessful, strErrorMsg,strTag){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_OnSignWithCADigitalSignaturePin(bSuccessful, strErrorMsg,strTag){};");
                 //无Pin类数字签章
-                sbFunction.AppendLine(parent.ID + @"_OnSignWithCADigitalSignature(bSuccessful, strErrorMsg,strTag){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_OnSignWithCADigitalSignature(bSuccessful, strErrorMsg,strTag){};");
                 //双证无PIN签章
-                sbFunction.AppendLine(parent.ID + @"_OnSignWithHbcaDualCertSignature(bSuccessful,strErrorMsg){};");
+                sbFunction.AppendLine("function " + parent.ID + @"_OnSignWithHbcaDualCertSignature(bSuccessful,strErrorMsg){};");
                 //双证有PIN签章
-                sbFunction.AppendLine(parent.ID + @"_OnSignWithHbcaDualCertSignaturePin(bSuccessful,strErrorMsg){};");
-                sbFunction.AppendLine(parent.ID + "");
-                sbFunction.AppendLine(parent.ID + "");
-                sbFunction.AppendLine(parent.ID + "");
-                sbFunction.AppendLine(parent.ID + "");
-                sbFunction.AppendLine(parent.ID + "");
-                sbFunction.AppendLine(parent.ID + "");
-                sbFunction.AppendLine(parent.ID + "");
-                sbFunction.AppendLine(parent.ID + "");
-                sbFunction.AppendLine(parent.ID + "");
+                sbFunction.AppendLine("function " + parent.ID + @"_OnSignWithHbcaDualCertSignaturePin(bSuccessful,strErrorMsg){};");
                 return sbFunction.ToString();
             }
 
@@ -474,7 +465,7 @@ namespace Alvorio.ZTB.WebControls
                 object fromObj = null;
                 try
                 {
-                    fromObj = System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new Guid("E54E1E34-A185-449E-A4ED-EA7DC93E9E10")));
+                    fromObj = System.Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("E54E1E34-A185-449E-A4ED-EA7DC93E9E10")));
                     string statusStr = fromObj.GetType().InvokeMember("CheckSignature", BindingFlags.InvokeMethod, null, fromObj, null).ToString();
 
                     int locationIndex = statusStr.IndexOf("@");
@@ -525,7 +516,7 @@ namespace Alvorio.ZTB.WebControls
 
                             sealTypeStr = "合成印章" + sealTypeStr;
                         }
-                        if (i == 0 || i == nameArr.Count - 1)
+                        if (i == nameArr.Count - 1)
                         {
                             imgResult = imgResult + sealTypeStr + @"|" + ((object)timeArr[i]).ToString();
                         }

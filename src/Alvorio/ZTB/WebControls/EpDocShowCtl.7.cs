@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Text;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using AlvorioInterop;
-using iSignature_PDF_API;
 using log4net;
 using System.Web;
 using System.Windows.Forms;
@@ -38,26 +36,26 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine(parent.ID + "Open = function () {");
-                sb.AppendLine(parent.ID + "document.Open();");
-                sb.AppendLine(parent.ID + "};");
+                sb.AppendLine("document.Open();");
+                sb.AppendLine("};");
                 sb.AppendLine(parent.ID + "Close = function () {");
-                sb.AppendLine(parent.ID + "document.Close();");
-                sb.AppendLine(parent.ID + "};");
+                sb.AppendLine("document.Close();");
+                sb.AppendLine("};");
 
                 sb.AppendLine(parent.ID + "document.onActiveX = function (eventName) {");
-                sb.AppendLine(parent.ID + @"if (!!eventName) {");
-                sb.AppendLine(parent.ID + @"if (eventName= ='onDocumentOpened') {");
-                sb.AppendLine(parent.ID + @"document.style.show();document.InitSign();");
-                sb.AppendLine(parent.ID + @"try {PageCtl.setPlayInfo(document, $('#txtPageNumber').val(), document.GetPageCount());}catch(e){}");
-                sb.AppendLine(parent.ID + @"try {PageCtl.setMoveZoom(true);}catch(e){}");
-                sb.AppendLine(parent.ID + @"} else if(eventName= ='onPageChanged') {");
-                sb.AppendLine(parent.ID + @"try {PageCtl.setPlayInfo(document, document.GetCurrentPageNumber(), document.GetPageCount());} catch(e){}");
-                sb.AppendLine(parent.ID + @"}");
-                sb.AppendLine(parent.ID + @"}");
-                sb.AppendLine(parent.ID + "};");
+                sb.AppendLine(@"if (!!eventName) {");
+                sb.AppendLine(@"if (eventName == 'onDocumentOpened') {");
+                sb.AppendLine(@"document.style.show();document.InitSign();");
+                sb.AppendLine(@"try {PageCtl.setPlayInfo(document, $('#txtPageNumber').val(), document.GetPageCount());}catch(e){}");
+                sb.AppendLine(@"try {PageCtl.setMoveZoom(true);}catch(e){}");
+                sb.AppendLine(@"} else if(eventName == 'onPageChanged') {");
+                sb.AppendLine(@"try {PageCtl.setPlayInfo(document, document.GetCurrentPageNumber(), document.GetPageCount());} catch(e){}");
+                sb.AppendLine(@"}");
+                sb.AppendLine(@"}");
+                sb.AppendLine("};");
 
                 sb.AppendLine(parent.ID + @"document.getCursor = function (flag) {");
-                sb.AppendLine(parent.ID + @"if (typeof flag == 'undefined') {document.style.cursor = 'crosshair';} else {document.style.cursor = '';}};");
+                sb.AppendLine(@"if (typeof flag == 'undefined') {document.style.cursor = 'crosshair';} else {document.style.cursor = '';}};");
                 return sb.ToString();
             }
 
@@ -212,24 +210,24 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder sb = new StringBuilder();
 
                 sb.AppendLine(parent.ID + @"Open = function () {");
-                sb.AppendLine(parent.ID + @"document.OpenFile($.epSignature ? ($.epSignature.signServer ? ($.epSignature.signServer + $.epSignature.uploadHandler) : '') : '', 'filepath', 'filename', 'randomString', 'wbh', 'businessCode', 'version', 'fbbj', 'licensekey');};");
+                sb.AppendLine(@"document.OpenFile($.epSignature ? ($.epSignature.signServer ? ($.epSignature.signServer + $.epSignature.uploadHandler) : '') : '', 'filepath', 'filename', 'randomString', 'wbh', 'businessCode', 'version', 'fbbj', 'licensekey');};");
 
                 sb.AppendLine(parent.ID + @"Close = function () { document.CloseFile(); };");
 
                 sb.AppendLine(parent.ID + @"document.onActiveX = function (eventName, params) {");
-                sb.AppendLine(parent.ID + @"if (!!eventName) {");
-                sb.AppendLine(parent.ID + @"if (eventName= ='DOCUMENTOPENED') {");
-                sb.AppendLine(parent.ID + @"document.style.show();document.V_CurrPageCount = document.GetPageCount();this.setInitSign();");
-                sb.AppendLine(parent.ID + @"try {PageCtl.setPlayInfo(document, $('#txtPageNumber').val(), document.GetPageCount());}catch(e){}");
-                sb.AppendLine(parent.ID + @"try {PageCtl.setMoveZoom(true);}catch(e){}");
-                sb.AppendLine(parent.ID + @"} else if(eventName= ='PAGECHANGED') {");
-                sb.AppendLine(parent.ID + @"try {PageCtl.setPlayInfo(document, document.GetCurrentPageNumber(), document.GetPageCount());}catch(e){}");
-                sb.AppendLine(parent.ID + @"}");
-                sb.AppendLine(parent.ID + @"}");
-                sb.AppendLine(parent.ID + @"};");
+                sb.AppendLine(@"if (!!eventName) {");
+                sb.AppendLine(@"if (eventName == 'DOCUMENTOPENED') {");
+                sb.AppendLine(@"document.style.show();document.V_CurrPageCount = document.GetPageCount();this.setInitSign();");
+                sb.AppendLine(@"try {PageCtl.setPlayInfo(document, $('#txtPageNumber').val(), document.GetPageCount());}catch(e){}");
+                sb.AppendLine(@"try {PageCtl.setMoveZoom(true);}catch(e){}");
+                sb.AppendLine(@"} else if(eventName == 'PAGECHANGED') {");
+                sb.AppendLine(@"try {PageCtl.setPlayInfo(document, document.GetCurrentPageNumber(), document.GetPageCount());}catch(e){}");
+                sb.AppendLine(@"}");
+                sb.AppendLine(@"}");
+                sb.AppendLine(@"};");
                 sb.AppendLine(parent.ID + @"document.getCursor = function (flag) {");
-                sb.AppendLine(parent.ID + @"if (typeof flag == 'undefined') {document.style.cursor = 'crosshair';");
-                sb.AppendLine(parent.ID + @"} else {document.style.cursor = '';}};");
+                sb.AppendLine(@"if (typeof flag == 'undefined') {document.style.cursor = 'crosshair';");
+                sb.AppendLine(@"} else {document.style.cursor = '';}};");
                 return sb.ToString();
             }
 
@@ -358,21 +356,21 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine(parent.ID + "Open = function () {");
-                sb.AppendLine(parent.ID + "document.Open();" + "};");
+                sb.AppendLine("document.Open();" + "};");
                 sb.AppendLine(parent.ID + "Close = function () {");
-                sb.AppendLine(parent.ID + "document.Close();" + "};");
-                sb.AppendLine(parent.ID + @"function document_onDocumentOpened() {");
-                sb.AppendLine(parent.ID + @"document.style.show();document.V_CurrPageCount = document.GetPageCount();document.V_CurrPageIndex = document.GetCurrentPageNumber();");
-                sb.AppendLine(parent.ID + @"PageCtl.setMoveZoom(true);document.document_onPageChanged = `document_onPageChanged`;document.setWindowMode(1);");
-                sb.AppendLine(parent.ID + @"}");
-                sb.AppendLine(parent.ID + @"function document_onPageChanged(){");
-                sb.AppendLine(parent.ID + @"document.V_CurrPageCount = document.GetPageCount();document.V_CurrPageIndex = document.GetCurrentPageNumber();");
-                sb.AppendLine(parent.ID + @"PageCtl.setPlayInfo(document, document.GetCurrentPageNumber(), document.GetPageCount());");
-                sb.AppendLine(parent.ID + @"}");
-                sb.AppendLine(parent.ID + @"function document_onActiveX(eventName, params){");
-                sb.AppendLine(parent.ID + @"if (eventName == 'DOCUMENTOPENED') {document_onDocumentOpened();");
-                sb.AppendLine(parent.ID + @"}else if(eventName == 'PAGECHANGED'){document_onPageChanged();}");
-                sb.AppendLine(parent.ID + @"}");
+                sb.AppendLine("document.Close();" + "};");
+                sb.AppendLine(@"function document_onDocumentOpened() {");
+                sb.AppendLine(@"document.style.show();document.V_CurrPageCount = document.GetPageCount();document.V_CurrPageIndex = document.GetCurrentPageNumber();");
+                sb.AppendLine(@"PageCtl.setMoveZoom(true);document.document_onPageChanged = `document_onPageChanged`;document.setWindowMode(1);");
+                sb.AppendLine(@"}");
+                sb.AppendLine(@"function document_onPageChanged(){");
+                sb.AppendLine(@"document.V_CurrPageCount = document.GetPageCount();document.V_CurrPageIndex = document.GetCurrentPageNumber();");
+                sb.AppendLine(@"PageCtl.setPlayInfo(document, document.GetCurrentPageNumber(), document.GetPageCount());");
+                sb.AppendLine(@"}");
+                sb.AppendLine(@"function document_onActiveX(eventName, params){");
+                sb.AppendLine(@"if (eventName == 'DOCUMENTOPENED') {document_onDocumentOpened();");
+                sb.AppendLine(@"}else if(eventName == 'PAGECHANGED'){document_onPageChanged();}");
+                sb.AppendLine(@"}");
                 return sb.ToString();
             }
 

@@ -92,7 +92,7 @@ namespace Alvorio.ZTB.WebControls {
 				// The match is exact and case-sensitive. A missing setting, or any other value,
 				// selects the legacy classid object instead.
 				if(System.Configuration.ConfigurationManager.AppSettings["EpPDFPlug"] == "NewPlug"){
-					return 	"<object id=\"" + parent.ObjId + "\" style=\"Width:" + Width + ";Height:" + Height + "\"><param value='" + parent.PDFTip + "'  name='TipInfo'></object>"; 
+					return 	"<object id=\"" + parent.ObjId + "\" style=\"Width:" + Width + ";Height:" + Height + "\"><param value='" + parent.PDFTip + "'  name='TipInfo'></object>" + DocFile(parent); 
 				} else {
 					string sobjt=System.Configuration.ConfigurationManager.AppSettings["EpPDFPlugClsid"];
 					// When the setting is null or empty, the built-in CLSID is used, so a blank
@@ -100,13 +100,16 @@ namespace Alvorio.ZTB.WebControls {
 					if(string.IsNullOrEmpty(sobjt)){
 						sobjt="2E53733C-AD04-48E3-8462-CAF6D6B4FC89";
 					}
-					// This ID is fixed rather than taken from parent.ObjId. The key handlers, the
-					// DocFile listener and the _Print, _SetForbidSign and _UnDocLock helpers all
-					// look up 'PDFPlug1111', so renaming it here means renaming it in every script
-					// string.
-					return 	"<object id=\"PDFPlug1111\" style=\"Width:" + Width + ";Height:" + Height + "\"" +
-							" classid=\"CLSID:" + sobjt + "\"></object>";
+					// The key handlers, the DocFile listener and the _Print, _SetForbidSign and
+					// _UnDocLock helpers look the plug-in up by ObjId, as the open, close and sign
+					// scripts do.
+					return 	"<object id=\"" + parent.ObjId + "\" style=\"Width:" + Width + ";Height:" + Height + "\"" +
+							" classid=\"CLSID:" + sobjt + "\"></object>" + DocFile(parent);
 				}
+			}
+			// The file input whose change the sign-forbid listener of InitScript watches.
+			private static string DocFile(EpDocShowCtl parent) {
+				return "<input type=\"file\" id=\"" + parent.ObjId + "_DocFile\" style=\"display:none\" />";
 			}
 			public override string InitScript(EpDocShowCtl parent) {
 				StringBuilder sb=new StringBuilder();
@@ -115,13 +118,13 @@ namespace Alvorio.ZTB.WebControls {
 						// This blocks Ctrl+P (key code 80) for the whole document unless the
 						// plug-in element's focus attribute is '0'. Printing from the plug-in
 						// itself stays possible.
-						sb.Append("$(document).on('keydown',function(event){var isFocusInPDFPlug = document.getElementById('PDFPlug1111').getAttribute('focus');if(isFocusInPDFPlug =='0'){return true;}if(event.keyCode == 80){if(event.ctrlKey){return false;}}});");
+						sb.Append("$(document).on('keydown',function(event){var isFocusInPDFPlug = document.getElementById('" + parent.ObjId + "').getAttribute('focus');if(isFocusInPDFPlug =='0'){return true;}if(event.keyCode == 80){if(event.ctrlKey){return false;}}});");
 					} 
 					if(!parent.CanSignFile){
-						// The listener expects an element with ID 'PDFPlug1111_DocFile' to exist
-						// already when this script runs. Once that file input changes, the plug-in
+						// The listener expects the element ObjId_DocFile, which CreateObjScript writes,
+						// to exist already when this script runs. Once that file input changes, the plug-in
 						// is flagged with signforbid='1'.
-						sb.Append("document.getElementById('PDFPlug1111_DocFile').addEventListener('change',function(e){document.getElementById('PDFPlug1111').setAttribute('signforbid','1');},false);");
+						sb.Append("document.getElementById('" + parent.ObjId + "_DocFile').addEventListener('change',function(e){document.getElementById('" + parent.ObjId + "').setAttribute('signforbid','1');},false);");
 					}
 				} else {
 					// This handler is added whether or not printing is allowed. The permission
@@ -133,12 +136,9 @@ namespace Alvorio.ZTB.WebControls {
 					if(!parent.CanSignFile){
 					// attachEvent exists only in older Internet Explorer, so in this branch these
 					// handlers register only in that browser.
-					sb.Append("document.getElementById('PDFPlug1111_DocFile').attachEvent(\"onchange\",function(e){document.getElementById('PDFPlug1111').setAttribute('signforbid','1');});");//#禁止签名
+					sb.Append("document.getElementById('" + parent.ObjId + "_DocFile').attachEvent(\"onchange\",function(e){document.getElementById('" + parent.ObjId + "').setAttribute('signforbid','1');});");//#禁止签名
 					}
 				}
-				// The same ID prefixing applies here. This ID is hard-coded and differs from
-				// parent.ObjId, so scripts that look up 'PDFPlug1111' reach the tag written in the
-				// legacy branch of CreateObjScript.
 				return sb.ToString().Replace("{ClientUrl}",WebUtil.BaseURL).Replace(@"\/",@"/");//替换url中的"/*"，早期客户端的asp/ashx/等文件路径会导致脚本得/*解析异常
 			}
 			public override string FunctionScript(EpDocShowCtl parent) {
@@ -152,7 +152,7 @@ namespace Alvorio.ZTB.WebControls {
 					sb.AppendLine(parent.ID + @"_IsPass = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_IsPdfSealOK = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_bSaveToAttach = function () { return true; };");
-					sb.AppendLine(parent.ID + @"_Print = function () { document.getElementById('PDFPlug1111').printlocal('PU',0,1); };");
+					sb.AppendLine(parent.ID + @"_Print = function () { document.getElementById('" + parent.ObjId + "').printlocal('PU',0,1); };");
 					sb.AppendLine(parent.ID + @"_CancelPrint = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_setErrorInfo = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_writeErrLog = function () { return true; };");
@@ -162,7 +162,7 @@ namespace Alvorio.ZTB.WebControls {
 					sb.AppendLine(parent.ID + @"_GetImgStr = function (idx) { return """"; };");
 					sb.AppendLine(parent.ID + @"_GetImgCnt = function () { return 1; };");
 					// This is the same flag that the DocFile change listener in InitScript sets.
-					sb.AppendLine(parent.ID + @"_SetForbidSign = function () { document.getElementById('PDFPlug1111').setAttribute('signforbid','1'); };");
+					sb.AppendLine(parent.ID + @"_SetForbidSign = function () { document.getElementById('" + parent.ObjId + "').setAttribute('signforbid','1'); };");
 					sb.AppendLine(parent.ID + @"_SetSignForbid = function () { return true; };");
 				} else {
 					sb.AppendLine(parent.ID + @"_IsSign = function (pdfPath, pin, LicenseKey) { return true; };");
@@ -172,14 +172,14 @@ namespace Alvorio.ZTB.WebControls {
 					// CheckIsIE reports true when the browser cannot be read, so a failed lookup
 					// still gets the real UnDocLock call.
 					if(CheckIsIE()){
-						sb.AppendLine(parent.ID + @"_UnDocLock = function (bDocLock) { return document.getElementById('PDFPlug1111').UnDocLock(parseInt(bDocLock)); };");
+						sb.AppendLine(parent.ID + @"_UnDocLock = function (bDocLock) { return document.getElementById('" + parent.ObjId + "').UnDocLock(parseInt(bDocLock)); };");
 					} else {
 						sb.AppendLine(parent.ID + @"_UnDocLock = function (bDocLock) { return true; };");
 					}
 					sb.AppendLine(parent.ID + @"_IsPass = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_IsPdfSealOK = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_bSaveToAttach = function () { return true; };");
-					sb.AppendLine(parent.ID + @"_Print = function () { document.getElementById('PDFPlug1111').printlocal('PU',0,1); };");
+					sb.AppendLine(parent.ID + @"_Print = function () { document.getElementById('" + parent.ObjId + "').printlocal('PU',0,1); };");
 					sb.AppendLine(parent.ID + @"_CancelPrint = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_setErrorInfo = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_writeErrLog = function () { return true; };");
@@ -188,7 +188,7 @@ namespace Alvorio.ZTB.WebControls {
 					sb.AppendLine(parent.ID + @"_SetDocLock = function () { return true; };");
 					sb.AppendLine(parent.ID + @"_GetImgStr = function (idx) { return """"; };");
 					sb.AppendLine(parent.ID + @"_GetImgCnt = function () { return 1; };");
-					sb.AppendLine(parent.ID + @"_SetForbidSign = function () { document.getElementById('PDFPlug1111').setAttribute('signforbid','1'); };");
+					sb.AppendLine(parent.ID + @"_SetForbidSign = function () { document.getElementById('" + parent.ObjId + "').setAttribute('signforbid','1'); };");
 					sb.AppendLine(parent.ID + @"_SetSignForbid = function () { return true; };");
 				}
 				return sb.ToString();

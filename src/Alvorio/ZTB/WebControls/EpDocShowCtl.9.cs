@@ -48,7 +48,7 @@ namespace Alvorio.ZTB.WebControls
 			public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
 			{
 				
-				return "";
+				return SealViewerSkeleton(parent, Width, Height);
 
 			}
 
@@ -164,7 +164,7 @@ namespace Alvorio.ZTB.WebControls
 			 public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
 			{
 				
-				return "";
+				return SealViewerSkeleton(parent, Width, Height);
 
 			}
 
@@ -206,7 +206,7 @@ namespace Alvorio.ZTB.WebControls
 				sbFun.AppendLine("    };");
 				// ocxParentId, parentObj and signername are page globals. A second control on the
 				// same page overwrites them.
-				sbFun.AppendLine("ocxParentId = 'OcxBodyDiv" + parent.ID + "';");
+				sbFun.AppendLine("ocxParentId = '" + parent.ID + "_OcxBodyDiv';");
 				sbFun.AppendLine("console.log(" + parent.ID + "_OcxBodyDiv);");
 				sbFun.AppendLine("parentObj = document.getElementById('" + parent.ID + "_OcxBodyDiv');");
 				sbFun.AppendLine("SealPositionPreview=getCookie(\"Cookie_SealPositionPreview\");");
@@ -224,7 +224,7 @@ namespace Alvorio.ZTB.WebControls
 				sbFun.AppendLine("                objElement.setAttribute(\"classid\", \"clsid:6C37016E-72BA-4A5E-9FAA-0A5C3108F5A2\");");
 				sbFun.AppendLine("                objElement.setAttribute(\"id\", \"HebcaSvsClient_\"+new Date().getTime());");
 				sbFun.AppendLine("                document.body.appendChild(objElement);");
-				sbFun.AppendLine("                HebcaSvsClient = document.getElementById(\"HebcaSvsClient_\"+new Date().getTime());");
+				sbFun.AppendLine("                HebcaSvsClient = objElement;");
 				sbFun.AppendLine("            } else {");
 				sbFun.AppendLine("                HebcaSvsClient = new XSSignatureframework.XSSignatureframeworkCtrl();");
 				sbFun.AppendLine("            }");

@@ -104,12 +104,19 @@ namespace Alvorio.ZTB.WebControls
             string init = doc.InitScript(this);
             bool initInPlace = init.TrimStart().StartsWith("<script") || init.Contains("document.writeln");
             writer.Write(doc.CreateObjScript(this, Width, Height));
+            foreach (string part in new[] { doc.OpenScript(), doc.CloseScript() })
+            {
+                if (part.StartsWith("<"))
+                {
+                    writer.Write(part);
+                }
+            }
             if (initInPlace)
             {
                 writer.Write(init.TrimStart().StartsWith("<script") ? init : "<script type=\"text/javascript\">" + init + "</script>");
             }
             StringBuilder js = new StringBuilder();
-            js.AppendLine("function " + ID + "_init(){" + (initInPlace || init == "" ? "" : "eval(\"" + init + "\");") + "}");
+            js.AppendLine("function " + ID + "_init(){" + (initInPlace || init == "" ? "" : "eval(\"" + init.Replace("\"", "\\\"") + "\");") + "}");
             js.AppendLine(ScriptFunction(doc.OpenScript(), "_open(filePath, hasSeal, reload)"));
             js.AppendLine(ScriptFunction(doc.CloseScript(), "_close()"));
             string functions = Pdf.FunctionScript(this);
@@ -128,8 +135,10 @@ namespace Alvorio.ZTB.WebControls
         }
 
         /// <summary>
-        /// ID{signature} running the plug-in's open or close text: a whole function stays as it is, a call
-        /// left open gets the file path, and @@Id@@ / @@Path@@ become the object id and the file path.
+        /// ID{signature} running the plug-in's open or close text: a whole function stays as it is, markup has
+        /// been written with the object, a call left open gets the file path, a bare function name is called
+        /// with the arguments, and the tokens become the control's values (@@Id@@ / {ObjId} the object id,
+        /// @@Path@@ the file path).
         /// </summary>
         private string ScriptFunction(string text, string signature)
         {
@@ -137,8 +146,50 @@ namespace Alvorio.ZTB.WebControls
             {
                 return text;
             }
-            string body = text.TrimEnd().EndsWith(",") ? text + "filePath);" : text.Replace("@@Id@@", ObjId).Replace("@@Path@@", "' + filePath + '");
+            if (text.StartsWith("<"))
+            {
+                // markup, written with the plug-in's object
+                return "function " + ID + signature + "{}";
+            }
+            string body;
+            if (text.TrimEnd().EndsWith(","))
+            {
+                body = text + "filePath);";
+            }
+            else if (System.Text.RegularExpressions.Regex.IsMatch(text, @"^\w+$"))
+            {
+                body = text + signature.Substring(signature.IndexOf('(')) + ";";
+            }
+            else
+            {
+                body = text.Replace("@@Id@@", ObjId).Replace("@@Path@@", "' + filePath + '").Replace("{ObjId}", ObjId).Replace("{ObjTag}", "'object'")
+                    .Replace("{DocType}", PDFType.ToString()).Replace("{AppId}", "''").Replace("{ClientUrl}", "'" + Alvorio.ComDoc.WebUtil.BaseURL + "'")
+                    .Replace("{Width}", "'" + Width + "'").Replace("{Height}", "'" + Height + "'").Replace("{PDFTip}", System.Web.HttpUtility.JavaScriptStringEncode(PDFTip))
+                    .Replace("{VersionInfo}", "").Replace("{OpenType}", "");
+            }
             return "function " + ID + signature + "{" + body + "}";
+        }
+
+        /// <summary>
+        /// The page elements the HTML5 seal viewers (PDF149, PDF180) bind their script to: the viewer's
+        /// containers, the seal control objects and the hidden fields that carry the seal settings.
+        /// </summary>
+        private static string SealViewerSkeleton(EpDocShowCtl parent, Unit Width, Unit Height)
+        {
+            StringBuilder html = new StringBuilder();
+            html.Append("<div id=\"" + parent.ID + "_mainDiv\" style=\"width:" + Width + ";height:" + Height + "\"><div id=\"" + parent.ID + "_mc\">");
+            html.Append("<div id=\"" + parent.ID + "_OcxBodyDiv\"><div id=\"" + parent.ID + "_pg\"><img id=\"" + parent.ID + "_pdfImg\" alt=\"\" /><img id=\"" + parent.ID + "_pdfImg0\" alt=\"\" /></div></div>");
+            html.Append("<div id=\"" + parent.ID + "_SealDiv\"><div id=\"" + parent.ID + "_sealDemoDiv\"></div><button type=\"button\" id=\"" + parent.ID + "_toggleBtn\"></button><input type=\"color\" id=\"" + parent.ID + "_picker\" /></div>");
+            foreach (string obj in new[] { "SealCtl", "SealMgrObj", "Meta" })
+            {
+                html.Append("<object id=\"" + parent.ID + "_" + obj + "\" width=\"0\" height=\"0\"></object>");
+            }
+            html.Append("</div></div>");
+            foreach (string field in new[] { "Aix", "Aiy", "AuthCode", "ClsSeals", "CurrPageIndex", "DateForSign", "DocOpen", "Favor", "FormBase64", "Formater", "ImgCnt", "ImgPath", "IsCertField", "IsCertSealed", "IsSigned", "LicenseKey", "LogoOnOff", "PenColor", "PenSize", "Revision", "SealEvent", "SealName", "SealPosition", "SignType", "TDateOnOff", "Tip", "XMAX", "XMIN", "YMAX", "YMIN" })
+            {
+                html.Append("<input type=\"hidden\" id=\"" + parent.ID + "_" + field + "\" />");
+            }
+            return html.ToString();
         }
 
         /// <summary>

@@ -24,11 +24,11 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder sbCode = new StringBuilder();
-                sbCode.Append(@"iframeDocument.CanOpenCloseFile = " + parent.CanOpenCloseFile.ToString() + @";");//是否允许打开关闭文件
-                sbCode.Append(@"$(iframeDocument).find(""#viewerApp"")[0].CanOpenCloseFile = " + parent.CanOpenCloseFile.ToString() + @";");//是否允许打开关闭文件
-                sbCode.Append(@"document.CanOpenCloseFile = " + parent.CanOpenCloseFile.ToString() + @";");//是否允许打开关闭文件
-                sbCode.Append(@"iframeDocument.CanPrintFile = " + parent.CanPrintFile.ToString() + @";");//控制打印文件
-                sbCode.Append(@"iframeDocument.CanSignFile = " + parent.CanSignFile.ToString() + @";");//控制签章
+                sbCode.Append(@"iframeDocument.CanOpenCloseFile = " + parent.CanOpenCloseFile.ToString().ToLower() + @";");//是否允许打开关闭文件
+                sbCode.Append(@"$(iframeDocument).find(""#viewerApp"")[0].CanOpenCloseFile = " + parent.CanOpenCloseFile.ToString().ToLower() + @";");//是否允许打开关闭文件
+                sbCode.Append(@"document.CanOpenCloseFile = " + parent.CanOpenCloseFile.ToString().ToLower() + @";");//是否允许打开关闭文件
+                sbCode.Append(@"iframeDocument.CanPrintFile = " + parent.CanPrintFile.ToString().ToLower() + @";");//控制打印文件
+                sbCode.Append(@"iframeDocument.CanSignFile = " + parent.CanSignFile.ToString().ToLower() + @";");//控制签章
                 sbCode.Append(@"var downloadJson = {};");
                 sbCode.Append(@"var serviceIp = window.location.host;");
                 sbCode.Append(@"iframeDocument.downloadJson = downloadJson;");
@@ -282,7 +282,7 @@ EpPrint();
                 {
                     // The COM class is created by its CLSID through late binding, so no interop
                     // assembly is needed.
-                    var type = Type.GetTypeFromCLSID(new Guid("06a30784-cc2f-4761-8eca-c3e4582da430"));
+                    var type = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("06a30784-cc2f-4761-8eca-c3e4582da430"));
                     var client = Activator.CreateInstance(type);
                     // The GetEnvItem result is not used; only the disk serial number below is
                     // returned.
@@ -376,7 +376,7 @@ EpPrint();
                             // "A1,Seal1。xx|B2,Seal2。yy|".
                             rtnImgStr = rtnImgStr + strSN + @"," + name + @"。" + strContent + @"|";
                         }
-                        rtnImgStr = rtnImgStr.Substring(0, rtnImgStr.Length - 3);
+                        rtnImgStr = rtnImgStr.Substring(0, rtnImgStr.Length - 1);
 
                     }
                     else
@@ -427,8 +427,8 @@ EpPrint();
                     sw.Flush();
                     //获取接口返回值
                     HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                    string encoding = response.ContentEncoding;
-                    // If the response names no encoding, the body is decoded as UTF-8.
+                    string encoding = response.CharacterSet;
+                    // If the response names no charset, the body is decoded as UTF-8.
                     if (encoding == null || encoding.Length < 1)
                     {
                         encoding = "UTF-8";//默认编码 
@@ -511,7 +511,7 @@ EpPrint();
                 {
                     fromString = GetImgStrByEPlat(CertSN);
                 }
-                else if (string.IsNullOrEmpty(fromString))
+                if (string.IsNullOrEmpty(fromString))
                 {
                     // SUBCA1 certificates read their seal from the local tool control.
                     if (CertDN.ToUpper().Contains("SUBCA1") || CertDN.ToUpper().Contains("秦皇岛CA签名证书"))

@@ -22,7 +22,7 @@ namespace Alvorio.ZTB.WebControls
                 object epso = null;
                 try
                 {
-                    epso = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("5EC2C90C-DE3F-4964-AA1B-876716655393")));
+                    epso = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("5EC2C90C-DE3F-4964-AA1B-876716655393")));
                     var strSealInfo = epso.GetType().InvokeMember("ReadSealInfo", System.Reflection.BindingFlags.InvokeMethod, null, epso, new object[] { }).ToString();
                     int tmp = strSealInfo.IndexOf("@@@@@@@worthiness.CA-Team@@@");
                     string strSealInfos = strSealInfo.Substring(0, tmp);

@@ -140,7 +140,7 @@ namespace Alvorio.ZTB.WebControls
             public string GetImgStr(int idx, string strLicenseKey)
             {
                 //------------------读入---------------------
-                Type typeBJCA = Type.GetTypeFromCLSID(new Guid("0F3C477B-F6A5-47E3-AF2C-CDE3335AA879"));
+                Type typeBJCA = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("0F3C477B-F6A5-47E3-AF2C-CDE3335AA879"));
                 comObject = Activator.CreateInstance(typeBJCA);
 
 
