@@ -26,6 +26,22 @@ namespace StandIns
             return Directory.GetFiles(CertFolder.Path, "*.png").OrderBy(f => f)
                 .Select(f => Tuple.Create(Path.GetFileNameWithoutExtension(f), Convert.ToBase64String(File.ReadAllBytes(f)))).ToArray();
         }
+
+        /// <summary>
+        /// The seal as an electronic seal (GM/T 0031 SES_Seal layout, DER, Base64): header, id, property with
+        /// the name, picture (PNG, 40 x 40 mm), and the signing certificate's signature over the seal info.
+        /// </summary>
+        public static string SesSeal(string name, string pngBase64)
+        {
+            Org.BouncyCastle.Asn1.DerSequence info = new Org.BouncyCastle.Asn1.DerSequence(
+                new Org.BouncyCastle.Asn1.DerSequence(new Org.BouncyCastle.Asn1.DerIA5String("ES"), new Org.BouncyCastle.Asn1.DerInteger(4)),
+                new Org.BouncyCastle.Asn1.DerIA5String(SoftKey.DeviceNumber + ":" + name),
+                new Org.BouncyCastle.Asn1.DerSequence(new Org.BouncyCastle.Asn1.DerInteger(1), new Org.BouncyCastle.Asn1.DerUtf8String(name)),
+                new Org.BouncyCastle.Asn1.DerSequence(new Org.BouncyCastle.Asn1.DerIA5String("png"), new Org.BouncyCastle.Asn1.DerOctetString(Convert.FromBase64String(pngBase64)), new Org.BouncyCastle.Asn1.DerInteger(40), new Org.BouncyCastle.Asn1.DerInteger(40)));
+            X509Certificate2 cert = SoftKey.Cert(true);
+            Org.BouncyCastle.Asn1.DerOctetString signature = new Org.BouncyCastle.Asn1.DerOctetString(Convert.FromBase64String(SoftKey.Sign(cert, info.GetEncoded())));
+            return Convert.ToBase64String(new Org.BouncyCastle.Asn1.DerSequence(info, signature).GetEncoded());
+        }
     }
 }
 

@@ -35,7 +35,7 @@ namespace Program.Tests
         /// <summary>
         /// node --check on every inline script block of the page; the failures.
         /// </summary>
-        private static string ScriptErrors(string html)
+        internal static string ScriptErrors(string html)
         {
             StringBuilder errors = new StringBuilder();
             foreach (Match block in Regex.Matches(html, "<script type=\"text/javascript\">(.*?)</script>", RegexOptions.Singleline))
