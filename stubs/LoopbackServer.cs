@@ -36,7 +36,7 @@ namespace StandIns
             foreach (string pair in body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] kv = pair.Split(new[] { '=' }, 2);
-                form[Uri.UnescapeDataString(kv[0].Replace('+', ' '))] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+                form[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "";
             }
             return form;
         }

@@ -40,6 +40,9 @@ namespace NorvoBex.WebControls
 
                 // Each entry is parsed as its own XML document. A missing QianMingInfo, pageNo or
                 // orgDoctype element throws, and that abandons the remaining entries.
+                // The working copy orgPdf.pdf is made from the original once; every merge adds its
+                // seal to it.
+                File.Copy(orgdocfile1, sealPath + "\\orgPdf.pdf", true);
                 foreach (var item in sigInfos)
                 {
                     XmlDocument xml = ConvertStringToXmlDocument(item);
@@ -56,17 +59,13 @@ namespace NorvoBex.WebControls
                     StreamWriter sw = new StreamWriter(savePath, false);
                     sw.Write(sealInfo);
                     sw.Close();
-                    // The working copy orgPdf.pdf is refreshed from the original before each
-                    // merge. The merge receives both the original path and this copy.
-                    File.Copy(orgdocfile1, sealPath + "\\orgPdf.pdf", true);
                     // ret is overwritten on every pass, so the method's result reflects only the
                     // last entry.
                     ret = XS_API_MergeSignature(orgdocfile1, savePath, Convert.ToInt32(signPageNo), sealPath + "\\orgPdf.pdf", Convert.ToInt32(orgDoctype)); 
                     this.logMessage(LogLevel.Info, GlobalStringManager.GetString("signPdf_PdfSigner") + ret);
                 }
                 // The working copy is written back over the original only after all entries have
-                // run. With an empty list, orgPdf.pdf was never created, so this copy throws and
-                // the method returns false through the catch.
+                // run.
                 File.Copy(sealPath + "\\orgPdf.pdf", orgdocfile1, true);
                 File.Delete(sealPath + "\\orgPdf.pdf");
                 File.Delete(sealPath + "\\1.pdf");
@@ -555,7 +554,7 @@ namespace NorvoBex.WebControls
                 // colliding.
                 string onlinePdfTempPath = pdfFilePath + "." + System.Guid.NewGuid().ToString();
 
-                string data = "orgdocfile2=" + sig + "&orgdocfile1=" + pdfXyBase64 + "&action=MergeSeal";
+                string data = "orgdocfile2=" + WebUtility.UrlEncode(sig) + "&orgdocfile1=" + WebUtility.UrlEncode(pdfXyBase64) + "&action=MergeSeal";
 
                 JObject retJobj = JObject.Parse(PostJson(online_url, data));
                 // The service is expected to return "code" and, on 200, "frodSealData". A missing

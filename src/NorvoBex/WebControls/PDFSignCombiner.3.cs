@@ -200,7 +200,8 @@ namespace NorvoBex.WebControls
 						{
 							p
 						});
-						continue;
+						// Every entry's data went into this one merge.
+						break;
 					}
 					finally
 					{
@@ -310,7 +311,7 @@ namespace NorvoBex.WebControls
 
 		private bool MergeSignatureChunks(string filePath, List<string> oriSignMergeInfoList)
 		{
-			XSServerSignatureLib.ServerSignature obj_ServerSignature = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.GetString(1809716)))) as XSServerSignatureLib.ServerSignature;
+			XSServerSignatureLib.ServerSignature obj_ServerSignature = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.GetString(1809716)))) as XSServerSignatureLib.ServerSignature;
 			obj_ServerSignature.RemoveAll();
 			int i = 0;
 			foreach (string tmpMergeInfo in oriSignMergeInfoList)
@@ -325,7 +326,7 @@ namespace NorvoBex.WebControls
 					obj_ServerSignature.AddMergeDataFromFile(filePath + i.ToString() + ".xml");
 				}
 			}
-			return obj_ServerSignature.MergeFile(filePath, "").ToString() == "True";
+			return obj_ServerSignature.MergeFile(filePath, "") == 0;
 		}
 
 		private bool mergeRealSignature_ERJ(string filePath, List<string> oriSignMergeInfoList)
@@ -396,7 +397,7 @@ namespace NorvoBex.WebControls
 		{
 			bool merge = false;
             if (!String.IsNullOrEmpty(ConfigurationManager.AppSettings["CESDKUrl"])){
-                BatchSignFiles(filePath, oriSignMergeInfoList);
+                return BatchSignFiles(filePath, oriSignMergeInfoList);
             }
 			try
 			{
@@ -530,7 +531,7 @@ namespace NorvoBex.WebControls
 				this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "天威CA签章合并总请求");
 				if (comInstance == null)
 				{
-					comInstance = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("459FBA48-7B87-4376-BA90-525A9CF932F8")));
+					comInstance = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("459FBA48-7B87-4376-BA90-525A9CF932F8")));
 				}
 				bool mergeflag = false;
 				foreach (string tmpMergeInfo in oriSignMergeInfoList)

@@ -14,7 +14,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using AlvorioServiceSecurity;
-using ThoughtWorks.QRCode.Codec;
 
 namespace NorvoBex.WebControls
 {
@@ -26,7 +25,7 @@ namespace NorvoBex.WebControls
             // Every later step calls through objTimeStamp with no null check, so the CLSID must
             // resolve to a class implementing ITimeStamp; otherwise the as-cast yields null and
             // RemoveAll throws.
-            XSTIMESTAMPSERVERLib.ITimeStamp objTimeStamp = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(1815944)))) as XSTIMESTAMPSERVERLib.ITimeStamp;
+            XSTIMESTAMPSERVERLib.ITimeStamp objTimeStamp = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(1815944)))) as XSTIMESTAMPSERVERLib.ITimeStamp;
             // Clears merge data left over from any earlier call, so only the files added below
             // take part in this merge.
             objTimeStamp.RemoveAll();
@@ -263,7 +262,7 @@ namespace NorvoBex.WebControls
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool ProcessSealsWithComObject(string pdfPath, List<string> signDatas)
         {
-            Type ObjPDFSingCmb = Type.GetTypeFromCLSID(new System.Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(1816586)));
+            Type ObjPDFSingCmb = NorvoBex.ComFunction.GetTypeFromCLSID(new System.Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(1816586)));
             bool retflag = false;
             // Created before the try, so a failure to create the instance throws to the caller
             // instead of being logged.

@@ -259,7 +259,7 @@ namespace NorvoBex.WebControls
                 // The server signature component is created by CLSID, so it must be registered on
                 // the host. Any failure, including a missing registration, makes this method
                 // return an empty string rather than throw.
-                type = Type.GetTypeFromCLSID(new Guid("C930D992-1416-4443-80D7-2B3533B131F5"));
+                type = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("C930D992-1416-4443-80D7-2B3533B131F5"));
                 objServerSignature = Activator.CreateInstance(type) as IServerSignature;
                 return objServerSignature.XSCalcHash(p_filepath);
             }
@@ -290,7 +290,7 @@ namespace NorvoBex.WebControls
             Int32 nReturn = -1;
             try
             {
-                type = Type.GetTypeFromCLSID(new Guid("C930D992-1416-4443-80D7-2B3533B131F5"));
+                type = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("C930D992-1416-4443-80D7-2B3533B131F5"));
 
                 objServerSignature = Activator.CreateInstance(type) as IServerSignature;
                 // A first entry that contains '★' selects the file-based merge: its first two
@@ -306,9 +306,9 @@ namespace NorvoBex.WebControls
                     Log(LogLevel.Info, "待压缩文件：" + filename);
                     if (File.Exists(filename))
                     {
-                        string filepath1 = filename + @"\" + Guid.NewGuid().ToString();
+                        string filepath1 = Path.GetDirectoryName(filename) + @"\" + Guid.NewGuid().ToString();
                         AppendLineToFile(filepath1, paths[0]);
-                        string filepath2 = filename + @"\" + Guid.NewGuid().ToString();
+                        string filepath2 = Path.GetDirectoryName(filename) + @"\" + Guid.NewGuid().ToString();
                         AppendLineToFile(filepath2, paths[1]);
                         objServerSignature.XSAddMergeDataFromFileEx(filepath1, filepath2);
                         nReturn = objServerSignature.XSMergeSignatureEx(filename, "");
@@ -489,7 +489,7 @@ namespace NorvoBex.WebControls
                             // page, so the receiving component must decode it with the same code
                             // page.
                             strReq = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(strReq));
-                            object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("9FC92D1C-7B25-4ADC-A5F4-4DD682BA8524")));
+                            object obj = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("9FC92D1C-7B25-4ADC-A5F4-4DD682BA8524")));
                             // "Calling" is invoked first to select the RequestString mode;
                             // ReturnString then sends the encoded request and returns the reply
                             // text.
@@ -505,7 +505,7 @@ namespace NorvoBex.WebControls
                             string strReq = "★\"" + seal_tmp_file + "★" + seal_ori_file + "★" + aip_address + "\"★" + seal_img_path + "\"★" + aip_appid + "\"★" + seal_cert + "\"★" + seal_hashB + "\"★" + seal_sign + "\"";
                             strReq = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(strReq));
                             Log(LogLevel.Info, "盖章请求参数：" + strReq);
-                            object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("9FC92D1C-7B25-4ADC-A5F4-4DD682BA8524")));
+                            object obj = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("9FC92D1C-7B25-4ADC-A5F4-4DD682BA8524")));
                             obj.GetType().InvokeMember("Calling", BindingFlags.InvokeMethod, null, obj, new object[] { "RequestString" });
                             ret = obj.GetType().InvokeMember("ReturnString", BindingFlags.InvokeMethod, null, obj, new object[] { strReq }).ToString();
                             Log(LogLevel.Info, "盖章返回结果：" + ret);
@@ -543,7 +543,7 @@ namespace NorvoBex.WebControls
                             }
                             strReq = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(strReq));
                             Log(LogLevel.Error, "盖章请求参数：" + strReq);
-                            object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("9FC92D1C-7B25-4ADC-A5F4-4DD682BA8524")));
+                            object obj = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("9FC92D1C-7B25-4ADC-A5F4-4DD682BA8524")));
                             obj.GetType().InvokeMember("Calling", BindingFlags.InvokeMethod, null, obj, new object[] { "RequestString" });
                             ret = obj.GetType().InvokeMember("ReturnString", BindingFlags.InvokeMethod, null, obj, new object[] { strReq }).ToString();
                             Log(LogLevel.Error, "盖章返回结果：" + ret);
@@ -555,7 +555,7 @@ namespace NorvoBex.WebControls
                             string strReq = "★\"" + seal_tmp_file + "★" + seal_ori_file + "★" + aip_address + "\"★" + seal_img_path + "\"★" + aip_appid + "\"★" + seal_cert + "\"★" + seal_hashB + "\"★" + seal_sign + "\"";
                             strReq = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(strReq));
                             Log(LogLevel.Info, "盖章请求参数：" + strReq);
-                            object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("9FC92D1C-7B25-4ADC-A5F4-4DD682BA8524")));
+                            object obj = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("9FC92D1C-7B25-4ADC-A5F4-4DD682BA8524")));
                             obj.GetType().InvokeMember("Calling", BindingFlags.InvokeMethod, null, obj, new object[] { "RequestString" });
                             ret = obj.GetType().InvokeMember("ReturnString", BindingFlags.InvokeMethod, null, obj, new object[] { strReq }).ToString();
                             Log(LogLevel.Info, "盖章返回结果：" + ret);

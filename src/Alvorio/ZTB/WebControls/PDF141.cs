@@ -18,7 +18,7 @@ namespace Alvorio.ZTB.WebControls
                   <param name='LicenseKey' value='OIBIPIBH'>
                   <param name='ShowType' value='0'> 
                   <param name='SaveAsEnable' value=1></object> " +
-                   "<input type='hidden' name='PDFObjTip'  value='" + System.Web.HttpUtility.HtmlAttributeEncode(parent.PDFTip) + "'> ";
+                   "<input type='hidden' name='PDFObjTip'  value='" + System.Net.WebUtility.HtmlEncode(parent.PDFTip) + "'> ";
             }
         }
     }

@@ -1,0 +1,143 @@
+using NorvoBex.WebControls;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+using StandIns;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// PDFSignCombiner's mergers through Combine, each on a PDF the test makes; the seals are read back with
+    /// PDFsharp. Paths with '\' (as the mergers build them) need MONO_IOMAP=all, as the test command sets.
+    /// </summary>
+    public class PDFSignCombinerTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "pdfsign" + Guid.NewGuid().ToString("N"));
+        private readonly string pdf;
+        private readonly PDFSignCombiner combiner = new PDFSignCombiner();
+
+        public PDFSignCombinerTests()
+        {
+            Directory.CreateDirectory(dir);
+            pdf = Path.Combine(dir, "bid.pdf");
+            PdfDocument doc = new PdfDocument();
+            doc.AddPage();
+            doc.Info.Keywords = "SignPage01";
+            doc.Save(pdf);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        private string[] Seals()
+        {
+            PdfArray seals = PdfReader.Open(pdf, PdfDocumentOpenMode.Import).Info.Elements.GetArray("/StubSeals");
+            return seals == null ? new string[0] : seals.Elements.Select(e => ((PdfString)e).Value).ToArray();
+        }
+
+        private bool Combine(string merger, params string[] data)
+        {
+            return combiner.Combine(pdf, data.ToList(), merger);
+        }
+
+        [Fact]
+        public void UnknownMergerAndMissingPdf()
+        {
+            Assert.False(Combine("NoSuchMerger", "seal"));
+            Assert.False(combiner.Combine(Path.Combine(dir, "missing.pdf"), new List<string> { "seal" }, "MergeSeals"));
+        }
+
+        [Fact]
+        public void NativeWrapperMergers()
+        {
+            Assert.True(Combine("MergeSeals", "pdfsersign-seal"));
+            Assert.True(Combine("mergeRealSignature_ERJ", "fj-seal"));
+            Assert.True(Combine("mergeRealSignature_CESDK", "tzwy-seal"));
+            Assert.Equal(new[] { "1|pdfsersign-seal", "1|fj-seal", "1|tzwy-seal" }, Seals());
+        }
+
+        [Fact]
+        public void MergersByVendorTag()
+        {
+            Assert.True(Combine("MergeSignaturesByType", "st-seal☆ST", "jt-seal☆JT", "bjca-seal☆BJCA", "kjca-seal☆KJCA"));
+            Assert.Equal(new[] { "1|st-seal", "1|jt-seal", "1|bjca-seal", "1|kjca-seal" }, Seals());
+        }
+
+        [Fact]
+        public void XsServerSignatureMerges()
+        {
+            Assert.True(Combine("MergeSignatureData", "xs-1", "xs-2"));
+            Assert.True(Combine("MergeSignatureData", "part-a★part-b"));
+            Assert.True(Combine("MergeSealsWithFallback", "xs-3"));
+            Assert.Equal(new[] { "1|xs-1", "1|xs-2", "1|part-apart-b", "1|xs-3" }, Seals());
+        }
+
+        [Fact]
+        public void XmlSealsAllSurvive()
+        {
+            string Xml(string seal, int page) => "<root><QianMingInfo>&lt;#DocSealPrefix#&gt;" + seal + "&lt;#DocSealPosfix#&gt;</QianMingInfo><pageNo>" + page + "</pageNo><orgDoctype>1</orgDoctype></root>";
+            Assert.True(combiner.Combine(dir + "\\bid.pdf", new List<string> { Xml("xml-seal-1", 1), Xml("xml-seal-2", 1) }, "MergeSignXmlFiles"));
+            Assert.Equal(new[] { "1|xml-seal-1", "1|xml-seal-2" }, Seals());
+        }
+
+        [Fact]
+        public void HWPostilCommands()
+        {
+            Assert.True(Combine("ExecuteSignCommands", "hw-seal", "NoLoginImg-seal"));
+            Assert.True(Combine("ApplySignCommands", "hw-seal-2"));
+            Assert.Equal(new[] { "1|hw-seal", "1|NoLoginImg-seal", "1|hw-seal-2" }, Seals());
+        }
+
+        [Fact]
+        public void KeywordSealOfTheAutoSealClient()
+        {
+            Assert.True(Combine("ApplySealsToDocument", "x★SignPage01★127.0.0.1★pkg★x★SEAL-7"));
+            Assert.Equal(new[] { "1|SEAL-7@SignPage01" }, Seals());
+            Assert.False(Combine("ApplySealsToDocument", "x★NoSuchWord★127.0.0.1★pkg★x★SEAL-7"));
+        }
+
+        [Fact]
+        public void SecureSealClientRequest()
+        {
+            string image = Convert.ToBase64String(new byte[] { 1, 2, 3 });
+            Assert.True(Combine("ExecuteSealTasks", pdf + "★" + image + "★img★app★cert★hash★sign"));
+            Assert.Single(Seals());
+            Assert.Contains("★hash★sign", Seals()[0]);
+        }
+
+        [Fact]
+        public void RemoteMergeServiceGetsThePdfIntact()
+        {
+            using (new PdfMergeService(ConfigurationManager.AppSettings["PdfSignCombinerUrl"]))
+            {
+                Assert.True(Combine("ConvertWithRemoteService", "remote+seal/="));
+            }
+            Assert.Equal(new[] { "1|remote+seal/=" }, Seals());
+        }
+
+        [Fact]
+        public void ComAndSdkMergers()
+        {
+            Assert.True(Combine("SealWithEdcCom", Convert.ToBase64String(Encoding.UTF8.GetBytes("<sig>edc</sig>"))));
+            Assert.True(Combine("mergeRealSignature_TZCA", "tzca-seal"));
+            Assert.True(Combine("mergeRealSignature_ErCA", "DisplayDpi=96;biceng-seal"));
+            Assert.True(combiner.Combine(dir + "\\bid.pdf", new List<string> { "wx-1", "wx-2" }, "MergeSealsWithEpSignature"));
+            Assert.Equal(new[] { "1|<sig>edc</sig>", "1|tzca-seal", "1|DisplayDpi=96;biceng-seal", "1|wx-1", "1|wx-2" }, Seals());
+        }
+
+        [Fact]
+        public void KingGridMergeWithStraddleGroups()
+        {
+            Assert.True(combiner.CombineWhithNewZALBEVANJinGe(pdf, new List<string> { "kg-1\nstraddle:kg-s1\nstraddle-end:kg-s2" }));
+            Assert.Equal(new[] { "1|kg-s1", "1|kg-s2", "1|kg-1" }, Seals());
+        }
+    }
+}
