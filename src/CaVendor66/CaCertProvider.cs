@@ -641,9 +641,9 @@ namespace CaVendor66
 				foreach (string text2 in array)
 				{
 					string[] array3 = Regex.Split(text2, "-");
-					int num2 = array3[0].IndexOf('-');
-					string name = array3[0].Substring(0, num2);
-					string value = array3[0].Substring(num2 + 1);
+					int num2 = text2.IndexOf('-');
+					string name = text2.Substring(0, num2);
+					string value = text2.Substring(num2 + 1);
 					sealItem.ImageBase64 = array3[1];
 					sealItem.SealValue = value;
 					Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealItem.ImageBase64)));
