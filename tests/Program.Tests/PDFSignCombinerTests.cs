@@ -68,7 +68,8 @@ namespace Program.Tests
         public void MergersByVendorTag()
         {
             Assert.True(Combine("MergeSignaturesByType", "st-seal☆ST", "jt-seal☆JT", "bjca-seal☆BJCA", "szca-seal☆SZCA", "kjca-seal☆KJCA"));
-            Assert.Equal(new[] { "1|st-seal", "1|jt-seal", "1|bjca-seal", "1|szca-seal", "1|kjca-seal" }, Seals());
+            Assert.True(Combine("ApplyReflectiveSignatures", "hebca-seal"));
+            Assert.Equal(new[] { "1|st-seal", "1|jt-seal", "1|bjca-seal", "1|szca-seal", "1|kjca-seal", "1|hebca-seal" }, Seals());
         }
 
         [Fact]
