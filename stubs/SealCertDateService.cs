@@ -2,6 +2,7 @@
 // p=<substr>-<serial number>-, looks the serial number up among the certificates of the stand-in
 // certificate folder, and answers with that certificate's validity as JSON ({"sn":…,"notBefore":…,
 // "notAfter":…,"valid":…}), or {"sn":…,"valid":false,"error":"not found"}.
+using Newtonsoft.Json;
 using System;
 using System.Linq;
 using System.Net;
@@ -23,10 +24,10 @@ namespace StandIns
             X509Certificate2 cert = CertFolder.Certificates().FirstOrDefault(c => string.Equals(c.SerialNumber, sn, StringComparison.OrdinalIgnoreCase));
             if (cert == null)
             {
-                return "{\"sn\":\"" + sn + "\",\"valid\":false,\"error\":\"not found\"}";
+                return JsonConvert.SerializeObject(new { sn, valid = false, error = "not found" });
             }
             DateTime now = DateTime.Now;
-            return "{\"sn\":\"" + sn + "\",\"notBefore\":\"" + cert.NotBefore.ToString("yyyy-MM-dd HH:mm:ss") + "\",\"notAfter\":\"" + cert.NotAfter.ToString("yyyy-MM-dd HH:mm:ss") + "\",\"valid\":" + (cert.NotBefore <= now && now <= cert.NotAfter ? "true" : "false") + "}";
+            return JsonConvert.SerializeObject(new { sn, notBefore = cert.NotBefore.ToString("yyyy-MM-dd HH:mm:ss"), notAfter = cert.NotAfter.ToString("yyyy-MM-dd HH:mm:ss"), valid = cert.NotBefore <= now && now <= cert.NotAfter });
         }
     }
 }

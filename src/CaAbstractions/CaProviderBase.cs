@@ -454,7 +454,7 @@ namespace CaAbstractions
 
         public override string EncryptStr(string Mac, string Pwd, System.Text.Encoding encoding)
         {
-            return BitConverter.ToString(Crypt("AES", Mac, encoding.GetBytes(Pwd), true)).Replace("-", "");
+            return ComFunction.ToHex(Crypt("AES", Mac, encoding.GetBytes(Pwd), true));
         }
 
         public override string DecryptEx(string MacCry, System.Text.StringBuilder strOut)
@@ -762,7 +762,7 @@ namespace CaAbstractions
             sm3.BlockUpdate(data, 0, data.Length);
             byte[] hash = new byte[sm3.GetDigestSize()];
             sm3.DoFinal(hash, 0);
-            return BitConverter.ToString(hash).Replace("-", "");
+            return ComFunction.ToHex(hash);
         }
         #endregion
 

@@ -93,7 +93,7 @@ namespace NorvoBex
             return mode == WelveLioType.EpCreateTBFileHashMode.SHA1 ? (HashAlgorithm)SHA1.Create() : MD5.Create();
         }
 
-        private static string ToHex(byte[] data)
+        internal static string ToHex(byte[] data)
         {
             return BitConverter.ToString(data).Replace("-", "");
         }
@@ -270,6 +270,7 @@ namespace NorvoBex
                 return ids;
             }
             ids = new List<string>();
+            HashSet<string> packages = new HashSet<string>();
             string cpuinfo = ReadSys("/proc/cpuinfo");
             foreach (string block in cpuinfo.Split(new[] { "\n\n" }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -289,14 +290,12 @@ namespace NorvoBex
                 }
                 int extFamily = family > 15 ? family - 15 : 0;
                 int signature = (extFamily << 20) | ((model >> 4) << 16) | ((family - extFamily) << 8) | ((model & 15) << 4) | stepping;
-                string id = signature.ToString("X8");
-                string package = f.ContainsKey("physical id") ? f["physical id"] : "0";
-                if (!ids.Contains(package + "|" + id))
+                if (packages.Add(f.ContainsKey("physical id") ? f["physical id"] : "0"))
                 {
-                    ids.Add(package + "|" + id);
+                    ids.Add(signature.ToString("X8"));
                 }
             }
-            return ids.Select(id => id.Substring(id.IndexOf('|') + 1)).ToList();
+            return ids;
         }
 
         /// <summary>
