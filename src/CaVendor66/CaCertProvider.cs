@@ -580,7 +580,9 @@ namespace CaVendor66
 				axWebPDFCtrl.Location = new Point(0, 0);
 				axWebPDFCtrl.Name = "ax2";
 				form.Controls.Add(axWebPDFCtrl);
-				JArray jarray = JArray.Parse(((JObject)JsonConvert.DeserializeObject(axWebPDFCtrl.GetAllSealPicB64()))["sealInfo"].ToString());
+				JObject sealPics = (JObject)JsonConvert.DeserializeObject(axWebPDFCtrl.GetAllSealPicB64());
+				this.sealImages = sealPics["iconData"] as JArray;
+				JArray jarray = JArray.Parse(sealPics["sealInfo"].ToString());
 				string text = "";
 				string text2 = "";
 				string text3 = "";
@@ -644,7 +646,7 @@ namespace CaVendor66
 					int num2 = text2.IndexOf('-');
 					string name = text2.Substring(0, num2);
 					string value = text2.Substring(num2 + 1);
-					sealItem.ImageBase64 = array3[1];
+					sealItem.ImageBase64 = this.sealImages[num - 1]["imageStr"].ToString();
 					sealItem.SealValue = value;
 					Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealItem.ImageBase64)));
 					if (num == 2)
@@ -674,6 +676,8 @@ namespace CaVendor66
 		}
 
 		private object sdocObject;
+
+		private JArray sealImages;
 
 		private object certObject;
 

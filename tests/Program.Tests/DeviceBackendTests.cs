@@ -109,7 +109,8 @@ namespace Program.Tests
         [Fact]
         public void Ca66SignsVerifiesAndListsItsSeals()
         {
-            File.WriteAllBytes(Path.Combine(StandIns.CertFolder.Path, "Contract Seal.png"), new byte[] { 137, 80, 78, 71 });
+            string png = Path.Combine(StandIns.CertFolder.Path, "Contract Seal.png");
+            using (var bitmap = new System.Drawing.Bitmap(2, 2)) bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
             Assert.Equal(1, WelveLio.CAInit(66));
             Assert.Equal(1, WelveLio.EpCertInit(1, "", ""));
             Assert.Equal(key[0].SerialNumber, WelveLio.GetCertSN());
@@ -124,6 +125,9 @@ namespace Program.Tests
             Assert.Equal("验证成功", WelveLio.cABase.DataVerifyOnServer("offer", cert, signature));
             Assert.Equal("sk", WelveLio.GetDecryptSK(WelveLio.GetEncryptSK("sk", EncryptionCertFile(false))));
             Assert.Equal("Contract Seal-" + key[0].NotAfter.ToString("yyyy-MM-dd") + "-" + key[0].SerialNumber, WelveLio.cABase.GetSignatureInfo(""));
+            var seal = Newtonsoft.Json.Linq.JArray.Parse(WelveLio.cABase.GetSealInfo(""))[0];
+            Assert.Equal("Contract Seal", seal["Label"].ToString());
+            Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(png)), seal["ImageBase64"].ToString());
         }
 
         [Fact]
