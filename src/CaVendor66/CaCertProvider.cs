@@ -642,7 +642,6 @@ namespace CaVendor66
 				int num = 1;
 				foreach (string text2 in array)
 				{
-					string[] array3 = Regex.Split(text2, "-");
 					int num2 = text2.IndexOf('-');
 					string name = text2.Substring(0, num2);
 					string value = text2.Substring(num2 + 1);
