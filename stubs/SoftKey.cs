@@ -1,6 +1,7 @@
 // Stand-in for a USB key device, shared by the key stand-ins: the signing and encryption certificates (with
-// private keys) of the stand-in certificate folder, the PIN of the setting StubKeyPin and the device number of
-// the setting StubDeviceNumber. RSA PKCS#1 v1.5 signing with the named digest, RSA encryption.
+// private keys) of the stand-in certificate folder, the PIN of the setting StubKeyPin, the device number of
+// the setting StubDeviceNumber and the driver version of the setting StubDriverVersion. RSA PKCS#1 v1.5 signing
+// with the named digest, RSA encryption.
 using System;
 using System.Configuration;
 using System.Linq;
@@ -20,6 +21,11 @@ namespace StandIns
         public static string DeviceNumber
         {
             get { return ConfigurationManager.AppSettings["StubDeviceNumber"] ?? ""; }
+        }
+
+        public static string DriverVersion
+        {
+            get { return Present ? ConfigurationManager.AppSettings["StubDriverVersion"] ?? "" : ""; }
         }
 
         /// <summary>

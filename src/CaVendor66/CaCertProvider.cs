@@ -363,11 +363,11 @@ namespace CaVendor66
 			string text2 = ConfigurationManager.AppSettings["SEALHTMLPATH"];
 			if (!string.IsNullOrEmpty(text2))
 			{
-				stringBuilder.AppendLine("    document.getElementById('ForSKF').innerHTML=\"<div id='axwebpdf'><object   classid='clsid:e6e09690-1039-407e-ae1b-f203586a53e3' id='static' width='0' height='0'></object><object classid=\"clsid:6BE7892E-F506-4FDC-8ED5-16856162E1EA\" codebase=\"" + text2 + "\" width=\"0\" height=\"0\" id=\"AxActiveXSignVedio_OCX\"></object></div>\";");
+				stringBuilder.AppendLine("    document.getElementById('ForSKF').innerHTML=\"<div id='axwebpdf'><object   classid='clsid:e6e09690-1039-407e-ae1b-f203586a53e3' id='static' width='0' height='0'></object><object classid='clsid:6BE7892E-F506-4FDC-8ED5-16856162E1EA' codebase='" + text2 + "' width='0' height='0' id='AxActiveXSignVedio_OCX'></object></div>\";");
 			}
 			else
 			{
-				stringBuilder.AppendLine("    document.getElementById('ForSKF').innerHTML=\"<div id='axwebpdf'><object   classid='clsid:e6e09690-1039-407e-ae1b-f203586a53e3' id='static' width='0' height='0'></object><object classid=\"clsid:6BE7892E-F506-4FDC-8ED5-16856162E1EA\" codebase=\"" + text + "/epointcpca/UploadClient/Win/AxActiveXSignVedio_OCXWeb.cab#version=3,1,8,5\" width=\"0\" height=\"0\" id=\"AxActiveXSignVedio_OCX\"></object></div>\";");
+				stringBuilder.AppendLine("    document.getElementById('ForSKF').innerHTML=\"<div id='axwebpdf'><object   classid='clsid:e6e09690-1039-407e-ae1b-f203586a53e3' id='static' width='0' height='0'></object><object classid='clsid:6BE7892E-F506-4FDC-8ED5-16856162E1EA' codebase='" + text + "/epointcpca/UploadClient/Win/AxActiveXSignVedio_OCXWeb.cab#version=3,1,8,5' width='0' height='0' id='AxActiveXSignVedio_OCX'></object></div>\";");
 			}
 			stringBuilder.AppendLine("   var oTest=document.getElementById('axwebpdf');");
 			stringBuilder.AppendLine("   var axwebpdfctrl=oTest.childNodes[0];");

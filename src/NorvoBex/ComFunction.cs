@@ -395,40 +395,39 @@ namespace NorvoBex
         }
 
         /// <summary>
-        /// Version of the key driver installed for the region code; no driver is installed here, so "".
+        /// Version of the key device's driver, as the device reports it ("" with no key).
         /// </summary>
         public static string GetDriverVersion(string DQCode)
         {
-            return "";
+            return StandIns.SoftKey.DriverVersion;
         }
         #endregion
 
         #region 印章设计器与Key
-        // The seal designer and the key-presence check go to the key device's driver; with none installed
-        // they answer empty (no seal) and "false" (no key).
+        // The seal designer is the key driver's component; the key-presence check asks the key device.
         public static string GetEpSealData(int AreaType, string lic)
         {
-            return "";
+            return StandIns.SealDesigner.GetEpSealData(AreaType, lic);
         }
 
         public static string MakeSeal(int AreaType, string imgdata, string lic)
         {
-            return "";
+            return StandIns.SealDesigner.MakeSeal(AreaType, imgdata, lic);
         }
 
         public static string ModSeal(int AreaType, string imgdata, string lic)
         {
-            return "";
+            return StandIns.SealDesigner.ModSeal(AreaType, imgdata, lic);
         }
 
         public static string MakeNewSeal(string UserInfo, string SealInfo, string Lic)
         {
-            return "";
+            return StandIns.SealDesigner.MakeNewSeal(UserInfo, SealInfo, Lic);
         }
 
         public static string IsUKIn()
         {
-            return "false";
+            return StandIns.SoftKey.Present ? "true" : "false";
         }
         #endregion
 

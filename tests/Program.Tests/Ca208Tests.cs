@@ -75,6 +75,7 @@ namespace Program.Tests
 
             Assert.Equal("True", WelveLio.EpDataVerify("text", cert, signature, 1, "", 0, 0));
             Assert.Equal("False", WelveLio.EpDataVerify("text!", cert, signature, 1, "", 0, 0));
+            Assert.Equal(key[0].SerialNumber, WelveLio.GetCertSN());
         }
 
         [Fact]

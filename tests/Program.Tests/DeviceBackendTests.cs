@@ -3,9 +3,11 @@ using ResourceStrings;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Program.Tests
@@ -136,10 +138,11 @@ namespace Program.Tests
             X509Certificate2 other = TestCerts.Make("CN=Other Signer", 0xC0, DateTime.Now.AddDays(-1), DateTime.Now.AddYears(1));
             string signature = Convert.ToBase64String(((RSACryptoServiceProvider)other.PrivateKey).SignData(Encoding.UTF8.GetBytes("x"), "SHA1"));
             Assert.Equal(1, WelveLio.CAInit(381));
-            string sn = WelveLio.GetCertSN();
+            X509Certificate2[] own = TestCerts.InsertKey("CN=User, O=" + WelveLio.cABase.GetIssuer());
+            Assert.Equal(own[0].SerialNumber, WelveLio.GetCertSN());
 
             WelveLio.EpDataVerify("x", Convert.ToBase64String(other.RawData), signature, 0, "", 0, 0);
-            Assert.Equal(sn, WelveLio.GetCertSN());
+            Assert.Equal(own[0].SerialNumber, WelveLio.GetCertSN());
         }
 
         [Fact]
@@ -165,7 +168,12 @@ namespace Program.Tests
         {
             foreach (int code in new[] { 203, 344, 335, 207, 66, 358, 369, 95 })
             {
-                Assert.NotEqual("", WelveLio.GetCAInstance(code).EpClientJS().ToString());
+                string script = WelveLio.GetCAInstance(code).EpClientJS().ToString();
+                Assert.NotEqual("", script);
+                string js = Path.GetTempFileName() + ".js";
+                File.WriteAllText(js, string.Concat(Regex.Matches(script, "<script[^>]*>(.*?)</script>", RegexOptions.Singleline).Cast<Match>().Select(m => m.Groups[1].Value)));
+                Process node = Process.Start(new ProcessStartInfo("node", "--check " + js) { RedirectStandardError = true, UseShellExecute = false });
+                Assert.Equal(code + ": ", code + ": " + node.StandardError.ReadToEnd());
             }
             Assert.NotEqual("", WelveLio.GetCAInstance(364).EpClientObj().ToString());
         }

@@ -55,7 +55,7 @@ namespace Program.Tests
             Assert.Equal(Convert.ToBase64String(key[0].RawData), WelveLio.GetCertConext());
             Assert.Equal(Convert.ToBase64String(key[1].RawData), WelveLio.GetCertEncrypt());
             Assert.Equal("DEV0001", WelveLio.GetDeviceNumber());
-            Assert.NotNull(WelveLio.GetCertUnitName());
+            Assert.Equal("TestCA", WelveLio.GetCertUnitName());
             Assert.Equal(ComFunction.HashString("text"), WelveLio.EpSignData("text", 0));
             Assert.Equal(2, WelveLio.Ep_CheckUserPin("111111"));
 
@@ -110,7 +110,7 @@ namespace Program.Tests
 
             Assert.Equal(key[0].SerialNumber.ToLower(), WelveLio.GetCertSN());
             Assert.Equal("DEV0001", WelveLio.GetDeviceNumber());
-            Assert.NotNull(WelveLio.GetCertUnitName());
+            Assert.Equal("TestCA", WelveLio.GetCertUnitName());
         }
 
         [Fact]

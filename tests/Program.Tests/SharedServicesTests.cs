@@ -4,6 +4,7 @@ using Org.BouncyCastle.Crypto.Parameters;
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -135,11 +136,22 @@ namespace Program.Tests
             string[] parts = WelveLio.GetCurrentMachineKey2().Split('|');
 
             Assert.Equal(4, parts.Length);
-            Assert.Equal(WelveLio.GetMACAddr(), parts[0]);
+            Assert.Contains(parts[0], Directory.GetDirectories("/sys/class/net").Where(d => File.ReadAllText(Path.Combine(d, "operstate")).Trim() == "up").Select(d => File.ReadAllText(Path.Combine(d, "address")).Trim().ToUpperInvariant().Replace(':', '-')));
             Assert.Equal(WelveLio.EpGetHardDiskID(), parts[1]);
             Assert.Equal(WelveLio.EpGetCPUID(), parts[2]);
             Assert.Equal(string.Join("|", parts, 0, 3), WelveLio.GetCurrentMachineKeyExt());
             Assert.Equal(ComFunction.HashString(WelveLio.GetCurrentMachineKey2()), WelveLio.GetCurrentMachineKey());
+        }
+
+        [Fact]
+        public void KeyPresenceAndDriverVersionFollowTheKey()
+        {
+            TestCerts.InsertKey("CN=Holder");
+            Assert.Equal("true", WelveLio.IsUKIn());
+            Assert.Equal("3.1.0", WelveLio.GetDriverVersion("13"));
+            TestCerts.Install();
+            Assert.Equal("false", WelveLio.IsUKIn());
+            Assert.Equal("", WelveLio.GetDriverVersion("13"));
         }
 
         [Fact]

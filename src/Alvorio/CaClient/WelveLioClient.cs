@@ -509,8 +509,8 @@ namespace Alvorio.CaClient
                     {
                         certCollection = new CertificateCollectionXClass();
                     }
-                    signCertificate = certCollection.CreateCertificateBase64(encCert);
-                    if (signCertificate.PKCS1Verify(sigData, source).ToString() == "False")
+                    CertificateX otherCertificate = certCollection.CreateCertificateBase64(encCert);
+                    if (otherCertificate.PKCS1Verify(sigData, source).ToString() == "False")
                     {
                         return "False";
                     }
@@ -577,8 +577,8 @@ namespace Alvorio.CaClient
                     {
                         certCollection = new CertificateCollectionXClass();
                     }
-                    signCertificate = certCollection.CreateCertificateBase64(encCert);
-                    if (signCertificate.PKCS1Verify(sigData, source).ToString() == "False")
+                    CertificateX otherCertificate = certCollection.CreateCertificateBase64(encCert);
+                    if (otherCertificate.PKCS1Verify(sigData, source).ToString() == "False")
                     {
                         return "False";
                     }
