@@ -1,6 +1,7 @@
 // Stand-ins for the PDF seal plug-ins' ActiveX controls (WinForms wrappers) that backends 66 and 381 ask for
 // the key's seals: the seal images (*.png) of the stand-in certificate folder, each belonging to the key's
-// signing certificate; AxZJGGZYPDFPlugInCtrl also opens a PDF and signs it at a keyword with the key.
+// signing certificate; AxZJGGZYPDFPlugInCtrl also opens a PDF and signs it at a keyword with the key, writing
+// the signature into the file (PdfSeals).
 using Newtonsoft.Json;
 using StandIns;
 using System;
@@ -87,7 +88,6 @@ namespace AxZJGGZYPDFSignatureLib
         }
 
         private string file;
-        private int added;
 
         public void Ep_ShowToolBarButton(int id, int show)
         {
@@ -99,7 +99,6 @@ namespace AxZJGGZYPDFSignatureLib
         public int Ep_OpenFile(string path, string user, string password)
         {
             file = File.Exists(path) && Encoding.ASCII.GetString(File.ReadAllBytes(path).Take(4).ToArray()) == "%PDF" ? path : null;
-            added = 0;
             return file == null ? 0 : 1;
         }
 
@@ -114,14 +113,12 @@ namespace AxZJGGZYPDFSignatureLib
             {
                 return 1;
             }
-            SoftKey.Sign(cert, File.ReadAllBytes(file));
-            added++;
-            return 0;
+            return PdfSeals.Apply(file, file, SoftKey.Sign(cert, File.ReadAllBytes(file))) ? 0 : 1;
         }
 
         public int Ep_GetSignatureCount()
         {
-            return file == null ? 0 : PdfSignatures.Count(file) + added;
+            return file == null ? 0 : PdfSignatures.Count(file);
         }
 
         public void Ep_InitOpenApiServer(string server)
@@ -130,17 +127,22 @@ namespace AxZJGGZYPDFSignatureLib
         }
 
         /// <summary>
-        /// The cloud stamp's seals of the certificate: "type-name|image" records joined by ";" (seal type 1), or an
-        /// error text when the certificate is not the key's or the open-API server was not set.
+        /// The cloud stamp's seals of the key, named by its certificate's serial number or its device number:
+        /// {"msg":"操作成功","file":[{"name","imageStr"}]} when the open-API server asks for RETURN=IMAGEARRAY, else
+        /// {"msg":"操作成功","seals":"sn,name。image|..."}; an error text when the key is not the one named.
         /// </summary>
         public string Ep_InitCloudStamp(string p1, string p2, string p3, string p4, string certSN)
         {
             X509Certificate2 cert = SoftKey.Cert(true);
-            if (string.IsNullOrEmpty(openApiServer) || cert == null || !string.Equals(cert.SerialNumber, certSN, StringComparison.OrdinalIgnoreCase))
+            if (cert == null || string.IsNullOrEmpty(certSN) || !string.Equals(cert.SerialNumber, certSN, StringComparison.OrdinalIgnoreCase) && certSN != SoftKey.DeviceNumber)
             {
                 return "error: no cloud stamp for " + certSN;
             }
-            return string.Join(";", SealImages.All().Select(s => "1-" + s.Item1 + "|" + s.Item2));
+            if ((openApiServer ?? "").Contains("RETURN=IMAGEARRAY"))
+            {
+                return JsonConvert.SerializeObject(new { msg = "操作成功", file = SealImages.All().Select(s => new { name = s.Item1, imageStr = s.Item2 }) });
+            }
+            return JsonConvert.SerializeObject(new { msg = "操作成功", seals = string.Join("|", SealImages.All().Select(s => cert.SerialNumber + "," + s.Item1 + "。" + s.Item2)) });
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-ins for the PDF seal plug-ins the document control asks on the server: seal readers (AxOcxToChen,
 // AxBJCAPdfSeal) answering with the stand-in key's seal images, a PDF signing SDK (AxActiveX) that signs an
-// opened PDF with the key when the PIN is right, the seal counter that the plug-in's CLSID names, and the
-// CertificateLib certificate collection (the key's signing certificates, by issuer).
+// opened PDF with the key when the PIN is right and writes the signature into it (PdfSeals), the seal counter
+// that the plug-in's CLSID names, and the CertificateLib certificate collection (the key's signing
+// certificates, by issuer).
 using StandIns;
 using System;
 using System.Collections.Generic;
@@ -18,11 +19,20 @@ namespace StandIns
     public static class PdfSignatures
     {
         /// <summary>
-        /// Signatures in a PDF file: its /ByteRange entries.
+        /// Signatures in a PDF file: its /ByteRange entries and the seals a stand-in wrote (PdfSeals).
         /// </summary>
         public static int Count(string pdfPath)
         {
-            return Regex.Matches(Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(pdfPath)), @"/ByteRange\s*\[").Count;
+            int stamped;
+            try
+            {
+                stamped = PdfSeals.Read(pdfPath).Length;
+            }
+            catch (Exception)
+            {
+                stamped = 0;
+            }
+            return Regex.Matches(Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(pdfPath)), @"/ByteRange\s*\[").Count + stamped;
         }
     }
 
@@ -85,7 +95,6 @@ namespace AxXSPDFComSDKEpUDLib
     public class AxActiveX : Control
     {
         private string file;
-        private int added;
 
         public void UnLockActiveX(string user, string key)
         {
@@ -102,7 +111,6 @@ namespace AxXSPDFComSDKEpUDLib
         public bool OpenFile(string path, string password)
         {
             file = File.Exists(path) && Encoding.ASCII.GetString(File.ReadAllBytes(path).Take(4).ToArray()) == "%PDF" ? path : null;
-            added = 0;
             return file != null;
         }
 
@@ -116,14 +124,12 @@ namespace AxXSPDFComSDKEpUDLib
             {
                 return false;
             }
-            SoftKey.Sign(cert, File.ReadAllBytes(file));
-            added++;
-            return true;
+            return PdfSeals.Apply(file, file, SoftKey.Sign(cert, File.ReadAllBytes(file)));
         }
 
         public int GetCurrentSignatureCount()
         {
-            return file == null ? 0 : PdfSignatures.Count(file) + added;
+            return file == null ? 0 : PdfSignatures.Count(file);
         }
     }
 }

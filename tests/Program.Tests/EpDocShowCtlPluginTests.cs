@@ -3,6 +3,7 @@ using StandIns;
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Web.UI;
@@ -42,13 +43,17 @@ namespace Program.Tests
             {
                 foreach (bool rights in new[] { true, false })
                 {
-                    Assert.Equal("", EpDocShowCtlTests.ScriptErrors(Render(Control(type, rights))));
+                    string html = Render(Control(type, rights));
+                    Assert.Equal("", EpDocShowCtlTests.ScriptErrors(html));
+                    Assert.DoesNotContain("getElementById('Doc')", html);
                 }
             }
 
             string pdf125 = Render(Control(125));
             Assert.Contains("if (eventName == 'onDocumentOpened') {", pdf125);
-            Assert.DoesNotContain("DocDocument.", pdf125);
+            Assert.DoesNotContain("Docdocument.", pdf125);
+            Assert.DoesNotContain("{0}{1}", pdf125);
+            Assert.Contains("document.getElementById('DocObj').printlocal(", Render(Control(143)));
             Assert.Contains("function Doc_OnCloseFile(", Render(Control(124)));
             Assert.Contains("iframeDocument.CanSignFile = true;", Render(Control(141)));
             Assert.Contains("value='tip &#39;x&#39;'", Render(Control(141)));
@@ -87,15 +92,33 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void CloudStampSealsOfTheKeyThroughIPdf()
+        {
+            EpDocShowCtl.IPdf pdf141 = Control(141).Pdf;
+            string seals = key[0].SerialNumber + ",合同章。BAUG|" + key[0].SerialNumber + ",手写印章。AQID";
+            Assert.Equal(seals, (string)Newtonsoft.Json.Linq.JObject.Parse(pdf141.GetImgStr(0, ""))["seals"]);
+            Assert.Equal(2, pdf141.GetImgCnt(""));
+
+            var pdf150 = Newtonsoft.Json.Linq.JObject.Parse(Control(150).Pdf.GetImgStr(0, "x@1@token@127.0.0.1@d"))["file"];
+            Assert.Equal(new[] { "合同章", "手写印章" }, pdf150.Select(f => (string)f["name"]));
+            Assert.Equal("", Control(150).Pdf.GetImgStr(0, "no key"));
+
+            TestCerts.Install();
+            Assert.Equal("", pdf141.GetImgStr(0, ""));
+        }
+
+        [Fact]
         public void Pdf141SignCheckSignsAtTheKeywordWithThePin()
         {
-            string pdf = Path.GetTempFileName();
-            File.WriteAllText(pdf, "%PDF-1.4\n(SignPage01)\n%%EOF\n", Encoding.ASCII);
+            string pdf = EpDocShowCtlTests.SignablePdf();
             EpDocShowCtl.IPdf pdf141 = Control(141).Pdf;
 
             Assert.True(pdf141.SignCheck(pdf, "111111", ""));
             Assert.False(pdf141.SignCheck(pdf, "000000", ""));
-            Assert.True(Control(118).Pdf.HasSeal(pdf) == File.ReadAllText(pdf).Contains("/SealList"));
+            Assert.Single(PdfSeals.Read(pdf));
+            Assert.False(Control(118).Pdf.HasSeal(pdf));
+            File.AppendAllText(pdf, "\n% ngenesis\n");
+            Assert.True(Control(118).Pdf.HasSeal(pdf));
         }
     }
 }

@@ -56,6 +56,19 @@ namespace Program.Tests
             return path;
         }
 
+        /// <summary>
+        /// A one-page PDF made with PDFsharp, with the signing keyword SignPage01 in its keywords.
+        /// </summary>
+        internal static string SignablePdf()
+        {
+            string path = Path.GetTempFileName();
+            PdfSharp.Pdf.PdfDocument doc = new PdfSharp.Pdf.PdfDocument();
+            doc.AddPage();
+            doc.Info.Keywords = "SignPage01";
+            doc.Save(path);
+            return path;
+        }
+
         [Fact]
         public void EachPluginShapeRendersParsableScriptNamedAfterTheControl()
         {
@@ -63,7 +76,8 @@ namespace Program.Tests
             {
                 string html = Render(Control(type));
                 Assert.Equal("", ScriptErrors(html));
-                Assert.Contains("function Doc_init(", html);
+                Assert.Contains("id=\"DocObj\"", html);
+                Assert.DoesNotContain("getElementById('Doc')", html);
             }
 
             string pdf15 = Render(Control(15));
@@ -115,10 +129,11 @@ namespace Program.Tests
         public void SignCheckNeedsTheKeysPin()
         {
             EpDocShowCtl.IPdf pdf38 = Control(38).Pdf;
-            string file = Pdf("/Pages 2 0 R");
+            string file = SignablePdf();
 
             Assert.True(pdf38.SignCheck(file, "111111", "lic"));
             Assert.False(pdf38.SignCheck(file, "000000", "lic"));
+            Assert.Single(PdfSeals.Read(file));
             Assert.True(Control(16).Pdf.SignCheck(file, "000000", "lic"));
         }
 

@@ -498,16 +498,15 @@ namespace Alvorio.ZTB.WebControls
             }
             public override string OpenScript()
             {
-                // The function name uses ObjId, while the call goes to the element found by ID.
                 return @"function " + this.ObjId + @"_openFile(filePath) {
-                        object$('" + this.ID + @"').OpenFile(filePath);
+                        object$('" + this.ObjId + @"').OpenFile(filePath);
                     }";
             }
 
             public override string CloseScript()
             {
                 return @" function " + this.ObjId + @"_closeFile(){
-                        object$('" + this.ID + @"').CloseDoc();
+                        object$('" + this.ObjId + @"').CloseDoc();
                     }";
             }
             public string SignEvent(EpDocShowCtl parent)

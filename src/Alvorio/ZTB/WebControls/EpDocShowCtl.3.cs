@@ -210,7 +210,7 @@ namespace Alvorio.ZTB.WebControls
                 sbJs.AppendLine( "if(fileInfo == false) return \"\";" );
                 sbJs.AppendLine( "else return fileInfo;" );
                 sbJs.AppendLine( "} catch(e) { return \"\";}};" );
-                sbJs.AppendLine( "var EpoWebOcx1=document.getElementById('XSPDFComSDKEpUD');");
+                sbJs.AppendLine( "var EpoWebOcx1=document.getElementById('" + parent.ObjId + "');");
 
                 sbJs.AppendLine( parent.ID + "_InitSign = function () {" );
                 sbJs.AppendLine( "return CE_InitSign('" + HttpUtility.JavaScriptStringEncode( CloudAddr + "sealservice" ) + "');" );

@@ -33,7 +33,7 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder sb = new StringBuilder();
                 sb.Append("try{");
                 sb.Append("openEvent();");
-                sb.Append("document.getElementById('" + parent.ID + "').printfile();");
+                sb.Append("document.getElementById('" + parent.ObjId + "').printfile();");
                 sb.Append("closeEvent();");
                 sb.Append("}catch(e){");
                 sb.Append("alert(e);");
@@ -48,18 +48,18 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder sbScript = new StringBuilder();
                 sbScript.AppendLine("function openEvent(){");
                 sbScript.AppendLine("if(typeof(basepath)=='undefined'){");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[0].Enabled=false;");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[1].Enabled=false;");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[2].Enabled=false;");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[0].Enabled=false;");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[1].Enabled=false;");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[2].Enabled=false;");
                 sbScript.AppendLine("}else{");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[6].Enabled=false;");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[6].Enabled=false;");
                 sbScript.AppendLine("if(typeof(eventObj)!='undefined'){");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[1].Enabled='" + parent.CanPrintFile.ToString() + "';");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[6].Enabled='" + parent.CanSignFile.ToString() + "';");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[1].Enabled='" + parent.CanPrintFile.ToString() + "';");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[6].Enabled='" + parent.CanSignFile.ToString() + "';");
                 sbScript.AppendLine("eventObj.window.document.getElementById('backflag').value='down';");
                 sbScript.AppendLine("}");
                 sbScript.AppendLine("}");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').addPageMenu();");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').addPageMenu();");
                 sbScript.AppendLine("}");
 
                 return sbScript.ToString();
@@ -179,16 +179,16 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder sb = new StringBuilder();
                 if (parent.CanSignFile)
                 {
-                    sb.Append(string.Format("if(document.getElementById('{0}').VerifyType==2)", parent.ID));
+                    sb.Append(string.Format("if(document.getElementById('{0}').VerifyType==2)", parent.ObjId));
                     sb.AppendLine("{");
-                    sb.Append(string.Format("document.getElementById('{0}').VerifyPass='0000';", parent.ID));//密钥,可有多个
+                    sb.Append(string.Format("document.getElementById('{0}').VerifyPass='0000';", parent.ObjId));//密钥,可有多个
                     sb.AppendLine("}");
                 }
                 if (parent.CanPrintFile)
                 {
                     sb.Append("try{");
                     sb.Append("openEvent();");
-                    sb.Append(string.Format("document.getElementById('{0}').printfile();", parent.ID));
+                    sb.Append(string.Format("document.getElementById('{0}').printfile();", parent.ObjId));
                     sb.Append("closeEvent();");
                     sb.Append("}");
                     sb.Append("catch(e){");
@@ -236,14 +236,14 @@ namespace Alvorio.ZTB.WebControls
                 sbScript.AppendLine(parent.ObjId + "_MyOCX.attachEvent('ReturnMessage',ProcMsg);");
                 sbScript.AppendLine("function ProcMsg(RMessage){");
                 sbScript.AppendLine("try{");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').CloseFile();");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').CloseFile();");
                 sbScript.AppendLine("}catch(e){}");
                 sbScript.AppendLine("if (RMessage.re_type == 'GetJpgDataCallback'){");//客户端调用 GetBase64Jpg 时有用到
-                sbScript.AppendLine("var imgList=document.getElementById('" + parent.ID + "').getImgList();");
-                sbScript.AppendLine("var oc = {data:RMessage.data.data,signname:RMessage.data.signname,imgList:imgList};document.getElementById('" + parent.ID + "').setData(JSON.stringify(oc));return;}");
+                sbScript.AppendLine("var imgList=document.getElementById('" + parent.ObjId + "').getImgList();");
+                sbScript.AppendLine("var oc = {data:RMessage.data.data,signname:RMessage.data.signname,imgList:imgList};document.getElementById('" + parent.ObjId + "').setData(JSON.stringify(oc));return;}");
 
                 sbScript.AppendLine("if (RMessage.re_type == 'DecodeAndVerifyCallback') {");//解密验签名章数据
-                sbScript.AppendLine("var oc = {data:RMessage.data.data,signname:RMessage.data.signname,imgList:[]};document.getElementById('" + parent.ID + "').setData(JSON.stringify(oc));return;}");
+                sbScript.AppendLine("var oc = {data:RMessage.data.data,signname:RMessage.data.signname,imgList:[]};document.getElementById('" + parent.ObjId + "').setData(JSON.stringify(oc));return;}");
 
                 sbScript.AppendLine("if (null != RMessage && RMessage.dataForWeb != null) {");
                 sbScript.AppendLine("var ocx = document.getElementById('" + parent.ObjId + "');");
@@ -252,25 +252,25 @@ namespace Alvorio.ZTB.WebControls
                 sbScript.AppendLine("ocx.OpenBytes(fileBytesArray);");
                 sbScript.AppendLine("ocx.Page = 1;");
                 sbScript.AppendLine("ocx.TitleText=\"测试用\";");
-                sbScript.AppendLine(@"document.getElementById('" + parent.ID + "').setData('1');");
+                sbScript.AppendLine(@"document.getElementById('" + parent.ObjId + "').setData('1');");
                 sbScript.AppendLine("}catch(e){};}}\r\n");
 
                 sbScript.AppendLine("function openEvent(){");
                 sbScript.AppendLine("if(typeof(basepath)=='undefined'){");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[0].Enabled=false;");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[1].Enabled=false;");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[2].Enabled=false;");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').toolBarType='" + (parent.CanOpenCloseFile ? "0" : "10") + "';");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[0].Enabled=false;");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[1].Enabled=false;");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[2].Enabled=false;");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').toolBarType='" + (parent.CanOpenCloseFile ? "0" : "10") + "';");
                 sbScript.AppendLine("}else{");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[6].Enabled=false;");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[6].Enabled=false;");
                 sbScript.AppendLine("if(typeof(eventObj)!='undefined'){");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[1].Enabled='" + parent.CanPrintFile.ToString() + "';");
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').Menus[6].Enabled='" + parent.CanSignFile.ToString() + "';");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[1].Enabled='" + parent.CanPrintFile.ToString() + "';");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').Menus[6].Enabled='" + parent.CanSignFile.ToString() + "';");
                 sbScript.AppendLine("eventObj.window.document.getElementById('backflag').value='down';");
                 sbScript.AppendLine("}");
                 sbScript.AppendLine("}");
 
-                sbScript.AppendLine("document.getElementById('" + parent.ID + "').addPageMenu();");
+                sbScript.AppendLine("document.getElementById('" + parent.ObjId + "').addPageMenu();");
                 sbScript.AppendLine("}");
 
                 return sbScript.ToString();

@@ -555,7 +555,7 @@ namespace Alvorio.ZTB.WebControls
             {
 
                 return @"<object id=""" + parent.ObjId + @""" borderwidth=""0"" style=""Width:" + Width + @";Height:" + Height + @""" declare=""declare"" classid=""clsid:4AA9F1E8-3BDE-46F6-A97A-792AD3E7A368"">
-                <param name=""_Version"" value=""65536"" /><param name=""_ExtentX"" value=""26035"" /><param name=""_ExtentY"" value=""15240"" /><param name=""_StockProps"" value=""77"" />{0}{1}
+                <param name=""_Version"" value=""65536"" /><param name=""_ExtentX"" value=""26035"" /><param name=""_ExtentY"" value=""15240"" /><param name=""_StockProps"" value=""77"" />
 		                <param name=""FramesBorder"" value=""1"" ><param name=""FramesBorderColor"" value=""-2147483630"" ><param name=""FramesBorderWidth"" value=""2"" ><param name=""PDFContentType"" value=""0"" ><param name=""PDFTooltip"" value=""" + parent.PDFTip + @""" ><param name=""PDFNextIsNewpage"" value=""0"" >
 		                <param name=""PDFURLIncluded"" value=""0"" ><param name=""PDFSrcIncluded"" value=""0"" ><param name=""GUIServerPath"" value=""http://172.24.0.7:8080/"" >
 		                <param name=""GUIPosUploadServerPath"" value=""http://172.24.0.7:8080/"" ><param name=""GUIPosServerPath"" value=""http://172.24.0.7:8080/"" >

@@ -42,7 +42,7 @@ namespace Alvorio.ZTB.WebControls
                 sb.AppendLine("document.Close();");
                 sb.AppendLine("};");
 
-                sb.AppendLine(parent.ID + "document.onActiveX = function (eventName) {");
+                sb.AppendLine("document.onActiveX = function (eventName) {");
                 sb.AppendLine(@"if (!!eventName) {");
                 sb.AppendLine(@"if (eventName == 'onDocumentOpened') {");
                 sb.AppendLine(@"document.style.show();document.InitSign();");
@@ -54,7 +54,7 @@ namespace Alvorio.ZTB.WebControls
                 sb.AppendLine(@"}");
                 sb.AppendLine("};");
 
-                sb.AppendLine(parent.ID + @"document.getCursor = function (flag) {");
+                sb.AppendLine(@"document.getCursor = function (flag) {");
                 sb.AppendLine(@"if (typeof flag == 'undefined') {document.style.cursor = 'crosshair';} else {document.style.cursor = '';}};");
                 return sb.ToString();
             }
@@ -214,7 +214,7 @@ namespace Alvorio.ZTB.WebControls
 
                 sb.AppendLine(parent.ID + @"Close = function () { document.CloseFile(); };");
 
-                sb.AppendLine(parent.ID + @"document.onActiveX = function (eventName, params) {");
+                sb.AppendLine(@"document.onActiveX = function (eventName, params) {");
                 sb.AppendLine(@"if (!!eventName) {");
                 sb.AppendLine(@"if (eventName == 'DOCUMENTOPENED') {");
                 sb.AppendLine(@"document.style.show();document.V_CurrPageCount = document.GetPageCount();this.setInitSign();");
@@ -225,7 +225,7 @@ namespace Alvorio.ZTB.WebControls
                 sb.AppendLine(@"}");
                 sb.AppendLine(@"}");
                 sb.AppendLine(@"};");
-                sb.AppendLine(parent.ID + @"document.getCursor = function (flag) {");
+                sb.AppendLine(@"document.getCursor = function (flag) {");
                 sb.AppendLine(@"if (typeof flag == 'undefined') {document.style.cursor = 'crosshair';");
                 sb.AppendLine(@"} else {document.style.cursor = '';}};");
                 return sb.ToString();

@@ -50,7 +50,7 @@ namespace Alvorio.ZTB.WebControls {
 				sb.AppendLine(parent.ID + @"_IsPass = function () { return true; };");
 				sb.AppendLine(parent.ID + @"_IsPdfSealOK = function () { return true; };");
 				sb.AppendLine(parent.ID + @"_bSaveToAttach = function () { return true; };");
-				sb.AppendLine(parent.ID + @"_Print = function () { document.getElementById('PDFPlug1111').printlocal('PU',0,1); };");
+				sb.AppendLine(parent.ID + @"_Print = function () { document.getElementById('" + parent.ObjId + @"').printlocal('PU',0,1); };");
 				sb.AppendLine(parent.ID + @"_CancelPrint = function () { return true; };");
 				sb.AppendLine(parent.ID + @"_setErrorInfo = function () { return true; };");
 				sb.AppendLine(parent.ID + @"_writeErrLog = function () { return true; };");

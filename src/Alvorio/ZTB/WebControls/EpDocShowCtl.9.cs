@@ -40,8 +40,8 @@ namespace Alvorio.ZTB.WebControls
 		}
 		/// <summary>
 		/// PDF display variant whose script output is the IE property-change wiring in
-		/// FunctionScript. Object, open and close scripts are empty, and seal images come from the
-		/// local seal collection.
+		/// FunctionScript. Its object is the HTML5 seal viewer's page skeleton, open and close scripts
+		/// are empty, and seal images come from the local seal collection.
 		/// </summary>
 		public class PDF149:AbstractDoc,IPdf
 		{

@@ -193,7 +193,7 @@ namespace Alvorio.ZTB.WebControls
         }
 
         /// <summary>
-        /// What every plug-in class has: its script parts ("" unless the class writes one), the ID and ObjId
+        /// What every plug-in class has: its object, its script parts ("" unless the class writes one), the ID and ObjId
         /// of the control it belongs to, and the IPdf answers of a plug-in without that job.
         /// </summary>
         public abstract class AbstractDoc
@@ -202,9 +202,12 @@ namespace Alvorio.ZTB.WebControls
 
             public string ObjId { get; set; }
 
+            /// <summary>
+            /// The plug-in's object, carrying ObjId, with PDFTip shown where it cannot be displayed.
+            /// </summary>
             public virtual string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
             {
-                return "";
+                return "<object border=0 id=\"" + parent.ObjId + "\" width=\"" + Width + "\" height=\"" + Height + "\">" + parent.PDFTip + "</object>";
             }
 
             public virtual string InitScript(EpDocShowCtl parent)
