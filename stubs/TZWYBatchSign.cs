@@ -10,6 +10,7 @@ using System.Web.Services.Protocols;
 
 namespace NorvoBex.TZWY_WebReference
 {
+    [System.Web.Services.WebServiceBinding(Name = "TZGMBatchSignSoap", Namespace = "http://tempuri.org/")]
     public class TZGMBatchSign : SoapHttpClientProtocol
     {
         public TZGMBatchSign()

@@ -67,7 +67,7 @@ namespace Program.Tests
         [Fact]
         public void MergersByVendorTag()
         {
-            Assert.True(Combine("MergeSignaturesByType", "st-seal☆ST", "jt-seal☆JT", "bjca-seal☆BJCA", "szca-seal☆SZCA", "kjca-seal☆KJCA"));
+            Assert.True(Combine("MergeSignaturesByType", "sx-seal☆SX", "st-seal☆ST", "jt-seal☆JT", "bjca-seal☆BJCA", "szca-seal☆SZCA", "kjca-seal☆KJCA"));
             Assert.True(Combine("ApplyReflectiveSignatures", "hebca-seal"));
             Assert.Equal(new[] { "1|st-seal", "1|jt-seal", "1|bjca-seal", "1|szca-seal", "1|kjca-seal", "1|hebca-seal" }, Seals());
         }
@@ -79,22 +79,27 @@ namespace Program.Tests
             Assert.True(Combine("MergeSignatureData", "part-a★part-b"));
             Assert.True(Combine("MergeSealsWithFallback", "xs-3"));
             Assert.Equal(new[] { "1|xs-1", "1|xs-2", "1|part-apart-b", "1|xs-3" }, Seals());
+
+            // Nothing to merge: the XS component fails, and its fallback, the chunk merger, is named by hidden strings.
+            Assert.False(Combine("MergeSealsWithFallback"));
+            Assert.Equal(4, Seals().Length);
         }
 
         [Fact]
         public void XmlSealsAllSurvive()
         {
             string Xml(string seal, int page) => "<root><QianMingInfo>&lt;#DocSealPrefix#&gt;" + seal + "&lt;#DocSealPosfix#&gt;</QianMingInfo><pageNo>" + page + "</pageNo><orgDoctype>1</orgDoctype></root>";
-            Assert.True(combiner.Combine(dir + "\\bid.pdf", new List<string> { Xml("xml-seal-1", 1), Xml("xml-seal-2", 1) }, "MergeSignXmlFiles"));
+            Assert.True(combiner.Combine(pdf, new List<string> { Xml("xml-seal-1", 1), Xml("xml-seal-2", 1) }, "MergeSignXmlFiles"));
             Assert.Equal(new[] { "1|xml-seal-1", "1|xml-seal-2" }, Seals());
         }
 
         [Fact]
         public void HWPostilCommands()
         {
-            Assert.True(Combine("ExecuteSignCommands", "hw-seal", "NoLoginImg-seal"));
+            Assert.True(Combine("ExecuteSignCommands", "hw-seal", "NoLoginImg-seal", "fmt-seal@formartIndex"));
+            // ApplySignCommands places each entry through the document handle, then signs it with command 930188.
             Assert.True(Combine("ApplySignCommands", "hw-seal-2"));
-            Assert.Equal(new[] { "1|hw-seal", "1|NoLoginImg-seal", "1|hw-seal-2" }, Seals());
+            Assert.Equal(new[] { "1|hw-seal", "1|NoLoginImg-seal", "1|fmt-seal", "1|hw-seal-2", "1|hw-seal-2" }, Seals());
         }
 
         [Fact]
@@ -130,8 +135,26 @@ namespace Program.Tests
             Assert.True(Combine("SealWithEdcCom", Convert.ToBase64String(Encoding.UTF8.GetBytes("<sig>edc</sig>"))));
             Assert.True(Combine("mergeRealSignature_TZCA", "tzca-seal"));
             Assert.True(Combine("mergeRealSignature_ErCA", "DisplayDpi=96;biceng-seal"));
-            Assert.True(combiner.Combine(dir + "\\bid.pdf", new List<string> { "wx-1", "wx-2" }, "MergeSealsWithEpSignature"));
+            Assert.True(Combine("MergeSealsWithEpSignature", "wx-1", "wx-2"));
             Assert.Equal(new[] { "1|<sig>edc</sig>", "1|tzca-seal", "1|DisplayDpi=96;biceng-seal", "1|wx-1", "1|wx-2" }, Seals());
+        }
+
+        [Fact]
+        public void ComponentsBesideTheLibraryMerge()
+        {
+            Assert.True(Combine("InvokeSealMethodFromAssemblyDir", Convert.ToBase64String(Encoding.Default.GetBytes("control-1"))));
+            Assert.True(Combine("ApplySignatureViaAssembly", "signet-data★1★cert-b64"));
+            Assert.Equal(new[] { "1|control-1", "1|signet-data★cert-b64" }, Seals());
+            Assert.Single(Directory.GetFiles(dir));
+        }
+
+        [Fact]
+        public void InASiteWithTheClientComponentAndTheBatchService()
+        {
+            SiteCombiner site = SiteCombiner.Create(Path.Combine(dir, "site"));
+            Assert.True(site.Combine(pdf, new[] { "control-1", "control-2" }, "InvokeSealMethod"));
+            Assert.True(site.Combine(pdf, new[] { "batch-1¤batch-2", "http://127.0.0.1/sign★chromiumweb-seal" }, "mergeRealSignature_CESDK"));
+            Assert.Equal(new[] { "1|control-1", "1|control-2", "1|batch-1", "1|batch-2", "1|chromiumweb-seal" }, Seals());
         }
 
         [Fact]
@@ -139,6 +162,33 @@ namespace Program.Tests
         {
             Assert.True(combiner.CombineWhithNewZALBEVANJinGe(pdf, new List<string> { "kg-1\nstraddle:kg-s1\nstraddle-end:kg-s2" }));
             Assert.Equal(new[] { "1|kg-s1", "1|kg-s2", "1|kg-1" }, Seals());
+        }
+    }
+
+    /// <summary>
+    /// PDFSignCombiner in an ASP.NET site, as a page calls it: the site root holds the installed client component
+    /// (Control\rsa.dll) and a web.config that names the TZWY batch-signing service.
+    /// </summary>
+    public class SiteCombiner : MarshalByRefObject
+    {
+        public static SiteCombiner Create(string site)
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(site, "bin"));
+            Directory.CreateDirectory(Path.Combine(site, "Control"));
+            foreach (string dll in Directory.GetFiles(bin, "*.dll"))
+            {
+                File.Copy(dll, Path.Combine(site, "bin", Path.GetFileName(dll)));
+            }
+            File.Copy(Path.Combine(bin, "Control", "rsa.dll"), Path.Combine(site, "Control", "rsa.dll"));
+            File.WriteAllText(Path.Combine(site, "web.config"), "<configuration><appSettings><add key=\"CESDKUrl\" value=\"http://127.0.0.1:18468/TZGMBatchSign\" /></appSettings></configuration>");
+            return (SiteCombiner)System.Web.Hosting.ApplicationHost.CreateApplicationHost(typeof(SiteCombiner), "/", site);
+        }
+
+        public bool Combine(string pdf, string[] data, string merger)
+        {
+            System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.Hosting.SimpleWorkerRequest("", "", new StringWriter()));
+            return new PDFSignCombiner().Combine(pdf, data.ToList(), merger);
         }
     }
 }

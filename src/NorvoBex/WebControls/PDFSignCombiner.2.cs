@@ -31,10 +31,8 @@ namespace NorvoBex.WebControls
             // The log records only the document path. The seal XML bodies are not logged here.
             this.logMessage(LogLevel.Info, GlobalStringManager.GetString("signPdf_PdfPath") + orgdocfile1);
             bool ret = false;
-            // This is the folder that holds the PDF. It is the part of the path before the last
-            // backslash. The path must contain a backslash, or Substring throws before the try
-            // block is entered.
-            string sealPath = orgdocfile1.Substring(0, orgdocfile1.LastIndexOf('\\'));
+            // This is the folder that holds the PDF.
+            string sealPath = Path.GetDirectoryName(orgdocfile1);
             try
             {
 
@@ -398,7 +396,7 @@ namespace NorvoBex.WebControls
             // This path looks beside this assembly's file, not in the web root or the startup
             // folder.
             string dllpath = GetType().Assembly.Location;
-            dllpath = dllpath.Substring(0, dllpath.LastIndexOf("\\"));
+            dllpath = Path.GetDirectoryName(dllpath);
             if (File.Exists(dllpath + "\\Control\\rsa.dll"))
             {
 

@@ -203,9 +203,13 @@ namespace NorvoBex.WebControls
 						// Every entry's data went into this one merge.
 						break;
 					}
+					catch (Exception ex)
+					{
+						this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "SX合成发生异常：" + ex.ToString());
+					}
 					finally
 					{
-						tp.GetType().GetMethod(ResourceStrings.StringLookup.GetString(1805168)).Invoke(tp, null);
+						tp?.GetType().GetMethod(ResourceStrings.StringLookup.GetString(1805168)).Invoke(tp, null);
 					}
 				}
 				else if (tmpMergeInfo.Split(new char[]

@@ -319,9 +319,7 @@ namespace NorvoBex.WebControls
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool MergeSealsWithEpSignature(string pdfPath, List<string> signDatas)
         {
-            // Requires a backslash in pdfPath; without one LastIndexOf gives -1 and Substring
-            // throws before the try.
-            string sPath = pdfPath.Substring(0, pdfPath.LastIndexOf('\\'));
+            string sPath = Path.GetDirectoryName(pdfPath);
             // The working copy has a fixed name in the PDF's folder, so two concurrent calls on
             // the same folder share it. It is not deleted afterwards.
             File.Copy(pdfPath, sPath + ResourceStrings.StringLookup.R8Cb3r2Forv(1816866), true);

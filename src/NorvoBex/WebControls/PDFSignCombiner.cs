@@ -62,7 +62,7 @@ namespace NorvoBex.WebControls
             var PdfSigClientPath = GetType().Assembly.Location;
             // The component is looked for in the same folder as this assembly. For example,
             // C:\app\bin\x.dll gives C:\app\bin.
-            PdfSigClientPath = PdfSigClientPath.Substring(0, PdfSigClientPath.LastIndexOf("\\"));
+            PdfSigClientPath = Path.GetDirectoryName(PdfSigClientPath);
             try
             {
                 if (File.Exists(PdfSigClientPath + "\\SignetCOMDll.dll"))
