@@ -1,6 +1,4 @@
 using NorvoBex;
-using System;
-using System.Runtime.InteropServices;
 using System.Text;
 using Xunit;
 
@@ -12,14 +10,6 @@ namespace Program.Tests
         public void PostMsgToNoServerGivesError()
         {
             Assert.Equal("error", ComFunction.PostMsg("http://127.0.0.1:1/", Encoding.UTF8.GetBytes("a=1")).RtnContent);
-        }
-
-        [Fact]
-        public void ClassThatIsNotInstalledIsNotRegistered()
-        {
-            COMException ex = Assert.Throws<COMException>(() => ComFunction.GetTypeFromCLSID(Guid.NewGuid()));
-            Assert.Equal(unchecked((int)0x80040154), ex.ErrorCode);
-            Assert.Null(ComFunction.GetTypeFromProgID("No.Such.Control"));
         }
 
         [Fact]

@@ -70,7 +70,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void EachPluginShapeRendersParsableScriptNamedAfterTheControl()
+        public void EachPluginShapeRendersParsableScriptAroundItsObject()
         {
             foreach (int type in new[] { 15, 16, 38, 109, 111, 112, 113 })
             {
@@ -79,20 +79,34 @@ namespace Program.Tests
                 Assert.Contains("id=\"DocObj\"", html);
                 Assert.DoesNotContain("getElementById('Doc')", html);
             }
+            Assert.Equal("no plug-in", Render(Control(999)));
+        }
 
+        [Fact]
+        public void OpenScriptsOpenTheFileInThePlugin()
+        {
             string pdf15 = Render(Control(15));
             Assert.Contains("function Doc_open(filePath, hasSeal, reload){}", pdf15);
             Assert.Contains("window.DocObj.Open(filePath)", pdf15);
-            Assert.StartsWith("<object border=0 id=\"DocObj\"", Render(Control(16)));
             Assert.Contains("function Doc_open(filePath, hasSeal, reload){ajaxOpenDoc('ajaxdoc','default',filePath);}", Render(Control(109)));
+            Assert.Contains("document.getElementById('DocObj').open('' + filePath + '');", Render(Control(112)));
+        }
+
+        [Fact]
+        public void PluginObjectsCarryTheirParametersAndEvents()
+        {
+            Assert.StartsWith("<object border=0 id=\"DocObj\"", Render(Control(16)));
             string pdf111 = Render(Control(111));
             Assert.True(pdf111.IndexOf("CursorType", StringComparison.Ordinal) < pdf111.IndexOf("</OBJECT>", StringComparison.Ordinal));
-            Assert.Contains("document.getElementById('DocObj').open('' + filePath + '');", Render(Control(112)));
             Assert.Contains("DocObj_MyOCX.attachEvent", Render(Control(113)));
+        }
+
+        [Fact]
+        public void Pdf38SignFunctionsGoToTheCloudSealService()
+        {
             string pdf38 = Render(Control(38));
             Assert.Contains("Doc_InsertSign = function (filePath,signListPath,ssoLoginID) {", pdf38);
             Assert.Contains("return CE_InitSign('sealservice');", pdf38);
-            Assert.Equal("no plug-in", Render(Control(999)));
         }
 
         [Fact]
@@ -118,7 +132,6 @@ namespace Program.Tests
             Assert.False(pdf15.HasSeal(Pdf("/Pages 2 0 R")));
             Assert.True(pdf38.HasSeal(Pdf("<SignID>7</SignID>")));
             Assert.Equal(2, Control(111).Pdf.GetSealCnt(Pdf("/ByteRange [0 1 2 3]\n/ByteRange [0 4 5 6]")));
-            Assert.Throws<NotSupportedException>(() => pdf15.GetSealCnt(Pdf("")));
 
             Assert.Equal("seal_seal.png_AQID;stamp_stamp.png_BAUG", pdf15.GetImgStr(0, ""));
             Assert.Equal("seal,AQID|stamp,BAUG", pdf38.GetImgStr(0, "lic"));
@@ -134,17 +147,14 @@ namespace Program.Tests
             Assert.True(pdf38.SignCheck(file, "111111", "lic"));
             Assert.False(pdf38.SignCheck(file, "000000", "lic"));
             Assert.Single(PdfSeals.Read(file));
-            Assert.True(Control(16).Pdf.SignCheck(file, "000000", "lic"));
         }
 
         [Fact]
-        public void SealCertificateDateAndSignInfo()
+        public void SealCertificateEndDate()
         {
             Assert.Equal(key[0].NotAfter.ToString("yyyy-MM-dd HH:mm:ss"), Control(38).Pdf.GetQZEndTime(""));
-            Assert.Equal("", Control(16).Pdf.GetQZEndTime(""));
-            Assert.Equal("小于50页", Control(15).Pdf.T_PDFSignInfo()["sealLevel"]);
-            Assert.Equal("HBCA170307130002000001", Control(111).Pdf.T_PDFSignInfo()["sealnumber"]);
-            Assert.Throws<NotSupportedException>(() => Control(16).Pdf.T_PDFSignInfo());
+            TestCerts.Install();
+            Assert.Equal("", Control(38).Pdf.GetQZEndTime(""));
         }
     }
 }

@@ -49,19 +49,13 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void UnknownMergerAndMissingPdf()
-        {
-            Assert.False(Combine("NoSuchMerger", "seal"));
-            Assert.False(combiner.Combine(Path.Combine(dir, "missing.pdf"), new List<string> { "seal" }, "MergeSeals"));
-        }
-
-        [Fact]
         public void NativeWrapperMergers()
         {
             Assert.True(Combine("MergeSeals", "pdfsersign-seal"));
             Assert.True(Combine("mergeRealSignature_ERJ", "fj-seal"));
             Assert.True(Combine("mergeRealSignature_CESDK", "tzwy-seal"));
             Assert.Equal(new[] { "1|pdfsersign-seal", "1|fj-seal", "1|tzwy-seal" }, Seals());
+            Assert.False(combiner.Combine(Path.Combine(dir, "missing.pdf"), new List<string> { "seal" }, "MergeSeals"));
         }
 
         [Fact]

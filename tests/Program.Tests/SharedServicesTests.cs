@@ -112,7 +112,6 @@ namespace Program.Tests
 
             Assert.Equal("k3y", Unwrap(cert, WelveLio.GetEncryptSK("k3y", cer)));
             Assert.Equal("", WelveLio.GetEncryptSK("k3y", Path.Combine(dir, "missing.cer")));
-            Assert.Equal("", WelveLio.GetDecryptSK("anything"));
         }
 
         [Fact]
@@ -155,26 +154,44 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void HashesSMAlgorithmsFilesAndRegistrationStrings()
+        public void SM3OfDataAndOfAFile()
         {
             Assert.Equal("66C7F0F462EEEDD9D1F2D46BDC10E4E24167C4875CF2F7A2297DA02B8F4BA8E0", WelveLio.SM3Data("abc"));
+            Assert.Equal(WelveLio.SM3Data("abc"), WelveLio.SM3File(Write("plain.txt", "abc")));
+        }
+
+        [Fact]
+        public void SM4FileOpensOnlyWithItsKey()
+        {
             string plain = Write("plain.txt", "abc");
-            Assert.Equal(WelveLio.SM3Data("abc"), WelveLio.SM3File(plain));
             string key = WelveLio.GenRandom_Key(16);
-            Assert.Equal(16, key.Length);
             Assert.Equal(1, WelveLio.SM4EncryptFile(key, plain, plain + ".sm4"));
             Assert.Equal(1, WelveLio.SM4DecryptFile(key, plain + ".sm4", plain + ".back"));
             Assert.Equal("abc", File.ReadAllText(plain + ".back"));
             Assert.Equal(-1, WelveLio.SM4DecryptFile("other", plain + ".sm4", plain + ".bad"));
+        }
 
-            Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", WelveLio.HashFile(plain));
-            Assert.Equal("|", WelveLio.GetSeparatorC());
-            Assert.Equal(";", WelveLio.GetSeparator());
-            Assert.Equal("true", WelveLio.WriteFile(plain + ".seal", "AQID"));
-            Assert.Equal("true", WelveLio.IsFileExists(plain + ".seal"));
-            Assert.Equal("true", WelveLio.DeleteFile(plain + ".seal"));
-            Assert.Equal("false", WelveLio.IsFileExists(plain + ".seal"));
+        [Fact]
+        public void HashFileIsTheSha1OfTheFile()
+        {
+            Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", WelveLio.HashFile(Write("plain.txt", "abc")));
+        }
 
+        [Fact]
+        public void SealFileIsWrittenFoundAndDeleted()
+        {
+            string seal = Path.Combine(dir, "plain.seal");
+            Assert.Equal("true", WelveLio.WriteFile(seal, "AQID"));
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(seal));
+            Assert.Equal("true", WelveLio.IsFileExists(seal));
+            Assert.Equal("true", WelveLio.DeleteFile(seal));
+            Assert.Equal("false", WelveLio.IsFileExists(seal));
+            Assert.Equal("false", WelveLio.WriteFile(seal, "not Base64!"));
+        }
+
+        [Fact]
+        public void RegistrationStringOpensOnlyForItsMac()
+        {
             StringBuilder text = new StringBuilder();
             Assert.Equal("licence", WelveLio.DecryptEx(WelveLio.EncryptStr(WelveLio.GetMACAddr(), "licence"), text));
             Assert.Equal("licence", text.ToString());

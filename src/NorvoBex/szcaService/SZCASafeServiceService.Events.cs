@@ -1,5 +1,5 @@
 namespace NorvoBex.szcaService {
-    using System.ComponentModel;
+    using System;
     
     
     public partial class SZCASafeServiceService {
@@ -79,685 +79,181 @@ namespace NorvoBex.szcaService {
     
     public delegate void szcaWSGetPKCS7SignatureStringForSM2CompletedEventHandler(object sender, szcaWSGetPKCS7SignatureStringForSM2CompletedEventArgs e);
     
-    public partial class szcaWSGetPKCS7SignatureStringForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSGetPKCS7SignatureStringForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSGetPKCS7SignatureStringForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetCertInfoCompletedEventHandler(object sender, szcaGetCertInfoCompletedEventArgs e);
     
-    public partial class szcaGetCertInfoCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetCertInfoCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetCertInfoCompletedEventArgs : EventArgs {
     }
     
     public delegate void rsaDeviceSignP1CompletedEventHandler(object sender, rsaDeviceSignP1CompletedEventArgs e);
     
-    public partial class rsaDeviceSignP1CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal rsaDeviceSignP1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class rsaDeviceSignP1CompletedEventArgs : EventArgs {
     }
     
     public delegate void getExtValFromP1CompletedEventHandler(object sender, getExtValFromP1CompletedEventArgs e);
     
-    public partial class getExtValFromP1CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal getExtValFromP1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class getExtValFromP1CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSignValidatePkcs7SM2ReturnDataCompletedEventHandler(object sender, szcaWSSignValidatePkcs7SM2ReturnDataCompletedEventArgs e);
     
-    public partial class szcaWSSignValidatePkcs7SM2ReturnDataCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSignValidatePkcs7SM2ReturnDataCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSignValidatePkcs7SM2ReturnDataCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSDecryptStringCompletedEventHandler(object sender, szcaWSDecryptStringCompletedEventArgs e);
     
-    public partial class szcaWSDecryptStringCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSDecryptStringCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSDecryptStringCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSGetPKCS7SignatureSM2CompletedEventHandler(object sender, szcaWSGetPKCS7SignatureSM2CompletedEventArgs e);
     
-    public partial class szcaWSGetPKCS7SignatureSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSGetPKCS7SignatureSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSGetPKCS7SignatureSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSignatureValidatePkcs7SM2CompletedEventHandler(object sender, szcaWSSignatureValidatePkcs7SM2CompletedEventArgs e);
     
-    public partial class szcaWSSignatureValidatePkcs7SM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSignatureValidatePkcs7SM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSignatureValidatePkcs7SM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSymDecodeStringCompletedEventHandler(object sender, szcaWSSymDecodeStringCompletedEventArgs e);
     
-    public partial class szcaWSSymDecodeStringCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSymDecodeStringCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSymDecodeStringCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSignatureStringCompletedEventHandler(object sender, szcaWSSignatureStringCompletedEventArgs e);
     
-    public partial class szcaWSSignatureStringCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSignatureStringCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSignatureStringCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetEXCertInfoCompletedEventHandler(object sender, szcaGetEXCertInfoCompletedEventArgs e);
     
-    public partial class szcaGetEXCertInfoCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetEXCertInfoCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetEXCertInfoCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaEnvelopForSM2CompletedEventHandler(object sender, szcaEnvelopForSM2CompletedEventArgs e);
     
-    public partial class szcaEnvelopForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaEnvelopForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaEnvelopForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void rsaDeviceSignFileP1CompletedEventHandler(object sender, rsaDeviceSignFileP1CompletedEventArgs e);
     
-    public partial class rsaDeviceSignFileP1CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal rsaDeviceSignFileP1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class rsaDeviceSignFileP1CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetCertInfoForSM2CompletedEventHandler(object sender, szcaGetCertInfoForSM2CompletedEventArgs e);
     
-    public partial class szcaGetCertInfoForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetCertInfoForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetCertInfoForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSCertificateValidateStringCompletedEventHandler(object sender, szcaWSCertificateValidateStringCompletedEventArgs e);
     
-    public partial class szcaWSCertificateValidateStringCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSCertificateValidateStringCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSCertificateValidateStringCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSEnCryptStringCompletedEventHandler(object sender, szcaWSEnCryptStringCompletedEventArgs e);
     
-    public partial class szcaWSEnCryptStringCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSEnCryptStringCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSEnCryptStringCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSignatureValidatePkcs7FileForSM2CompletedEventHandler(object sender, szcaWSSignatureValidatePkcs7FileForSM2CompletedEventArgs e);
     
-    public partial class szcaWSSignatureValidatePkcs7FileForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSignatureValidatePkcs7FileForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSignatureValidatePkcs7FileForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void rsaDeviceVerifyFilep7CompletedEventHandler(object sender, rsaDeviceVerifyFilep7CompletedEventArgs e);
     
-    public partial class rsaDeviceVerifyFilep7CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal rsaDeviceVerifyFilep7CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class rsaDeviceVerifyFilep7CompletedEventArgs : EventArgs {
     }
     
     public delegate void rsaDeviceEnvelopCompletedEventHandler(object sender, rsaDeviceEnvelopCompletedEventArgs e);
     
-    public partial class rsaDeviceEnvelopCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal rsaDeviceEnvelopCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class rsaDeviceEnvelopCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSValidateTSADateStringCompletedEventHandler(object sender, szcaWSValidateTSADateStringCompletedEventArgs e);
     
-    public partial class szcaWSValidateTSADateStringCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSValidateTSADateStringCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSValidateTSADateStringCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSCertValidateCompletedEventHandler(object sender, szcaWSCertValidateCompletedEventArgs e);
     
-    public partial class szcaWSCertValidateCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSCertValidateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSCertValidateCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetServerCertInfoCompletedEventHandler(object sender, szcaGetServerCertInfoCompletedEventArgs e);
     
-    public partial class szcaGetServerCertInfoCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetServerCertInfoCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetServerCertInfoCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetRootCertInfoForSM2CompletedEventHandler(object sender, szcaGetRootCertInfoForSM2CompletedEventArgs e);
     
-    public partial class szcaGetRootCertInfoForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetRootCertInfoForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetRootCertInfoForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaCheckAppLoginCompletedEventHandler(object sender, szcaCheckAppLoginCompletedEventArgs e);
     
-    public partial class szcaCheckAppLoginCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaCheckAppLoginCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaCheckAppLoginCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSCertValidateSM2CompletedEventHandler(object sender, szcaWSCertValidateSM2CompletedEventArgs e);
     
-    public partial class szcaWSCertValidateSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSCertValidateSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSCertValidateSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetCertInforeturnCompletedEventHandler(object sender, szcaGetCertInforeturnCompletedEventArgs e);
     
-    public partial class szcaGetCertInforeturnCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetCertInforeturnCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetCertInforeturnCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSignatureValidatePkcs7StringCompletedEventHandler(object sender, szcaWSSignatureValidatePkcs7StringCompletedEventArgs e);
     
-    public partial class szcaWSSignatureValidatePkcs7StringCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSignatureValidatePkcs7StringCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSignatureValidatePkcs7StringCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSCertificateValidateForCRLCompletedEventHandler(object sender, szcaWSCertificateValidateForCRLCompletedEventArgs e);
     
-    public partial class szcaWSCertificateValidateForCRLCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSCertificateValidateForCRLCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSCertificateValidateForCRLCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetEXCertInfoForSM2CompletedEventHandler(object sender, szcaGetEXCertInfoForSM2CompletedEventArgs e);
     
-    public partial class szcaGetEXCertInfoForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetEXCertInfoForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetEXCertInfoForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void rsaDeviceUnenvelopCompletedEventHandler(object sender, rsaDeviceUnenvelopCompletedEventArgs e);
     
-    public partial class rsaDeviceUnenvelopCompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal rsaDeviceUnenvelopCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class rsaDeviceUnenvelopCompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetServerCertInfoForSM2CompletedEventHandler(object sender, szcaGetServerCertInfoForSM2CompletedEventArgs e);
     
-    public partial class szcaGetServerCertInfoForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetServerCertInfoForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetServerCertInfoForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSymCodeStringForSM2CompletedEventHandler(object sender, szcaWSSymCodeStringForSM2CompletedEventArgs e);
     
-    public partial class szcaWSSymCodeStringForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSymCodeStringForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSymCodeStringForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSignatureValidateSM2CompletedEventHandler(object sender, szcaWSSignatureValidateSM2CompletedEventArgs e);
     
-    public partial class szcaWSSignatureValidateSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSignatureValidateSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSignatureValidateSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetCertInforeturnForSM2CompletedEventHandler(object sender, szcaGetCertInforeturnForSM2CompletedEventArgs e);
     
-    public partial class szcaGetCertInforeturnForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetCertInforeturnForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetCertInforeturnForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaWSSymDecodeStringForSM2CompletedEventHandler(object sender, szcaWSSymDecodeStringForSM2CompletedEventArgs e);
     
-    public partial class szcaWSSymDecodeStringForSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaWSSymDecodeStringForSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaWSSymDecodeStringForSM2CompletedEventArgs : EventArgs {
     }
     
     public delegate void szcaGetEXCertInfoSM2CompletedEventHandler(object sender, szcaGetEXCertInfoSM2CompletedEventArgs e);
     
-    public partial class szcaGetEXCertInfoSM2CompletedEventArgs : AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal szcaGetEXCertInfoSM2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
+    public partial class szcaGetEXCertInfoSM2CompletedEventArgs : EventArgs {
     }
 }
