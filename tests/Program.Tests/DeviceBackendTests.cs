@@ -3,11 +3,9 @@ using ResourceStrings;
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Program.Tests
@@ -170,10 +168,7 @@ namespace Program.Tests
             {
                 string script = WelveLio.GetCAInstance(code).EpClientJS().ToString();
                 Assert.NotEqual("", script);
-                string js = Path.GetTempFileName() + ".js";
-                File.WriteAllText(js, string.Concat(Regex.Matches(script, "<script[^>]*>(.*?)</script>", RegexOptions.Singleline).Cast<Match>().Select(m => m.Groups[1].Value)));
-                Process node = Process.Start(new ProcessStartInfo("node", "--check " + js) { RedirectStandardError = true, UseShellExecute = false });
-                Assert.Equal(code + ": ", code + ": " + node.StandardError.ReadToEnd());
+                Assert.Equal(code + ": ", code + ": " + EpDocShowCtlTests.ScriptErrors(script));
             }
             Assert.NotEqual("", WelveLio.GetCAInstance(364).EpClientObj().ToString());
         }

@@ -38,7 +38,7 @@ namespace Program.Tests
         internal static string ScriptErrors(string html)
         {
             StringBuilder errors = new StringBuilder();
-            foreach (Match block in Regex.Matches(html, "<script type=\"text/javascript\">(.*?)</script>", RegexOptions.Singleline))
+            foreach (Match block in Regex.Matches(html, "<script[^>]*>(.*?)</script>", RegexOptions.Singleline))
             {
                 string js = Path.GetTempFileName() + ".js";
                 File.WriteAllText(js, block.Groups[1].Value);

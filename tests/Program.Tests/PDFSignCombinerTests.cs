@@ -26,10 +26,7 @@ namespace Program.Tests
         {
             Directory.CreateDirectory(dir);
             pdf = Path.Combine(dir, "bid.pdf");
-            PdfDocument doc = new PdfDocument();
-            doc.AddPage();
-            doc.Info.Keywords = "SignPage01";
-            doc.Save(pdf);
+            File.Move(EpDocShowCtlTests.SignablePdf(), pdf);
         }
 
         public void Dispose()
