@@ -83,8 +83,8 @@ namespace NorvoBex.WebControls
 
     /// <summary>
     /// The HWPostil control's command interface: 500001 opens a document (a handle), 500006 sets a display
-    /// option, 500008 sets an option (pos_b64_value or pos_formartIndex_value: the seal; others position it),
-    /// 500003 saves the document with its seal if one was set (1 = ok), 930188 signs the data into the file
+    /// option, 500008 sets an option (pos_b64_value: the seal; the others, pos_formartIndex_value among them,
+    /// position it), 500003 saves the document with its seal if one was set (1 = ok), 930188 signs the data into the file
     /// directly (1 = ok).
     /// </summary>
     public static class HWPostil
@@ -112,7 +112,7 @@ namespace NorvoBex.WebControls
                         {
                             return 0;
                         }
-                        if (p1 == "pos_b64_value" || p1 == "pos_formartIndex_value")
+                        if (p1 == "pos_b64_value")
                         {
                             documents[handle][1] = p2;
                         }

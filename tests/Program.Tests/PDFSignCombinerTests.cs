@@ -87,10 +87,10 @@ namespace Program.Tests
         [Fact]
         public void HWPostilCommands()
         {
-            Assert.True(Combine("ExecuteSignCommands", "hw-seal", "NoLoginImg-seal", "fmt-seal@formartIndex"));
-            // ApplySignCommands places each entry through the document handle, then signs it with command 930188.
-            Assert.True(Combine("ApplySignCommands", "hw-seal-2"));
-            Assert.Equal(new[] { "1|hw-seal", "1|NoLoginImg-seal", "1|fmt-seal", "1|hw-seal-2", "1|hw-seal-2" }, Seals());
+            Assert.True(Combine("ExecuteSignCommands", "hw-seal", "NoLoginImg-seal"));
+            // ApplySignCommands positions each entry through the document handle, then signs it with command 930188.
+            Assert.True(Combine("ApplySignCommands", "hw-c", "hw-d"));
+            Assert.Equal(new[] { "1|hw-seal", "1|NoLoginImg-seal", "1|hw-c", "1|hw-d" }, Seals());
         }
 
         [Fact]

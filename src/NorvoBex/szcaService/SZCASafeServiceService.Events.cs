@@ -2,6 +2,7 @@ namespace NorvoBex.szcaService {
     using System;
     
     
+    [System.Web.Services.WebServiceBinding]
     public partial class SZCASafeServiceService {
         
         private szcaWSGetPKCS7SignatureStringForSM2CompletedEventHandler pkcs7SignStringSm2Handler;
