@@ -10,7 +10,6 @@ namespace certreqLib
 {
     public interface ICertificateX
     {
-        string GetSIMPPicture(string item);
     }
 
     public interface CertificateCollectionX
@@ -51,15 +50,11 @@ namespace certreqLib
             this.cert = cert;
         }
 
-        public string GetSIMPPicture(string item)
-        {
-            switch (item)
-            {
-                case "GetSIMPPicture": return SealImages.All().Select(s => s.Item2).FirstOrDefault() ?? "";
-                case "GetSIMPCardSN": return SoftKey.DeviceNumber;
-                case "GetSIMPSignOrganName": return SoftKey.Info(cert, "unit");
-            }
-            return "";
-        }
+        public string GetSIMPPicture() { return SealImages.All().Select(s => s.Item2).FirstOrDefault() ?? ""; }
+        public string GetSIMPCardType() { return ""; }
+        public string GetSIMPCardSN() { return SoftKey.DeviceNumber; }
+        public string GetSIMPSignType() { return ""; }
+        public string GetSIMPSignOrganCode() { return ""; }
+        public string GetSIMPSignOrganName() { return SoftKey.Info(cert, "unit"); }
     }
 }

@@ -78,6 +78,9 @@ namespace Program.Tests
             Assert.Equal("合同章", new EpSignature.epsignature.asn1.check.EpStampCheckApi().GetSeal(Control(140).Pdf.GetImgStr(0, "")).sealname);
             Assert.Equal("1.字符串刻章内容:BAUG\n2.印章存储介质唯一ID:DEV0001\n3.印章申办机构名称:TestCA", Control(122).Pdf.GetImgStr(0, ""));
             Assert.Equal("BAUG", Control(180).Pdf.GetImgStr(0, ""));
+
+            foreach (string png in Directory.GetFiles(CertFolder.Path, "*.png")) File.Delete(png);
+            Assert.Equal("", Control(140).Pdf.GetImgStr(0, ""));
         }
 
         [Fact]
@@ -112,10 +115,16 @@ namespace Program.Tests
         {
             string pdf = EpDocShowCtlTests.SignablePdf();
             EpDocShowCtl.IPdf pdf141 = Control(141).Pdf;
+            int forms = System.Windows.Forms.Application.OpenForms.Count;
 
             Assert.True(pdf141.SignCheck(pdf, "111111", ""));
             Assert.False(pdf141.SignCheck(pdf, "000000", ""));
             Assert.Single(PdfSeals.Read(pdf));
+            Assert.Equal(forms, System.Windows.Forms.Application.OpenForms.Count);
+            foreach (int type in new[] { 125, 130, 131, 138, 143, 144, 150 })
+            {
+                Assert.Throws<NotSupportedException>(() => Control(type).Pdf.SignCheck(pdf, "111111", ""));
+            }
             Assert.False(Control(118).Pdf.HasSeal(pdf));
             File.AppendAllText(pdf, "\n% ngenesis\n");
             Assert.True(Control(118).Pdf.HasSeal(pdf));

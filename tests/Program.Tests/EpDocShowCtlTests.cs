@@ -143,10 +143,12 @@ namespace Program.Tests
         {
             EpDocShowCtl.IPdf pdf38 = Control(38).Pdf;
             string file = SignablePdf();
+            int forms = System.Windows.Forms.Application.OpenForms.Count;
 
             Assert.True(pdf38.SignCheck(file, "111111", "lic"));
             Assert.False(pdf38.SignCheck(file, "000000", "lic"));
             Assert.Single(PdfSeals.Read(file));
+            Assert.Equal(forms, System.Windows.Forms.Application.OpenForms.Count);
         }
 
         [Fact]

@@ -446,8 +446,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath,string pin,string LicenseKey)
             {
-                // This always reports success without checking anything.
-                return true;
+                throw new NotSupportedException();
             }
             public string GetQZEndTime(string strLic)
             {

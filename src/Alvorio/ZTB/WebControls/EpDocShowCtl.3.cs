@@ -507,6 +507,7 @@ namespace Alvorio.ZTB.WebControls
                     e.StackTrace.ToString();
                     return false;
                 }
+                finally { ctl.Dispose(); }
 
             }
 

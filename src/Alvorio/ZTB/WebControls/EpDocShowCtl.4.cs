@@ -294,7 +294,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
 

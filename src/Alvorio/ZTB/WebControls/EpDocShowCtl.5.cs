@@ -135,7 +135,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public Dictionary<string, string> T_PDFSignInfo()
@@ -323,7 +323,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public string GetQZEndTime(string strLic)

@@ -76,7 +76,7 @@ namespace Alvorio.ZTB.WebControls
             }
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public Dictionary<string, string> T_PDFSignInfo()
@@ -114,9 +114,9 @@ namespace Alvorio.ZTB.WebControls
             /// <returns>返回创建脚本</returns>
             public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
             {
-                string rootPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/WebControls/epDocShowCtl/";
+                string rootPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/WebControls/epDocShowCtl/";
 
-                return @"<object id=""" + @""" classid=""" + rootPath + @"EpPDFFormExport.ocx" + @""" style=""Width:" + Width + @";Height:" + Height + @""" ></object>";
+                return @"<object id=""" + parent.ObjId + @""" classid=""" + rootPath + @"EpPDFFormExport.ocx" + @""" style=""Width:" + Width + @";Height:" + Height + @""" ></object>";
             }
 
             /// <summary>
@@ -201,7 +201,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public string GetQZEndTime(string strLic)
@@ -327,7 +327,7 @@ namespace Alvorio.ZTB.WebControls
 
                 for (int i = 0; i < 6; i++)
                 {
-                    strRet = cert.GetSIMPPicture(str_CN[i]);
+                    strRet = (string)cert.GetType().InvokeMember(str_CN[i], BindingFlags.InvokeMethod, null, cert, null);
                     if (!string.IsNullOrEmpty(strRet))
                     {
                         imgResult += idxRet + "." + str_EN[i] + ":" + strRet + "\n";
@@ -350,7 +350,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public string GetQZEndTime(string strLic)
@@ -540,7 +540,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public string GetQZEndTime(string strLic)

@@ -126,7 +126,7 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public Dictionary<string, string> T_PDFSignInfo()
@@ -299,7 +299,7 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public Dictionary<string, string> T_PDFSignInfo()
@@ -459,7 +459,7 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public string GetQZEndTime(string strLic)

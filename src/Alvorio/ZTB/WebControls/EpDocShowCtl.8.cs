@@ -78,7 +78,7 @@ namespace Alvorio.ZTB.WebControls {
 
 			//签名验证
 			public bool SignCheck(string pdfPath,string pin,string LicenseKey) { 
-				return true;
+				throw new NotSupportedException();
 			}
 			public string GetQZEndTime(string strLic) { 
 				return "";
@@ -248,7 +248,7 @@ namespace Alvorio.ZTB.WebControls {
 				return 1;
 			}
 			public bool SignCheck(string pdfPath,string pin,string LicenseKey) {
-				return true;
+				throw new NotSupportedException();
 			}
 			public Dictionary<string,string> T_PDFSignInfo() {
 				// The same fixed signer and reason are returned on every call, whatever the

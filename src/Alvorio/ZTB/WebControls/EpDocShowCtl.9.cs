@@ -147,7 +147,7 @@ namespace Alvorio.ZTB.WebControls
 
 			public bool SignCheck(string pdfPath, string pin, string LicenseKey)
 			{
-				return true;
+				throw new NotSupportedException();
 			}
 
 			public string GetQZEndTime(string strLic)
@@ -413,7 +413,7 @@ namespace Alvorio.ZTB.WebControls
 
 			public bool SignCheck(string pdfPath, string pin, string LicenseKey)
 			{
-				return true;
+				throw new NotSupportedException();
 			}
 
 			public string GetQZEndTime(string strLic)

@@ -257,7 +257,7 @@ namespace Alvorio.ZTB.WebControls
 
             public virtual bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public virtual string GetQZEndTime(string strLic)

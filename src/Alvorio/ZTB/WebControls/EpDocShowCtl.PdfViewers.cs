@@ -261,8 +261,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                // The signing check always succeeds here.
-                return true;
+                throw new NotSupportedException();
             }
 
             public Dictionary<string, string> T_PDFSignInfo()

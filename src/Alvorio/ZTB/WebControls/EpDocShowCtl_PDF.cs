@@ -424,7 +424,7 @@ EpPrint();
                     //发送请求
                     StreamWriter sw = new StreamWriter(request.GetRequestStream());
                     sw.Write(jsondata);
-                    sw.Flush();
+                    sw.Close();
                     //获取接口返回值
                     HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                     string encoding = response.CharacterSet;
@@ -433,8 +433,8 @@ EpPrint();
                     {
                         encoding = "UTF-8";//默认编码 
                     }
-                    StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
-                    return reader.ReadToEnd();
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
+                        return reader.ReadToEnd();
                 }
                 catch (Exception ex)
                 {
@@ -611,6 +611,7 @@ EpPrint();
                     ex.StackTrace.ToString();
                     return false;
                 }
+                finally { dfm.Dispose(); }
             }
             /// <summary>
             /// 根据pdf得到每个印章信息列表

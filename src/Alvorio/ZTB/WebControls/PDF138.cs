@@ -83,6 +83,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 finally
                 {
+                    if (epso != null && Marshal.IsComObject(epso)) Marshal.ReleaseComObject(epso);
                     epso = null;
                 }
             }
@@ -159,7 +160,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public string GetQZEndTime(string strLic)

@@ -147,7 +147,8 @@ namespace Alvorio.ZTB.WebControls
                 string bk = comObject.GetType().InvokeMember("GetBKNameAll", System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { }).ToString();
 
                 string[] strSplit1 = comObject.GetType().InvokeMember("GetSealNameAll", System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { }).ToString().Split(new string[] { "@@@@@@@" }, StringSplitOptions.RemoveEmptyEntries);
-                string[] strSplit2 = strSplit1[0].Split(new string[] { "##" }, StringSplitOptions.RemoveEmptyEntries);
+                string[] strSplit2 = strSplit1.Length > 0 ? strSplit1[0].Split(new string[] { "##" }, StringSplitOptions.RemoveEmptyEntries) : strSplit1;
+                if (strSplit2.Length < 2) return "";
                 sealCode = strSplit2[1];
 
 
@@ -163,7 +164,7 @@ namespace Alvorio.ZTB.WebControls
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)
             {
-                return true;
+                throw new NotSupportedException();
             }
 
             public string GetQZEndTime(string strLic)
