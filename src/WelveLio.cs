@@ -14,9 +14,8 @@ public class WelveLio
     #region "所有调用方法"
 
     /// <summary>
-    /// Backend shared by every static wrapper in this class. It stays null until CAInit, or one of
-    /// the EpDataVerify overloads that take a type code, assigns it. It is also null when the type
-    /// code maps to no backend. Each wrapper dereferences it without a check, so calling one first
+    /// Backend shared by every static wrapper in this class. It stays null until CAInit assigns
+    /// it. It is also null when the type code maps to no backend. Each wrapper dereferences it without a check, so calling one first
     /// throws NullReferenceException.
     /// </summary>
     public static CABase cABase;
@@ -1833,11 +1832,10 @@ public class WelveLio
     /// </summary>
     public static string EpDataVerify(int CAType, string OrgData, string Cer, string Ds)
     {
-        // Overwrites the shared backend with a new instance for CAType, so later static calls go
-        // to this backend. currentCAType is left unchanged.
-        cABase = GetCAInstance(CAType);
-        // An unmapped CAType leaves cABase null and this call throws.
-        return cABase.DataVerifyOnServer(OrgData, Cer, Ds);
+        // A new instance for CAType verifies; the shared backend is left as it is.
+        CABase verifier = GetCAInstance(CAType);
+        // An unmapped CAType gives null and this call throws.
+        return verifier.DataVerifyOnServer(OrgData, Cer, Ds);
     }
 
     /// <summary>
@@ -1845,9 +1843,9 @@ public class WelveLio
     /// </summary>
     public static string EpDataVerifyOnServerJsonModel(int CAType, string OrgData, string Cer, string Ds)
     {
-        // Same shared-state replacement as the EpDataVerify overload that takes a type code.
-        cABase = GetCAInstance(CAType);
-        return cABase.DataVerifyOnServerJsonModel(OrgData, Cer, Ds);
+        // A new instance for CAType, as in the EpDataVerify overload that takes a type code.
+        CABase verifier = GetCAInstance(CAType);
+        return verifier.DataVerifyOnServerJsonModel(OrgData, Cer, Ds);
     }
 
     /// <summary>
@@ -2464,8 +2462,8 @@ public class WelveLio
 
     public static string DataVerifyOnServerJsonModel(string OrgDate, string Cer, string Ds)
     {
-        // Uses the current shared backend, unlike EpDataVerifyOnServerJsonModel, which replaces it
-        // first.
+        // Uses the current shared backend, unlike EpDataVerifyOnServerJsonModel, which uses a new
+        // instance of the type it is given.
         return cABase.DataVerifyOnServerJsonModel(OrgDate, Cer, Ds);
     }
 

@@ -98,8 +98,7 @@ namespace CaClient
         {
             try
             {
-              
-                return "1";
+                return base.DataVerify(srcData, strSignedData, certBase64, base64OfSignData, signTime, hashFlag, detached);
             }
             catch (Exception exp)
             {
@@ -108,21 +107,21 @@ namespace CaClient
                    "----------  原文: —--------" + Environment.NewLine + srcData + Environment.NewLine +
                    "----------  签名: ---------" + Environment.NewLine + strSignedData + Environment.NewLine +
                    "----------  证书: ---------" + Environment.NewLine + certBase64);
-                return "1";
+                return ResourceStrings.StringLookup.Get(69870);
             }
         }
 
         public override string DataVerifyOnServer(string dataFormat, string strSignedData, string certBase64)
         {
             try
-            {               
-                return "1";
+            {
+                return base.DataVerifyOnServer(dataFormat, strSignedData, certBase64);
             }
             catch (Exception exp)
             {
                 WriteLog(CABase.LogLevel.Error, "获取时间戳错误: " + exp.Message + Environment.NewLine +
                     "---------- 异常堆栈: ---------" + Environment.NewLine + exp.StackTrace);
-                return "1";
+                return ResourceStrings.StringLookup.Get(11324);
             }
         }
 
@@ -167,7 +166,7 @@ namespace CaClient
             DateTime dt = DateTime.Now;
             string dtStr = dt.ToString("yyyyMMddHHmmss");
 
-            String tokenAuthStr = TokenAuth.CreateToken(new Mac("YOUR_ACCESS_KEY", Encoding.UTF8.GetBytes("YOUR_SECRET_KEY")), 2 * 60);
+            String tokenAuthStr = TokenAuth.CreateToken(new Mac(ConfigurationManager.AppSettings["GetCertSNAccessKey"] ?? "", Encoding.UTF8.GetBytes(ConfigurationManager.AppSettings["GetCertSNSecretKey"] ?? "")), 2 * 60);
 
             tokenauth["timestamp"] = dtStr;
             tokenauth["secrettoken"] = tokenAuthStr;

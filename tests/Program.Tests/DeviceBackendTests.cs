@@ -144,18 +144,19 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void Ca287ScriptDefinesSelectCertAndHandWriteReq()
+        public void Ca287ScriptDefinesSelectCertAndHandWriteReqAndSigns()
         {
             CABase ca = WelveLio.GetCAInstance(287);
             ca.IsIEBrowser = false;
             string script = ca.EpClientJS().ToString();
-            string line = Array.Find(script.Split('\n'), l => l.Contains("var TempOcx"));
             string js = Path.GetTempFileName() + ".js";
-            File.WriteAllText(js, line + "\nconsole.log(typeof TempOcx.SelectCert + ' ' + typeof TempOcx.HandWriteReq);");
+            File.WriteAllText(js, "var navigator = { userAgent: '' }, document = { getElementById: function () { return null; } }, alert = function () { };\n" +
+                "var BJCA_AIO = { Client: { getDefaultRuntime: function () { return {}; } }, ClientSDK: { getSignDataOptions: function () { return { displayView: {}, originalData: [] }; }, signData: function (c, r, ok) { ok('p7'); } } };\n" +
+                script + "\nTempOcx.enterSignatureCallback = function (r) { console.log(typeof TempOcx.SelectCert + ' ' + typeof TempOcx.HandWriteReq + ' ' + r); };\nSign('sn');");
             Process node = Process.Start(new ProcessStartInfo("node", js) { RedirectStandardOutput = true, UseShellExecute = false });
             string output = node.StandardOutput.ReadToEnd();
             node.WaitForExit();
-            Assert.Equal("function function", output.Trim());
+            Assert.Equal("function function p7", output.Trim());
 
             ca.IsIEBrowser = true;
             Assert.Contains("clsid:655B3737-8436-4095-A04B-F3CB2B8CEA51", ca.EpClientObj().ToString());

@@ -66,7 +66,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void Ca195VerifiesSM2SignaturesOnTheServerPath()
+        public void QrBackendsVerifySM2SignaturesOnTheServerPath()
         {
             ECPrivateKeyParameters privateKey;
             string cert = Convert.ToBase64String(TestCerts.MakeSM2("CN=SM2 Signer", out privateKey));
@@ -78,8 +78,12 @@ namespace Program.Tests
             WelveLio.CAInit(195);
 
             Assert.Equal(StringLookup.Get(69870), WelveLio.cABase.DataVerifyOnServer("offer", cert, Convert.ToBase64String(signature)));
+            Assert.Equal(StringLookup.Get(69870), WelveLio.EpDataVerify(318, "offer", cert, Convert.ToBase64String(signature)));
+            Assert.IsType<CertificateClient.CaProviderBase>(WelveLio.cABase);
             signature[signature.Length - 1] ^= 1;
             Assert.Equal(StringLookup.Get(11324), WelveLio.cABase.DataVerifyOnServer("offer", cert, Convert.ToBase64String(signature)));
+            Assert.Equal(StringLookup.Get(11324), WelveLio.EpDataVerify(318, "offer", cert, Convert.ToBase64String(signature)));
+            Assert.Equal(StringLookup.Get(69870), WelveLio.GetCAInstance(318).DataVerify("offer", "x", "y", 0, "", 0, 0));
         }
 
         [Fact]
@@ -123,7 +127,7 @@ namespace Program.Tests
             Assert.Equal(1, WelveLio.Ep_CheckUserPin("any"));
 
             string sk = new string('k', 128) + new string('s', 128);
-            using (new KeyEncryptionService(ConfigurationManager.AppSettings["GetCertSNAPI"], "YOUR_SECRET_KEY"))
+            using (new KeyEncryptionService(ConfigurationManager.AppSettings["GetCertSNAPI"], ConfigurationManager.AppSettings["GetCertSNSecretKey"]))
             {
                 string[] chunks = WelveLio.GetEncryptSK(sk, "").Split('★');
                 Assert.Equal(2, chunks.Length);

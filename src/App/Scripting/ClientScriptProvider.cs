@@ -122,7 +122,7 @@ namespace App.Scripting
                 // The detached-P7 flag is the bitwise AND of Ka and Kc.
                 sb.AppendLine(@"              r.certSN = certSN; var e;e=Ka & Kc; r.verifySignatureWhenSign = !0, r.changeableP7Detached=e,r.originalData.push({ name: ""image.png"", data: Ki, encoding: ""base64"" }),");
                 sb.AppendLine(@"                BJCA_AIO.ClientSDK.signData(client, r, function (_r) {");
-                sb.AppendLine(@"                    if (document.getElementById(""TempOcx"").enterSignatureCallback(_r),alert(""签名成功""),document.getElementById(""TempOcx"").enterSignatureCallback&&_r)return 1});");
+                sb.AppendLine(@"                    if (TempOcx.enterSignatureCallback(_r),alert(""签名成功""),TempOcx.enterSignatureCallback&&_r)return 1});");
                 sb.AppendLine(@"        }");
             }
             return sb;
