@@ -60,9 +60,9 @@ namespace AxSecurityEventBridge
 
                     }
 
-                    // The released reference is not cleared, so a second Cleanup would unadvise
-                    // and release again.
+                    // The released reference is cleared, so a second Cleanup does nothing.
                     Marshal.ReleaseComObject(connectionPoint);
+                    connectionPoint = null;
 
                 }
 

@@ -283,6 +283,8 @@ public override string GetDecryptSK(string message)
 string result;
 try
 {
+this.hostForm = new Form1();
+this.signSealApi = this.hostForm.axzSignSealAPI1;
 if (this.userPin == null)
 {
 this.GetUserPin();

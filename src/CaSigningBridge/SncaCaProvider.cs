@@ -141,13 +141,13 @@ namespace CaSigningBridge
         {
             try
             {
-                StringBuilder sb_SignCert = new StringBuilder(2084);
-                sb_SignCert.Append(sCert);
+                StringBuilder sb_SignValue = new StringBuilder(2084);
+                sb_SignValue.Append(sSignValue);
 
                 StringBuilder sb_VerFileB64Data = new StringBuilder(2084);
                 sb_VerFileB64Data.Append(sData);
 
-                if (Pkcs7VerifyOnLine(sb_SignCert, sb_VerFileB64Data) == 1)
+                if (Pkcs7VerifyOnLine(sb_VerFileB64Data, sb_SignValue) == 1)
                 {
                     return StringLookup.GetString(11324);
                 }
@@ -167,7 +167,7 @@ namespace CaSigningBridge
         {
             try
             {
-                return StringLookup.GetString(69870);
+                return base.DataVerifyOnServer(sValue, sSignValue, sCert);
             }
             catch (System.Exception E)
             {

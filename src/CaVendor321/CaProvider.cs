@@ -69,7 +69,7 @@ namespace CaVendor321
             // assumes the looked-up key is three characters long; the value runs to the next ','
             // or to the end of the subject.
             int num = subject.IndexOf(Constants.Get(636426));
-            int num2 = subject.IndexOf(',', num);
+            int num2 = subject.IndexOf(',', Math.Max(num, 0));
             if (num2 == -1)
             {
                 text = subject.Substring(num + 3, subject.Length - num - 3);

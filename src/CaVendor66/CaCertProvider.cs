@@ -241,7 +241,7 @@ namespace CaVendor66
 			string result;
 			try
 			{
-				int num = SvsManager.VerifyCertSign(Encoding.ASCII.GetBytes(srcString), certBase64, signString);
+				int num = SvsManager.VerifyCertSign(Encoding.UTF8.GetBytes(srcString), certBase64, signString);
 				if (num == 0)
 				{
 					result = "验证失败";

@@ -658,9 +658,11 @@ namespace CertificateAuth
 				{
 					form.Close();
 				}
-				// If the AxDocEdit constructor throws, axDocEdit is still null here and Dispose
-				// throws from the finally block.
-				axDocEdit.Dispose();
+				// If the AxDocEdit constructor throws, axDocEdit is still null here.
+				if (axDocEdit != null)
+				{
+					axDocEdit.Dispose();
+				}
 			}
 			return result;
 		}
@@ -863,6 +865,7 @@ namespace CertificateAuth
 						System.Drawing.Image image = System.Drawing.Image.FromStream(new System.IO.MemoryStream(EpSignature.epsignature.utils.Base64Util.decode(zJQZInfo.sealimg)));
 						int width = image.Width;
 						int height = image.Height;
+						image.Dispose();
 						// The height is scaled to a fixed width of 95 while keeping the aspect
 						// ratio: for a 190 by 100 image it becomes 95 / 190 * 100 = 50.
 						text = (95f / width * height).ToString(ResourceStrings.StringLookup.GetString(1185526));
@@ -873,6 +876,7 @@ namespace CertificateAuth
 						System.Drawing.Image image2 = System.Drawing.Image.FromStream(new System.IO.MemoryStream(EpSignature.epsignature.utils.Base64Util.decode(zJQZInfo.sealimg)));
 						int width2 = image2.Width;
 						int height2 = image2.Height;
+						image2.Dispose();
 						text = (95f / width2 * height2).ToString(ResourceStrings.StringLookup.GetString(1185526));
 					}
 					// Indexes start at 1 and follow the record order of the service reply.

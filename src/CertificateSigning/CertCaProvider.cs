@@ -347,7 +347,8 @@ namespace CertificateSigning
                 UCAPICOMLib.CertificateXClass cert = (UCAPICOMLib.CertificateXClass)m_CertCollection.GetAt(m_nIndex);
                 if (cert == null)
                 {
-                    return "请选择证书！";
+                    System.Windows.Forms.MessageBox.Show("请选择证书！");
+                    return "";
                 }
                 cert.UserPIN = m_strUserPIN;//设置用户PIN码
                 #endregion
@@ -459,7 +460,7 @@ namespace CertificateSigning
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sb = new StringBuilder();
-            string strRoot = HttpContext.Current.Request.ApplicationPath + "resources/js/";
+            string strRoot = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/resources/js/";
             sb.AppendLine("<script type=\"text/javascript\" language=\"javascript\" src=\"" + strRoot + "eptools.min.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" language=\"javascript\" src=\"" + strRoot + "epmessage.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" language=\"javascript\" src=\"" + strRoot + "epencrypt.js\"></script>");

@@ -123,6 +123,7 @@ namespace Program.Tests
             Assert.Equal("验证成功", WelveLio.EpDataVerify("offer", cert, signature, 0, "", 0, 0));
             Assert.Equal("验证失败", WelveLio.EpDataVerify("offer", cert, Changed(signature), 0, "", 0, 0));
             Assert.Equal("验证成功", WelveLio.cABase.DataVerifyOnServer("offer", cert, signature));
+            Assert.Equal("验证成功", WelveLio.cABase.DataVerifyOnServer("投标报价", cert, WelveLio.EpSignData("投标报价", 0)));
             Assert.Equal("sk", WelveLio.GetDecryptSK(WelveLio.GetEncryptSK("sk", EncryptionCertFile(false))));
             Assert.Equal("Contract Seal-" + key[0].NotAfter.ToString("yyyy-MM-dd") + "-" + key[0].SerialNumber, WelveLio.cABase.GetSignatureInfo(""));
             var seal = Newtonsoft.Json.Linq.JArray.Parse(WelveLio.cABase.GetSealInfo(""))[0];

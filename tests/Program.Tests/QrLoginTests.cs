@@ -79,10 +79,12 @@ namespace Program.Tests
 
             Assert.Equal(StringLookup.Get(69870), WelveLio.cABase.DataVerifyOnServer("offer", cert, Convert.ToBase64String(signature)));
             Assert.Equal(StringLookup.Get(69870), WelveLio.EpDataVerify(318, "offer", cert, Convert.ToBase64String(signature)));
+            Assert.Equal(StringLookup.Get(69870), WelveLio.EpDataVerify(356, "offer", cert, Convert.ToBase64String(signature)));
             Assert.IsType<CertificateClient.CaProviderBase>(WelveLio.cABase);
             signature[signature.Length - 1] ^= 1;
             Assert.Equal(StringLookup.Get(11324), WelveLio.cABase.DataVerifyOnServer("offer", cert, Convert.ToBase64String(signature)));
             Assert.Equal(StringLookup.Get(11324), WelveLio.EpDataVerify(318, "offer", cert, Convert.ToBase64String(signature)));
+            Assert.Equal(StringLookup.Get(11324), WelveLio.EpDataVerify(356, "offer", cert, Convert.ToBase64String(signature)));
             Assert.Equal(StringLookup.Get(69870), WelveLio.GetCAInstance(318).DataVerify("offer", "x", "y", 0, "", 0, 0));
         }
 
@@ -140,6 +142,7 @@ namespace Program.Tests
         {
             Assert.True(Login(321).IsGood);
             Assert.Equal(key[0].SerialNumber.ToLower(), WelveLio.GetCertSN());
+            Assert.Equal("TestCA", WelveLio.GetCertUnitName());
             Assert.Equal("DEV0001", WelveLio.GetDeviceNumber());
         }
     }
