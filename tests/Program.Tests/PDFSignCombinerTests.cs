@@ -53,6 +53,12 @@ namespace Program.Tests
             Assert.True(Combine("mergeRealSignature_CESDK", "tzwy-seal"));
             Assert.Equal(new[] { "1|pdfsersign-seal", "1|fj-seal", "1|tzwy-seal" }, Seals());
             Assert.False(combiner.Combine(Path.Combine(dir, "missing.pdf"), new List<string> { "seal" }, "MergeSeals"));
+
+            // A seal that fails ends the list with false, and no temporary copy stays behind.
+            Assert.False(Combine("mergeRealSignature_ERJ", "fj-2", "", "fj-3"));
+            Assert.False(Combine("mergeRealSignature_CESDK", "", "tzwy-2"));
+            Assert.Equal("1|fj-2", Seals().Last());
+            Assert.Single(Directory.GetFiles(dir));
         }
 
         [Fact]
@@ -61,6 +67,7 @@ namespace Program.Tests
             Assert.True(Combine("MergeSignaturesByType", "sx-seal☆SX", "st-seal☆ST", "jt-seal☆JT", "bjca-seal☆BJCA", "szca-seal☆SZCA", "kjca-seal☆KJCA"));
             Assert.True(Combine("ApplyReflectiveSignatures", "hebca-seal"));
             Assert.Equal(new[] { "1|st-seal", "1|jt-seal", "1|bjca-seal", "1|szca-seal", "1|kjca-seal", "1|hebca-seal" }, Seals());
+            Assert.False(Combine("MergeSignaturesByType", "☆ST", "jt-2☆JT"));
         }
 
         [Fact]
@@ -82,6 +89,8 @@ namespace Program.Tests
             string Xml(string seal, int page) => "<root><QianMingInfo>&lt;#DocSealPrefix#&gt;" + seal + "&lt;#DocSealPosfix#&gt;</QianMingInfo><pageNo>" + page + "</pageNo><orgDoctype>1</orgDoctype></root>";
             Assert.True(combiner.Combine(pdf, new List<string> { Xml("xml-seal-1", 1), Xml("xml-seal-2", 1) }, "MergeSignXmlFiles"));
             Assert.Equal(new[] { "1|xml-seal-1", "1|xml-seal-2" }, Seals());
+            Assert.False(combiner.Combine(pdf, new List<string> { Xml("xml-seal-3", 1), Xml("", 1), Xml("xml-seal-4", 1) }, "MergeSignXmlFiles"));
+            Assert.Equal(new[] { "1|xml-seal-1", "1|xml-seal-2", "1|xml-seal-3" }, Seals());
         }
 
         [Fact]
@@ -116,8 +125,9 @@ namespace Program.Tests
             using (new PdfMergeService(ConfigurationManager.AppSettings["PdfSignCombinerUrl"]))
             {
                 Assert.True(Combine("ConvertWithRemoteService", "remote+seal/="));
+                Assert.False(Combine("ConvertWithRemoteService", "remote-2", ""));
             }
-            Assert.Equal(new[] { "1|remote+seal/=" }, Seals());
+            Assert.Equal(new[] { "1|remote+seal/=", "1|remote-2" }, Seals());
         }
 
         [Fact]
@@ -146,6 +156,7 @@ namespace Program.Tests
             Assert.True(site.Combine(pdf, new[] { "control-1", "control-2" }, "InvokeSealMethod"));
             Assert.True(site.Combine(pdf, new[] { "batch-1¤batch-2", "http://127.0.0.1/sign★chromiumweb-seal" }, "mergeRealSignature_CESDK"));
             Assert.Equal(new[] { "1|control-1", "1|control-2", "1|batch-1", "1|batch-2", "1|chromiumweb-seal" }, Seals());
+            Assert.False(site.Combine(pdf, new[] { "¤batch-3" }, "mergeRealSignature_CESDK"));
         }
 
         [Fact]

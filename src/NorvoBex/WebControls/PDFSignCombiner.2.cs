@@ -57,10 +57,13 @@ namespace NorvoBex.WebControls
                     StreamWriter sw = new StreamWriter(savePath, false);
                     sw.Write(sealInfo);
                     sw.Close();
-                    // ret is overwritten on every pass, so the method's result reflects only the
-                    // last entry.
+                    // The first entry that fails ends the list; the seals merged before it are kept.
                     ret = XS_API_MergeSignature(orgdocfile1, savePath, Convert.ToInt32(signPageNo), sealPath + "\\orgPdf.pdf", Convert.ToInt32(orgDoctype)); 
                     this.logMessage(LogLevel.Info, GlobalStringManager.GetString("signPdf_PdfSigner") + ret);
+                    if (!ret)
+                    {
+                        break;
+                    }
                 }
                 // The working copy is written back over the original only after all entries have
                 // run.
@@ -578,8 +581,8 @@ namespace NorvoBex.WebControls
                 }
                 else
                 {
-                    // A non-200 response stops the loop. result keeps the value from the previous
-                    // item, which is 200 if an earlier item succeeded.
+                    // A non-200 response stops the loop with that code as the result.
+                    result = Convert.ToInt32(retCodeStr);
                     break;
                 }
 

@@ -158,6 +158,7 @@ namespace NorvoBex.WebControls
 		private bool MergeSignaturesByType(string filePath, List<string> oriSignMergeInfoList)
 		{
 			bool merge = false;
+			bool sxMerged = false;
 			foreach (string tmpMergeInfo in oriSignMergeInfoList)
 			{
 				if (tmpMergeInfo.Split(new char[]
@@ -172,14 +173,18 @@ namespace NorvoBex.WebControls
 					{
 						'☆'
 					})[0]);
+					if (!merge)
+					{
+						return false;
+					}
 				}
-				if (tmpMergeInfo.Split(new char[]
+				if (!sxMerged && (tmpMergeInfo.Split(new char[]
 				{
 					'☆'
 				})[1].Contains("SX") || tmpMergeInfo.Split(new char[]
 				{
 					'☆'
-				})[1].Contains("EndSeal_SX"))
+				})[1].Contains("EndSeal_SX")))
 				{
 					object tp = null;
 					try
@@ -191,7 +196,8 @@ namespace NorvoBex.WebControls
 						string p = "";
 						foreach (string item in oriSignMergeInfoList)
 						{
-							p = p + item.Split(new char[]
+							if (item.Split(new char[] { '☆' })[1].Contains("SX"))
+								p = p + item.Split(new char[]
 					{
 						'☆'
 					})[0] + "|";
@@ -200,8 +206,13 @@ namespace NorvoBex.WebControls
 						{
 							p
 						});
-						// Every entry's data went into this one merge.
-						break;
+						if (!merge)
+						{
+							return false;
+						}
+						// Every SX entry's data went into this one merge, so later SX entries are not
+						// merged again.
+						sxMerged = true;
 					}
 					catch (Exception ex)
 					{
@@ -237,6 +248,10 @@ namespace NorvoBex.WebControls
 						{
 							merge = false;
 						}
+						if (!merge)
+						{
+							return false;
+						}
 					}
 				}
 				else if (tmpMergeInfo.Split(new char[]
@@ -251,6 +266,10 @@ namespace NorvoBex.WebControls
 					{
 						'☆'
 					})[0]);
+					if (!merge)
+					{
+						return false;
+					}
 				}
 				else if (tmpMergeInfo.Split(new char[]
 				{
@@ -308,6 +327,10 @@ namespace NorvoBex.WebControls
 					{
 						'☆'
 					})[0]);
+					if (!merge)
+					{
+						return false;
+					}
 				}
 			}
 			return merge;
@@ -350,6 +373,11 @@ namespace NorvoBex.WebControls
 						if (merge)
 						{
 							File.Copy(tmpTmpPath, filePath, true);
+						}
+						File.Delete(tmpTmpPath);
+						if (!merge)
+						{
+							return false;
 						}
 					}
 					return merge;
@@ -412,6 +440,10 @@ namespace NorvoBex.WebControls
 					{
 						this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "签章合并单个信息：" + tmpMergeInfo);
 						merge = PDFSerSign_TZWY.MergeRealSignature(filePath, tmpMergeInfo);
+						if (!merge)
+						{
+							return false;
+						}
 					}
 					return merge;
 				}
@@ -492,7 +524,11 @@ namespace NorvoBex.WebControls
 								}
 							}
 						}
-
+						// The first seal that fails ends the list with false.
+						if (!result)
+						{
+							return false;
+						}
 					}
 				}
 			}

@@ -184,8 +184,7 @@ namespace NorvoBex.WebControls
                     int type = Signdatatype(signdatas);
                     if (type == 0)
                     {
-                        // A skipped entry leaves Flag unchanged, so the result reflects the last
-                        // entry that was actually merged.
+                        // A skipped entry leaves Flag unchanged.
                         this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816214));
                     }
                     else if (type == 1)
@@ -212,10 +211,11 @@ namespace NorvoBex.WebControls
                         Flag = ZENVIRO_MergeSealByFileName(pdfPath, ResourceStrings.StringLookup.R8Cb3r2Forv(1816454), signdatas);
                         this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816466) + Flag.ToString());
                     }
+                    // The first merge that fails ends the list with false.
+                    if (type != 0 && Flag != 0)
+                        return false;
 
                 }
-                // Only the last merge result decides success; a failure on an earlier entry is
-                // overwritten by a later success.
                 return Flag == 0;
             }
             catch (Exception)
@@ -233,9 +233,8 @@ namespace NorvoBex.WebControls
             {
                 XmlDocument doc = ConvertStringToXmlDocument(signdata);
                 // Enumerating the document visits only its top-level nodes, and the last matching
-                // node wins. A non-element node such as an XML declaration fails the cast to
-                // XmlElement, and the catch then returns the type found so far.
-                foreach (XmlElement node in doc)
+                // node wins. A non-element node such as an XML declaration matches no name.
+                foreach (XmlNode node in doc)
                 {
                     // The comparison ignores case because the name is lower-cased first.
                     string xmlnode = node.Name.ToLower();
@@ -289,9 +288,7 @@ namespace NorvoBex.WebControls
                     res = comInstance2.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(1814562), BindingFlags.InvokeMethod, null, comInstance2, null);
                     if (res.ToString() != ResourceStrings.StringLookup.R8Cb3r2Forv(69870))
                         return false;
-                    // The return value of this call is discarded, so the check that follows
-                    // re-tests the previous result.
-                    comInstance2.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(1814584), BindingFlags.InvokeMethod, null, comInstance2, new object[] { signdatas });
+                    res = comInstance2.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(1814584), BindingFlags.InvokeMethod, null, comInstance2, new object[] { signdatas });
                     if (res.ToString() != ResourceStrings.StringLookup.R8Cb3r2Forv(69870))
                         return false;
                     res = comInstance2.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(1814616), BindingFlags.InvokeMethod, null, comInstance2, null);
@@ -376,7 +373,7 @@ namespace NorvoBex.WebControls
                     string Guidfile = System.Guid.NewGuid().ToString();
                     string Temppath = Path.GetDirectoryName(pdfPath) + ResourceStrings.StringLookup.R8Cb3r2Forv(81818) + Guidfile + ResourceStrings.StringLookup.R8Cb3r2Forv(1807010);
                     // Each entry copies the current PDF to a new GUID-named temp file, which is
-                    // not deleted afterwards.
+                    // deleted once the component has read it.
                     File.Copy(pdfPath, Temppath, true);
                     Encoding utf8 = Encoding.GetEncoding(ResourceStrings.StringLookup.R8Cb3r2Forv(1161490));
                     Byte[] encodedBytesTempath = utf8.GetBytes(Temppath);
@@ -390,6 +387,7 @@ namespace NorvoBex.WebControls
                     // The temp copy is the input and pdfPath the output, so each entry builds on
                     // the file written by the one before. A non-zero code stops the loop.
                     int flag = pdfSeal.Pdf_PackLastSignPart(TemppathString, pdfPathString, signdatas);
+                    File.Delete(Temppath);
                     if (flag != 0)
                     {
                         this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + flag.ToString());
@@ -439,6 +437,7 @@ namespace NorvoBex.WebControls
                     object driver = Activator.CreateInstance(obj);
                     // The method must return a boxed int, otherwise the unboxing cast throws.
                     var flag = (int)mi.Invoke(driver, new object[] { TemppathString, pdfPathString, signdatas });
+                    File.Delete(Temppath);
                     if (Convert.ToInt32(flag) != 0)
                     {
                         this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + flag.ToString());
@@ -479,10 +478,12 @@ namespace NorvoBex.WebControls
                     }
                     Flag = fun(pdfPath, signdatas);
                     this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + Flag.ToString());
+                    // As in MergeSealsByType, the first merge that fails ends the list with false.
+                    if (Flag != 0)
+                        return false;
 
                 }
-                // As in MergeSealsByType, only the last entry's code decides the result, and an
-                // empty list returns false.
+                // An empty list returns false.
                 return Flag == 0;
             }
             catch (Exception)

@@ -562,12 +562,15 @@ namespace NorvoBex.WebControls
                         }
                     }
 
-
-
+                    // A reply other than "0" ends the list.
+                    if (ret != "0")
+                    {
+                        break;
+                    }
                 }
 
-                // The temporary copy replaces the input even when the reply is not "0". Only the
-                // reply from the last request decides the return value.
+                // The temporary copy replaces the input even when the last reply is not "0"; that
+                // reply decides the return value.
                 File.Copy(seal_tmp_file, filename, true);
                 File.Delete(seal_tmp_file);
                 if (ret == "0")
