@@ -20,7 +20,11 @@ namespace NorvoBex.SealCertificates
             byte[] bytes = Encoding.UTF8.GetBytes(command);
 
             // 获取所反馈的数据，并输出
-            byte[] dataRet = httpClient.UploadData(requestURL, bytes);
+            byte[] dataRet;
+            using (httpClient)
+            {
+                dataRet = httpClient.UploadData(requestURL, bytes);
+            }
 
             // The reply is decoded as UTF-8 and returned as is, without being parsed.
             string response = Encoding.UTF8.GetString(dataRet);
