@@ -69,14 +69,10 @@ namespace NorvoBex.szcaService {
             remove { this.signatureStringHandler -= value; }
         }
         
-        /// <summary>
-        /// This event stores subscribers in gdNceg69OR rather than a field named after the call.
-        /// Any code that raises the certificate-info completion must read gdNceg69OR, or
-        /// subscribers here are never notified.
-        /// </summary>
+        /// <remarks/>
         public event szcaGetEXCertInfoCompletedEventHandler szcaGetEXCertInfoCompleted {
-            add { this.gdNceg69OR += value; }
-            remove { this.gdNceg69OR -= value; }
+            add { this.exCertInfoHandler += value; }
+            remove { this.exCertInfoHandler -= value; }
         }
         
         public event szcaEnvelopForSM2CompletedEventHandler szcaEnvelopForSM2Completed {
@@ -94,13 +90,10 @@ namespace NorvoBex.szcaService {
             remove { this.certInfoForSm2Handler -= value; }
         }
         
-        /// <summary>
-        /// Subscribers are kept in PencKbiu2O, so the code that raises the certificate-validation
-        /// completion has to invoke that field.
-        /// </summary>
+        /// <remarks/>
         public event szcaWSCertificateValidateStringCompletedEventHandler szcaWSCertificateValidateStringCompleted {
-            add { this.PencKbiu2O += value; }
-            remove { this.PencKbiu2O -= value; }
+            add { this.certificateValidateStringHandler += value; }
+            remove { this.certificateValidateStringHandler -= value; }
         }
         
         public event szcaWSEnCryptStringCompletedEventHandler szcaWSEnCryptStringCompleted {
