@@ -702,7 +702,7 @@ namespace CaAbstractions
                 engine.Init(true, new ParametersWithRandom(sm2, new SecureRandom()));
                 return Convert.ToBase64String(engine.ProcessBlock(data, 0, data.Length));
             }
-            RtnMsg msg = ComFunction.YiUZPsu5cD(certBytes, data);
+            RtnMsg msg = ComFunction.EncryptToCert(certBytes, data);
             if (!msg.IsGood)
             {
                 throw new CryptographicException(msg.RtnContent);

@@ -298,7 +298,7 @@ namespace CaClient
                     tbCtx.body.qrinfo.ext=extInfoDic;
                     frm.StartPosition = FormStartPosition.CenterParent;
                     tbCtx.AppName = "示例单位-一键安装客户端";
-                    frm.InitQrCodeBackground(tbCtx);
+                    frm.SetContext(tbCtx);
                     if (frm.ShowDialog() == DialogResult.OK)
                     {
                         if (tbCtx.body != null && tbCtx.body.qrinfo != null && tbCtx.body.qrinfo.certobject != null)
@@ -306,8 +306,8 @@ namespace CaClient
                             this.signCert = CertFromText(tbCtx.body.qrinfo.certobject.signcert);
                             this.encryptCert = CertFromText(tbCtx.body.qrinfo.certobject.decryptcert);
                             this.deviceNum = tbCtx.body.qrinfo.certobject.devicenum;
-                            this.orgCode = tbCtx.tHwfqZArPE;
-                            this.workCode = tbCtx.ec0fV548C1;
+                            this.orgCode = tbCtx.AppId;
+                            this.workCode = tbCtx.AppSecret;
                             this.localInfoUrl = string.Format(this.localInfoUrl, tbCtx.mp_serverurl);
                         }
                         return RtnMsg.Good;

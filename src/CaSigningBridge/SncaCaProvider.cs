@@ -345,7 +345,7 @@ namespace CaSigningBridge
 
                     dlg.StartPosition = FormStartPosition.CenterParent;
                     CA_Context.AppName = StringLookup.GetString(2081350);
-                    dlg.ShowCertTips(CA_Context);
+                    dlg.SetContext(CA_Context);
 
                     if (dlg.ShowDialog() == DialogResult.OK)
                     {

@@ -206,7 +206,7 @@ namespace CertificateClient
 
             // The text is converted to UTF-8 bytes before verification, so the result depends on
             // the exact characters, including line endings.
-            if (ComFunction.juKZUvykSj(Convert.FromBase64String(cert), System.Text.Encoding.UTF8.GetBytes(text), Convert.FromBase64String(signature), StringLookup.Get(2168576)).IsGood)
+            if (ComFunction.VerifySignature(Convert.FromBase64String(cert), System.Text.Encoding.UTF8.GetBytes(text), Convert.FromBase64String(signature), StringLookup.Get(2168576)).IsGood)
             {
                 return StringLookup.Get(11324);
             }
@@ -260,7 +260,7 @@ namespace CertificateClient
         /// </summary>
         public override string GetEncryptSK(string dKey, string cKeyFilePath)
         {
-            NorvoBex.TBFile.RtnMsg retMsg = ComFunction.YiUZPsu5cD(File.ReadAllBytes(cKeyFilePath), System.Text.Encoding.UTF8.GetBytes(dKey));
+            NorvoBex.TBFile.RtnMsg retMsg = ComFunction.EncryptToCert(File.ReadAllBytes(cKeyFilePath), System.Text.Encoding.UTF8.GetBytes(dKey));
             if (retMsg.IsGood)
             {
                 return retMsg.RtnContent;
@@ -449,13 +449,13 @@ namespace CertificateClient
         {
             try
             {
-                ComFunction.ShowLog(StringLookup.Get(3060292) + tbFileCAContext.tHwfqZArPE);
+                ComFunction.ShowLog(StringLookup.Get(3060292) + tbFileCAContext.AppId);
 
                 using (NorvoBex.TBFile.CertSelectForm frm = new NorvoBex.TBFile.CertSelectForm(tbFileCAContext.AppName, tbFileCAContext.AppUrl))
                 {
                     frm.FormBorderStyle = FormBorderStyle.None;
                     frm.StartPosition = FormStartPosition.CenterScreen;
-                    frm.sYnbe6EK4EK(tbFileCAContext);
+                    frm.SetContext(tbFileCAContext);
                     if (frm.ShowDialog() == DialogResult.OK)
                     {
                         // An OK result without a payload still returns Good but keeps the earlier
@@ -467,8 +467,8 @@ namespace CertificateClient
                             encryptCert = CertFromText(tbFileCAContext.body.qrinfo.certobject.decryptcert);
                             
                             deviceNum = tbFileCAContext.body.qrinfo.certobject.devicenum;
-                            appId = tbFileCAContext.tHwfqZArPE;
-                            appSecret = tbFileCAContext.ec0fV548C1;
+                            appId = tbFileCAContext.AppId;
+                            appSecret = tbFileCAContext.AppSecret;
                             // serverUrl is formatted in place, so only the first successful call
                             // can insert a server address into the template.
                             serverUrl = string.Format(serverUrl, tbFileCAContext.mp_serverurl);

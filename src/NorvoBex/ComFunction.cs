@@ -152,7 +152,7 @@ namespace NorvoBex
         /// Verifies an RSA PKCS#1 v1.5 signature over data with the certificate's public key and the named
         /// digest; IsGood holds the result.
         /// </summary>
-        public static RtnMsg juKZUvykSj(byte[] cert, byte[] data, byte[] sig, string alg)
+        public static RtnMsg VerifySignature(byte[] cert, byte[] data, byte[] sig, string alg)
         {
             try
             {
@@ -173,7 +173,7 @@ namespace NorvoBex
         /// Encrypts data to the public key of the certificate file's bytes (RSA PKCS#1 v1.5); the Base64
         /// cipher is in RtnContent.
         /// </summary>
-        public static RtnMsg YiUZPsu5cD(byte[] certFileBytes, byte[] data)
+        public static RtnMsg EncryptToCert(byte[] certFileBytes, byte[] data)
         {
             try
             {

@@ -14,7 +14,6 @@ namespace NorvoBex.TBFile
     /// server (setting QRLoginServer, token from QRAccessKey/QRSecretKey) for a session, shows its QR code, and
     /// polls until the phone has answered: then it fills the context (certificates, device number, ext, server
     /// URL, session, app id and secret) and closes with OK; Cancel or a refused session closes with Cancel.
-    /// SetContext is also called ShowCertTips, InitQrCodeBackground and sYnbe6EK4EK.
     /// </summary>
     public class CertSelectForm : Form
     {
@@ -47,21 +46,6 @@ namespace NorvoBex.TBFile
             context = ctx;
             string message;
             tips.Text = ctx.body.qrinfo.ext != null && ctx.body.qrinfo.ext.TryGetValue("chooseCertMessage", out message) ? message : ctx.AppName;
-        }
-
-        public void ShowCertTips(TBFileCAContext ctx)
-        {
-            SetContext(ctx);
-        }
-
-        public void InitQrCodeBackground(TBFileCAContext ctx)
-        {
-            SetContext(ctx);
-        }
-
-        public void sYnbe6EK4EK(TBFileCAContext ctx)
-        {
-            SetContext(ctx);
         }
 
         private static JObject Post(string action, Dictionary<string, string> form)
@@ -112,8 +96,8 @@ namespace NorvoBex.TBFile
             context.mp_serverurl = (string)result["serverurl"];
             context.SessionId = (string)result["sessionid"];
             context.SessionKey = (string)result["sessionkey"];
-            context.tHwfqZArPE = (string)result["appid"];
-            context.ec0fV548C1 = (string)result["appsecret"];
+            context.AppId = (string)result["appid"];
+            context.AppSecret = (string)result["appsecret"];
             context.body.qrinfo.ext = result["qrinfo"]["ext"].ToObject<Dictionary<string, string>>();
             context.body.qrinfo.certobject = result["qrinfo"]["certobject"].ToObject<TBFileCACertObject>();
             DialogResult = DialogResult.OK;

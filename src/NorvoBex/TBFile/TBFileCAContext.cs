@@ -14,9 +14,9 @@ namespace NorvoBex.TBFile
         public string SessionId;
         public string SessionKey;
         // app id / organisation code
-        public string tHwfqZArPE;
+        public string AppId;
         // app secret / work code
-        public string ec0fV548C1;
+        public string AppSecret;
         public TBFileCABody body = new TBFileCABody();
     }
 
