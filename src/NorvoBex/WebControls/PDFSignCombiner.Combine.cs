@@ -42,7 +42,7 @@ namespace NorvoBex.WebControls
             MethodInfo method = GetType().GetMethod(merger ?? "", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(string), typeof(List<string>) }, null);
             if (method == null || method.ReturnType != typeof(bool))
             {
-                logMessage(LogLevel.Error, "unknown merger: " + merger);
+                Log(LogLevel.Error, "unknown merger: " + merger);
                 return false;
             }
             try
@@ -51,7 +51,7 @@ namespace NorvoBex.WebControls
             }
             catch (TargetInvocationException ex)
             {
-                logMessage(LogLevel.Error, merger + ": " + ex.InnerException);
+                Log(LogLevel.Error, merger + ": " + ex.InnerException);
                 return false;
             }
         }
@@ -59,32 +59,9 @@ namespace NorvoBex.WebControls
         /// <summary>
         /// Writes the log line the way CABase.WriteLog does when nothing subscribes: through ComFunction.ShowLog.
         /// </summary>
-        private void logMessage(LogLevel level, string message)
-        {
-            ComFunction.ShowLog((CABase.LogLevel)level, message);
-        }
-
         private void Log(LogLevel level, string message)
         {
-            logMessage(level, message);
-        }
-
-        private void mergeReadyLog(LogLevel level, string message)
-        {
-            logMessage(level, message);
-        }
-
-        private void epHmAasApM(LogLevel level, string message)
-        {
-            logMessage(level, message);
-        }
-
-        /// <summary>
-        /// The fallback after the XS server-signature merge: the file-based merge of the same component.
-        /// </summary>
-        private bool z9emgOYK6g(string pdfPath, List<string> signData)
-        {
-            return MergeSignatureChunks(pdfPath, signData);
+            ComFunction.ShowLog((CABase.LogLevel)level, message);
         }
 
         /// <summary>

@@ -50,9 +50,9 @@ namespace NorvoBex.WebControls
             foreach (string str in p_ls_content)
             {
                 string[] info = str.Split('★');
-                signData = info[0].ToString();
-                signType = info[1].ToString();
-                CertBase64 = info[2].ToString();
+                signData = info[0];
+                signType = info[1];
+                CertBase64 = info[2];
             }
 
             object CertBase64String = null;
@@ -176,10 +176,10 @@ namespace NorvoBex.WebControls
             foreach (string str in p_ls_content)
             {
                 string[] info = str.Split('★');
-                strReqDocSealContext = info[1].ToString();
-                RequestIP = info[2].ToString();
-                strPackageId = info[3].ToString();
-                strSealCode = info[5].ToString();
+                strReqDocSealContext = info[1];
+                RequestIP = info[2];
+                strPackageId = info[3];
+                strSealCode = info[5];
 
             }
             try

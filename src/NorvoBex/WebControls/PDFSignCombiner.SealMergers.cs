@@ -76,11 +76,11 @@ namespace NorvoBex.WebControls
                 foreach (var signdatas in SingLst)
                 {
                     // The raw signature data is written to the debug log.
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816020) + signdatas);
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816020) + signdatas);
 
                     List<string> signdataslist = new List<string>();
                     signdataslist.Add(signdatas);
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Info, ResourceStrings.StringLookup.R8Cb3r2Forv(1816046) + PDFPath);
+                    this.Log(LogLevel.Info, ResourceStrings.StringLookup.R8Cb3r2Forv(1816046) + PDFPath);
                     if (File.Exists(PDFPath))
                     {
                         // fs and kg are reassigned on every pass, and only the last pair is closed
@@ -138,7 +138,7 @@ namespace NorvoBex.WebControls
                     }
                     else
                     {
-                        this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816074));
+                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816074));
                         // A missing PDF aborts the remaining entries, but those merged earlier
                         // stay in the file.
                         return false;
@@ -149,7 +149,7 @@ namespace NorvoBex.WebControls
             }
             catch (Exception ex)
             {
-                this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816140) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
+                this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816140) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
                 return false;
             }
             finally
@@ -179,13 +179,13 @@ namespace NorvoBex.WebControls
                 int Flag = 1;
                 foreach (var signdatas in signDatas)
                 {
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816174) + signdatas);
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816174) + signdatas);
                     // 0 means the data could not be classified; it is logged and skipped.
                     int type = Signdatatype(signdatas);
                     if (type == 0)
                     {
                         // A skipped entry leaves Flag unchanged.
-                        this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816214));
+                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816214));
                     }
                     else if (type == 1)
                     {
@@ -193,23 +193,23 @@ namespace NorvoBex.WebControls
                         PDFSignCombiner.DllInvoke DllInvoke = new PDFSignCombiner.DllInvoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816250));
                         if (DllInvoke.flag == 0)
                         {
-                            this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816286));
+                            this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816286));
                             return false;
                         }
                         ZENVIRO_MergeSeal_API fun = (ZENVIRO_MergeSeal_API)DllInvoke.Invoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816330), typeof(ZENVIRO_MergeSeal_API));
 
                         if (fun == null)
                         {
-                            this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816362));
+                            this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816362));
                             return false;
                         }
                         Flag = fun(pdfPath, signdatas);
-                        this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + Flag.ToString());
+                        this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + Flag.ToString());
                     }
                     else
                     {
                         Flag = ZENVIRO_MergeSealByFileName(pdfPath, ResourceStrings.StringLookup.R8Cb3r2Forv(1816454), signdatas);
-                        this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816466) + Flag.ToString());
+                        this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816466) + Flag.ToString());
                     }
                     // The first merge that fails ends the list with false.
                     if (type != 0 && Flag != 0)
@@ -253,7 +253,7 @@ namespace NorvoBex.WebControls
             }
             catch (Exception)
             {
-                this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816546));
+                this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816546));
                 return type;
             }
         }
@@ -270,12 +270,12 @@ namespace NorvoBex.WebControls
             {
                 if (!File.Exists(pdfPath))
                 {
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816766));
+                    this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816766));
                     return false;
                 }
                 foreach (string signdatas in signDatas)
                 {
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816662) + signdatas);
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816662) + signdatas);
                     // The first call runs before each entry, so each entry starts from the same
                     // initial component state.
                     comInstance2.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(1804828), BindingFlags.InvokeMethod, null, comInstance2, null);
@@ -294,7 +294,7 @@ namespace NorvoBex.WebControls
                     res = comInstance2.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(1814616), BindingFlags.InvokeMethod, null, comInstance2, null);
                     // res is guarded against null for the log, but the next line still calls
                     // ToString on it.
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816694) + (res != null ? res.ToString() : null));
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816694) + (res != null ? res.ToString() : null));
                     if (res.ToString() != ResourceStrings.StringLookup.R8Cb3r2Forv(69870))
                         return false;
                     // Set once any entry gets through every step; an empty list returns false.
@@ -303,12 +303,12 @@ namespace NorvoBex.WebControls
                 if (comInstance2 != null)
                     comInstance2 = null;
 
-                this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816732) + retflag.ToString());
+                this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816732) + retflag.ToString());
                 return retflag;
             }
             catch (Exception ex)
             {
-                this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816832) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
+                this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816832) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
                 return false;
             }
         }
@@ -334,7 +334,7 @@ namespace NorvoBex.WebControls
 
                 if (finalFile == null)
                 {
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816888));
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816888));
                     return false;
                 }
                 // FileMode.Create truncates the original only after a merged result exists.
@@ -346,7 +346,7 @@ namespace NorvoBex.WebControls
             }
             catch (Exception ex)
             {
-                this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816918) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
+                this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816918) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
 
                 return false;
             }
@@ -365,7 +365,7 @@ namespace NorvoBex.WebControls
             {
                 if (!File.Exists(pdfPath))
                 {
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816954));
+                    this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816954));
                     return false;
                 }
                 foreach (string signdatas in signDatas)
@@ -383,14 +383,14 @@ namespace NorvoBex.WebControls
                     Byte[] encodedBytespdfPath = utf8.GetBytes(pdfPath);
                     string pdfPathString = Convert.ToBase64String(encodedBytespdfPath, 0, encodedBytespdfPath.Length);
                     pdfSeal = new BJCAPdfSealLib.BJCAPdfSealClass();
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816978) + signdatas);
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816978) + signdatas);
                     // The temp copy is the input and pdfPath the output, so each entry builds on
                     // the file written by the one before. A non-zero code stops the loop.
                     int flag = pdfSeal.Pdf_PackLastSignPart(TemppathString, pdfPathString, signdatas);
                     File.Delete(Temppath);
                     if (flag != 0)
                     {
-                        this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + flag.ToString());
+                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + flag.ToString());
                         return false;
                     }
                 }
@@ -398,7 +398,7 @@ namespace NorvoBex.WebControls
             }
             catch (Exception ex)
             {
-                this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817048) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
+                this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817048) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
                 return false;
             }
             finally
@@ -413,7 +413,7 @@ namespace NorvoBex.WebControls
         {
             if (!File.Exists(pdfPath))
             {
-                this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816954));
+                this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816954));
                 return false;
             }
             try
@@ -428,7 +428,7 @@ namespace NorvoBex.WebControls
                     string TemppathString = Convert.ToBase64String(encodedBytesTempath, 0, encodedBytesTempath.Length);
                     Byte[] encodedBytespdfPath = utf8.GetBytes(pdfPath);
                     string pdfPathString = Convert.ToBase64String(encodedBytespdfPath, 0, encodedBytespdfPath.Length);
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816978) + signdatas);
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816978) + signdatas);
                     // The assembly and type are resolved again for each entry; if the type or
                     // method is missing, the null leads to an exception, which the catch logs as a
                     // failure.
@@ -440,7 +440,7 @@ namespace NorvoBex.WebControls
                     File.Delete(Temppath);
                     if (Convert.ToInt32(flag) != 0)
                     {
-                        this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + flag.ToString());
+                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + flag.ToString());
                         return false;
                     }
                 }
@@ -448,7 +448,7 @@ namespace NorvoBex.WebControls
             }
             catch (Exception ex)
             {
-                this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817048) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
+                this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817048) + ex.ToString() + ResourceStrings.StringLookup.R8Cb3r2Forv(1806234) + ex.StackTrace);
                 return false;
             }
         }
@@ -461,23 +461,23 @@ namespace NorvoBex.WebControls
                 int Flag = 1;
                 foreach (var signdatas in signDatas)
                 {
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1817246) + signdatas);
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1817246) + signdatas);
                     // The library is loaded again for each entry.
                     PDFSignCombiner.DllInvoke DllInvoke = new PDFSignCombiner.DllInvoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816250));
                     if (DllInvoke.flag == 0)
                     {
-                        this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816286));
+                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816286));
                         return false;
                     }
                     ZENVIRO_MergeSeal_API fun = (ZENVIRO_MergeSeal_API)DllInvoke.Invoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816330), typeof(ZENVIRO_MergeSeal_API));
 
                     if (fun == null)
                     {
-                        this.epHmAasApM(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816362));
+                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816362));
                         return false;
                     }
                     Flag = fun(pdfPath, signdatas);
-                    this.epHmAasApM(PDFSignCombiner.LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + Flag.ToString());
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + Flag.ToString());
                     // As in MergeSealsByType, the first merge that fails ends the list with false.
                     if (Flag != 0)
                         return false;
@@ -501,7 +501,7 @@ namespace NorvoBex.WebControls
             {
                 // Runs only when the first merge reports failure; it gets the same PDF path, which
                 // the first attempt may already have partly changed.
-                flag = z9emgOYK6g(pdfPath, signDatas);
+                flag = MergeSignatureChunks(pdfPath, signDatas);
                 return flag;
             }
             return flag;

@@ -27,7 +27,7 @@ namespace NorvoBex.WebControls
 				{
 					foreach (string tmpMergeInfo in oriSignMergeInfoList)
 					{
-						this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "签章校验合并数据信息：" + tmpMergeInfo);
+						this.Log(LogLevel.Debug, "签章校验合并数据信息：" + tmpMergeInfo);
                         String szData = Encoding.Default.GetString(Convert.FromBase64String(tmpMergeInfo));
 
                         ISealServiceClient sealserviceclient = SealServiceClientFactory.Instance;
@@ -73,19 +73,19 @@ namespace NorvoBex.WebControls
                                 {
                                     fsout.Write(merge_data, 0, merge_data.Length);
                                     fsout.Flush();
-                                    this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "写入文件成功");
+                                    this.Log(LogLevel.Debug, "写入文件成功");
                                 }
                             }
                         }
                     }
                     return true;
 				}
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "信程pdf文件不存在");
+				this.Log(LogLevel.Error, "信程pdf文件不存在");
 				return false;
 			}
 			catch (Exception ex)
 			{
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "信程pdf合并发生异常：" + ex.ToString() + "【StackTrace】" + ex.StackTrace);
+				this.Log(LogLevel.Error, "信程pdf合并发生异常：" + ex.ToString() + "【StackTrace】" + ex.StackTrace);
 			}
 			return merge;
 		}
@@ -101,7 +101,7 @@ namespace NorvoBex.WebControls
 			}
 			catch (Exception ex)
 			{
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "SignCombiner" + ex.Message);
+				this.Log(LogLevel.Error, "SignCombiner" + ex.Message);
 				return false;
 			}
 			hebcaInstance = Activator.CreateInstance(hebcaPdfSignature.GetType("SignCombiner.MergeFZ4fml35"));               
@@ -109,7 +109,7 @@ namespace NorvoBex.WebControls
 			{
 				foreach (string tmpMergeInfo in oriSignMergeInfoList)
 				{
-					this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "签章校验数据：" + tmpMergeInfo);
+					this.Log(LogLevel.Debug, "签章校验数据：" + tmpMergeInfo);
 					hebcaInstance.GetType().InvokeMember("ResetLogInfo", BindingFlags.InvokeMethod, null, hebcaInstance, null);
 					object mergeflag = hebcaInstance.GetType().InvokeMember("SetPDFPath", BindingFlags.InvokeMethod, null, hebcaInstance, new object[]
 					{
@@ -133,7 +133,7 @@ namespace NorvoBex.WebControls
 						return false;
 					}
 					mergeflag = hebcaInstance.GetType().InvokeMember("MergeSign", BindingFlags.InvokeMethod, null, hebcaInstance, null);
-					this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "实际签章调用合成方法执行之后的返回值：" + ((mergeflag != null) ? mergeflag.ToString() : null));
+					this.Log(LogLevel.Debug, "实际签章调用合成方法执行之后的返回值：" + ((mergeflag != null) ? mergeflag.ToString() : null));
 					if (mergeflag.ToString() != "True")
 					{
 						return false;
@@ -148,10 +148,10 @@ namespace NorvoBex.WebControls
 				{
 					hebcaInstance = null;
 				}
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "Hebca合成签章最终返回值：" + signatureflag.ToString());
+				this.Log(LogLevel.Debug, "Hebca合成签章最终返回值：" + signatureflag.ToString());
 				return signatureflag;
 			}
-			this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "合成方法找不到文件");
+			this.Log(LogLevel.Error, "合成方法找不到文件");
 			return false;
 		}
 
@@ -216,7 +216,7 @@ namespace NorvoBex.WebControls
 					}
 					catch (Exception ex)
 					{
-						this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "SX合成发生异常：" + ex.ToString());
+						this.Log(LogLevel.Error, "SX合成发生异常：" + ex.ToString());
 					}
 					finally
 					{
@@ -365,11 +365,11 @@ namespace NorvoBex.WebControls
 				{
 					foreach (string tmpMergeInfo in oriSignMergeInfoList)
 					{
-						this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "签章合并单个信息：" + tmpMergeInfo);
+						this.Log(LogLevel.Debug, "签章合并单个信息：" + tmpMergeInfo);
 						string tmpPath = Guid.NewGuid().ToString();
 						string tmpTmpPath = Path.GetDirectoryName(filePath) + "\\" + tmpPath + ".pdf";
 						merge = PDFSerSign4FJ.InsertXMLFromFileToFile(filePath, tmpTmpPath, tmpMergeInfo);
-						this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "爱签调用合成方法返回值" + merge.ToString());
+						this.Log(LogLevel.Debug, "爱签调用合成方法返回值" + merge.ToString());
 						if (merge)
 						{
 							File.Copy(tmpTmpPath, filePath, true);
@@ -382,12 +382,12 @@ namespace NorvoBex.WebControls
 					}
 					return merge;
 				}
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "合并文件不存在");
+				this.Log(LogLevel.Error, "合并文件不存在");
 				return false;
 			}
 			catch (Exception ex)
 			{
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "爱签合成发生异常：" + ex.ToString() + "【StackTrace】" + ex.StackTrace);
+				this.Log(LogLevel.Error, "爱签合成发生异常：" + ex.ToString() + "【StackTrace】" + ex.StackTrace);
 				throw ex;
 			}
 		}
@@ -438,7 +438,7 @@ namespace NorvoBex.WebControls
 
 					foreach (string tmpMergeInfo in oriSignMergeInfoList)
 					{
-						this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "签章合并单个信息：" + tmpMergeInfo);
+						this.Log(LogLevel.Debug, "签章合并单个信息：" + tmpMergeInfo);
 						merge = PDFSerSign_TZWY.MergeRealSignature(filePath, tmpMergeInfo);
 						if (!merge)
 						{
@@ -447,12 +447,12 @@ namespace NorvoBex.WebControls
 					}
 					return merge;
 				}
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "合并文件不存在");
+				this.Log(LogLevel.Error, "合并文件不存在");
 				return false;
 			}
 			catch (Exception ex)
 			{
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, "CESDK合成发生异常：" + ex.ToString() + "【StackTrace】" + ex.StackTrace);
+				this.Log(LogLevel.Error, "CESDK合成发生异常：" + ex.ToString() + "【StackTrace】" + ex.StackTrace);
 				throw ex;
 			}
 		}
@@ -470,7 +470,7 @@ namespace NorvoBex.WebControls
 					}, StringSplitOptions.None);
 					foreach (string data in sealDataArray)
 					{
-						this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "MerseSealSignSingle【data=" + data);
+						this.Log(LogLevel.Debug, "MerseSealSignSingle【data=" + data);
 						TZGMBatchSign item = new TZGMBatchSign();
 						item.Timeout = 600000;
 						if(data.Contains("chromiumweb")){
@@ -501,11 +501,11 @@ namespace NorvoBex.WebControls
 							}
 						}else {
 							byte[] Pdf = TZRead(filePath);
-							this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "准备调用天威本地服务MerseSealSignSingle方法");
+							this.Log(LogLevel.Debug, "准备调用天威本地服务MerseSealSignSingle方法");
 							string ret = item.SameFileSignMerge(Pdf,data);
-							this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "调用完天威本地服务MerseSealSignSingle方法");
+							this.Log(LogLevel.Debug, "调用完天威本地服务MerseSealSignSingle方法");
 							TZSigInfo sig_Info = new TZSigInfo(ret);
-							this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "调用完天威本地服务MerseSealSignSingle方法，返回结果》" + sig_Info);
+							this.Log(LogLevel.Debug, "调用完天威本地服务MerseSealSignSingle方法，返回结果》" + sig_Info);
 							if (sig_Info.getErrcode().ToLower().CompareTo("0") != 0)
 							{
 								result = false;
@@ -514,12 +514,12 @@ namespace NorvoBex.WebControls
 							{
 								byte[] Pdfs = Convert.FromBase64String(sig_Info.getPdfbytes());
 								FileStream fs = new FileStream(filePath, FileMode.Create);
-								this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "准备FileStream写文件结果");
+								this.Log(LogLevel.Debug, "准备FileStream写文件结果");
 								if (fs != null)
 								{
 									fs.Write(Pdfs, 0, Pdfs.Length);                               
 									fs.Close();
-									this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "写文件结果完成");
+									this.Log(LogLevel.Debug, "写文件结果完成");
 									result = true;
 								}
 							}
@@ -534,7 +534,7 @@ namespace NorvoBex.WebControls
 			}
 			catch (Exception ex)
 			{
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Error, ResourceStrings.StringLookup.GetString(1815696) + ex.ToString() + "【StackTrace】" + ex.StackTrace);
+				this.Log(LogLevel.Error, ResourceStrings.StringLookup.GetString(1815696) + ex.ToString() + "【StackTrace】" + ex.StackTrace);
 				result = false;
 			}
 			return result;
@@ -568,7 +568,7 @@ namespace NorvoBex.WebControls
 			bool signatureflag = false;
 			try
 			{
-				this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "天威CA签章合并总请求");
+				this.Log(LogLevel.Debug, "天威CA签章合并总请求");
 				if (comInstance == null)
 				{
 					comInstance = Activator.CreateInstance(NorvoBex.ComFunction.GetTypeFromCLSID(new Guid("459FBA48-7B87-4376-BA90-525A9CF932F8")));
@@ -576,14 +576,14 @@ namespace NorvoBex.WebControls
 				bool mergeflag = false;
 				foreach (string tmpMergeInfo in oriSignMergeInfoList)
 				{
-					this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "签章合并单个信息：" + tmpMergeInfo);
+					this.Log(LogLevel.Debug, "签章合并单个信息：" + tmpMergeInfo);
 					mergeflag = (bool)comInstance.GetType().InvokeMember("MergeSeal", BindingFlags.InvokeMethod, null, comInstance, new object[]
 					{
 						tmpMergeInfo,
 						filePath,
 						""
 					});
-					this.mergeReadyLog(PDFSignCombiner.LogLevel.Debug, "天威CA调用合成方法返回值" + mergeflag.ToString());
+					this.Log(LogLevel.Debug, "天威CA调用合成方法返回值" + mergeflag.ToString());
 				}
 				return mergeflag;
 			}

@@ -29,7 +29,7 @@ namespace NorvoBex.WebControls
         private bool MergeSignXmlFiles(string orgdocfile1, List<string> sigInfos)
         {
             // The log records only the document path. The seal XML bodies are not logged here.
-            this.logMessage(LogLevel.Info, GlobalStringManager.GetString("signPdf_PdfPath") + orgdocfile1);
+            this.Log(LogLevel.Info, GlobalStringManager.GetString("signPdf_PdfPath") + orgdocfile1);
             bool ret = false;
             // This is the folder that holds the PDF.
             string sealPath = Path.GetDirectoryName(orgdocfile1);
@@ -59,7 +59,7 @@ namespace NorvoBex.WebControls
                     sw.Close();
                     // The first entry that fails ends the list; the seals merged before it are kept.
                     ret = XS_API_MergeSignature(orgdocfile1, savePath, Convert.ToInt32(signPageNo), sealPath + "\\orgPdf.pdf", Convert.ToInt32(orgDoctype)); 
-                    this.logMessage(LogLevel.Info, GlobalStringManager.GetString("signPdf_PdfSigner") + ret);
+                    this.Log(LogLevel.Info, GlobalStringManager.GetString("signPdf_PdfSigner") + ret);
                     if (!ret)
                     {
                         break;
@@ -75,7 +75,7 @@ namespace NorvoBex.WebControls
             }
             catch (Exception e)
             {
-                logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathProcessError") + e.ToString() + "  " + e.StackTrace);
+                Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathProcessError") + e.ToString() + "  " + e.StackTrace);
                 return false;
             }
         }
@@ -117,7 +117,7 @@ namespace NorvoBex.WebControls
                         // that was processed.
                         if (sigInfo.Length != 0)
                         {
-                            logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_sigInfoTask") + sigInfo);
+                            Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_sigInfoTask") + sigInfo);
 
                             if (sigInfo.Contains("NoLoginImg"))
                             {
@@ -145,7 +145,7 @@ namespace NorvoBex.WebControls
 								result = InternalCmd(930188, 0, sigInfo, orgdocfile1, null);
                             }
                             
-                            logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
+                            Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
                         }
                     }
                     // Success here means the last command returned 1. An empty list leaves result
@@ -161,13 +161,13 @@ namespace NorvoBex.WebControls
                 }
                 else
                 {
-                    logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
+                    Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
                     return false;
                 }
             }
             catch (Exception e)
             {
-                logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathProcessError") + e.ToString() + "  " + e.StackTrace);
+                Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathProcessError") + e.ToString() + "  " + e.StackTrace);
                 return false;
             }
         }
@@ -190,7 +190,7 @@ namespace NorvoBex.WebControls
                     {
                         if (sigInfo.Length != 0)
                         {
-                            logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_sigInfoTask") + sigInfo);
+                            Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_sigInfoTask") + sigInfo);
 
                             int handle = InternalCmd(500001, 0, orgdocfile1, "", null);
                             InternalCmd(500006, handle, "pos_page_width", "0", null);
@@ -203,7 +203,7 @@ namespace NorvoBex.WebControls
                             // signs with 930188, in that order.
                             result = InternalCmd(930188, 0, sigInfo, orgdocfile1, null);
 
-                            logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
+                            Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
                         }
                     }
                     if (result == 1)
@@ -217,13 +217,13 @@ namespace NorvoBex.WebControls
                 }
                 else
                 {
-                    logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
+                    Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
                     return false;
                 }
             }
             catch (Exception e)
             {
-                logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathProcessError") + e.ToString() + "  " + e.StackTrace);
+                Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathProcessError") + e.ToString() + "  " + e.StackTrace);
                 return false;
             }
         }
@@ -268,17 +268,17 @@ namespace NorvoBex.WebControls
                     {
                         try
                         {
-                            logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_sigInfoTask") + item);
+                            Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_sigInfoTask") + item);
                             // An exception for one entry is logged and the loop continues. result
                             // then keeps the value from the previous entry.
                             result = (int)MethodSeal.Invoke(obj, new object[] { orgdocfile1, "", item, orgdocfile1 });
                         }
                         catch (System.Exception ex)
                         {
-                            logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfProcessError") + ex.ToString());
+                            Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfProcessError") + ex.ToString());
                         }
                     }
-                    logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
+                    Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
                     // Only the last entry's return code decides the outcome.
                     if (result == 0)
                     {
@@ -291,13 +291,13 @@ namespace NorvoBex.WebControls
                 }
                 else
                 {
-                    logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
+                    Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
                     return false;
                 }
             }
             else
             {
-                logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfDll"));
+                Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfDll"));
                 return false;
             }
         }
@@ -335,7 +335,7 @@ namespace NorvoBex.WebControls
                     {
                         try
                         {
-                            logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_sigInfoTask") + item);
+                            Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_sigInfoTask") + item);
                             string base64Str = item.Trim().Replace(ResourceStrings.StringLookup.R8Cb3r2Forv(86984), "").Replace(ResourceStrings.StringLookup.R8Cb3r2Forv(83048), "").Replace(ResourceStrings.StringLookup.R8Cb3r2Forv(82242), ResourceStrings.StringLookup.R8Cb3r2Forv(1372172));
                             // Base64 length must be a multiple of 4. For example, a length of 10
                             // gets two '=' characters appended, giving 12.
@@ -360,10 +360,10 @@ namespace NorvoBex.WebControls
                         }
                         catch (Exception e)
                         {
-                            logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfProcessError") + e.ToString());
+                            Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfProcessError") + e.ToString());
                         }
                     }
-                    logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
+                    Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
                     if (result == 0)
                     {
                         return true;
@@ -375,13 +375,13 @@ namespace NorvoBex.WebControls
                 }
                 else
                 {
-                    logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
+                    Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
                     return false;
                 }
             }
             else
             {
-                logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfDllError"));
+                Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfDllError"));
                 return false;
             }
 
@@ -422,10 +422,10 @@ namespace NorvoBex.WebControls
                         }
                         catch (Exception e)
                         {
-                            logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfProcessError") + e.ToString());
+                            Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfProcessError") + e.ToString());
                         }
                     }
-                    logMessage(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
+                    Log(LogLevel.Debug, GlobalStringManager.GetString("signPdf_PdfSigner") + result);
                     if (result == 0)
                     {
                         return true;
@@ -437,13 +437,13 @@ namespace NorvoBex.WebControls
                 }
                 else
                 {
-                    logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
+                    Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfPathNonExistent"));
                     return false;
                 }
             }
             else
             {
-                logMessage(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfDll"));
+                Log(LogLevel.Error, GlobalStringManager.GetString("signPdf_PdfDll"));
                 return false;
             }
 
@@ -532,7 +532,7 @@ namespace NorvoBex.WebControls
             }
             if (!File.Exists(pdfFilePath))
             {
-                logMessage(LogLevel.Error, "pdf不存在");
+                Log(LogLevel.Error, "pdf不存在");
                 return false;
             }
             foreach (string sig in sigInfos)
@@ -575,7 +575,7 @@ namespace NorvoBex.WebControls
                     else
                     {
                         result = -100;
-						this.logMessage(LogLevel.Warn, "pdf签章失败:" + result);
+						this.Log(LogLevel.Warn, "pdf签章失败:" + result);
                         break;
                     }
                 }
@@ -591,7 +591,7 @@ namespace NorvoBex.WebControls
             {
                 return true;
             }
-            logMessage(LogLevel.Warn, "pdf签章失败:" + result);
+            Log(LogLevel.Warn, "pdf签章失败:" + result);
             return false;
         }
 
@@ -620,7 +620,7 @@ namespace NorvoBex.WebControls
                 if (File.Exists(orgdocfile1))
                 {
 					//获取pdf的加密方式
-					logMessage(LogLevel.Debug, "签章pdf的路径为" + orgdocfile1);
+					Log(LogLevel.Debug, "签章pdf的路径为" + orgdocfile1);
 
 					FileStream fs = null;
 					BinaryReader r = null;
@@ -638,7 +638,7 @@ namespace NorvoBex.WebControls
 					}
 					catch (Exception)
 					{
-						logMessage(LogLevel.Error, "读取pdf文件失败！");
+						Log(LogLevel.Error, "读取pdf文件失败！");
 						ret = false;
 					}
 					if (r != null)
@@ -650,12 +650,12 @@ namespace NorvoBex.WebControls
 						fs.Close();
 					}
 
-					logMessage(LogLevel.Debug, "当前印章算法分类：" + sigMothed);
+					Log(LogLevel.Debug, "当前印章算法分类：" + sigMothed);
 
                     foreach (string item in sigInfos)
                     {
 						string sigFileOut = "";
-						logMessage(LogLevel.Debug, "签章信息：" + item);
+						Log(LogLevel.Debug, "签章信息：" + item);
 
 						string newPath = Guid.NewGuid().ToString();
 						string orgdocfileTemp = Path.GetDirectoryName(orgdocfile1);
@@ -671,7 +671,7 @@ namespace NorvoBex.WebControls
 							sigFileOut = orgdocfileTemp + "\\" + newPath + ".p7b";
 							File.Copy(orgdocfile1, sigFileOut, true);
 						}
-						logMessage(LogLevel.Debug, "被签章pdf的路径为：" + sigFileOut);
+						Log(LogLevel.Debug, "被签章pdf的路径为：" + sigFileOut);
 
 						//用户签章信息写入文件
 						string sigatureinfoPath = orgdocfileTemp + "\\" + newPath + "sigatureinfo.Xml";
@@ -700,7 +700,7 @@ namespace NorvoBex.WebControls
 							temp = EDCCom.Com_EdcCom(sigFileOut, sigatureinfoPath, signpdffilepath);
 						}
 
-						logMessage(LogLevel.Debug, "返回码为：" + temp);
+						Log(LogLevel.Debug, "返回码为：" + temp);
 
 						// Only a zero return copies the result over the original. ret reflects the
 						// last entry alone.
@@ -717,7 +717,7 @@ namespace NorvoBex.WebControls
 				}
 				else
 				{
-					logMessage(LogLevel.Error, "pdf文件不存在");
+					Log(LogLevel.Error, "pdf文件不存在");
 					ret = false;
 				}
 			}
@@ -747,19 +747,19 @@ namespace NorvoBex.WebControls
 				int count = 1;
                 foreach (string item in sigInfos)
                 {
-                    logMessage(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1813996) + item);
+                    Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1813996) + item);
 					count = PDFSerSign.MergeSeal(orgdocfile1, item);
                 }
 				if (count == 0)
 				{
 					return true;
 				}
-				logMessage(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1814032) + count);
+				Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1814032) + count);
 				return false;
 			}
 			else
 			{
-				logMessage(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1814066));
+				Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1814066));
 				return false;
 			}
         }
