@@ -1574,9 +1574,8 @@ public class WelveLio
         {
             instance = new CaVendor382.CaVendor382Backend();
         }
-        else if (CAType == 999)
+        else if (CAType == CATYPE_URLPROTOCOL)
         {
-            // Same code as CATYPE_URLPROTOCOL.
             instance = new CaVendor999.CaVendor999Backend();
         }
         else if (CAType == 1000)

@@ -64,12 +64,12 @@ namespace Alvorio.CaClient
                 certCollection.ProviderModuleName = "UFSafeTKey";
                 certCollection.CF_KeyUsage = 32;
                 certCollection.CF_Issuer_Contains = GetIssuer();
-                int num = certCollection.Load();
-                if (num == 0)
+                int certCount = certCollection.Load();
+                if (certCount == 0)
                 {
                     return false;
                 }
-                else if (num == 1)
+                else if (certCount == 1)
                 {
                     signCertificate = certCollection.GetAt(0);
                     signCertificate.Quiet = 1;
@@ -100,12 +100,12 @@ namespace Alvorio.CaClient
                 certCollection.ProviderModuleName = "UFSafeTKey";
                 certCollection.CF_KeyUsage = 16;
                 certCollection.CF_Issuer_Contains = GetIssuer();
-                int num = certCollection.Load();
-                if (num == 0)
+                int certCount = certCollection.Load();
+                if (certCount == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     encryptCertificate = certCollection.GetAt(0);
                     encryptCertificate.Quiet = 1;
@@ -184,7 +184,7 @@ namespace Alvorio.CaClient
         /// <returns></returns>
         public override int CertInit(int mode, string appUse, string certFilePath)
         {
-            int num;
+            int result;
             try
             {
                 LoadSigningCert();//加载签名证书
@@ -192,7 +192,7 @@ namespace Alvorio.CaClient
                 {
                     LoadEncryptCert();//加载加密证书
                     isNewCert = true;
-                    num = 1;
+                    result = 1;
                 }
                 else
                 {
@@ -201,15 +201,15 @@ namespace Alvorio.CaClient
                     //加载签名证书
                     string signcertList = certXObject.GetType().InvokeMember("Alvorio_SignListCert", BindingFlags.InvokeMethod, null, certXObject, new object[0]).ToString();
                     certId = signcertList.Substring(signcertList.IndexOf("/id:") + 4, signcertList.Length - signcertList.IndexOf("/id:") - 4);
-                    num = 1;
+                    result = 1;
                 }
             }
             catch (Exception e)
             {
                 WriteLog(CABase.LogLevel.Error, "初始化证书组件出错：" + e.Message + Environment.NewLine + "异常堆栈：" + e.StackTrace);
-                num = 0;
+                result = 0;
             }
-            return num;
+            return result;
         }
 
 

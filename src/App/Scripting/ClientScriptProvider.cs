@@ -77,7 +77,7 @@ namespace App.Scripting
                     policyId = @"10024";
                 }
 
-                string num = ConfigurationManager.AppSettings[@"HandImgBizId"];
+                string bizId = ConfigurationManager.AppSettings[@"HandImgBizId"];
                 string section = ConfigurationManager.AppSettings[@"BjcaHandSection"];
 
                 // appId is written as a quoted JavaScript string, but policyId goes in unquoted as
