@@ -20,19 +20,19 @@ namespace CaSigningBridge
     internal class SncaCaProvider : CaProviderBase
     {
         private string[] NY1sYIq9Jb = { "", "" };
-        private X509Certificate2 zBQsliwCQb;
-        private X509Certificate2 btQs5aAGCq;
+        private X509Certificate2 signCertificate;
+        private X509Certificate2 encryptCertificate;
 
-        private string KDDskdj3eD = "";
-        private string ASrs9yyPUn = "";
-        private string JSdsn0cRCR = "";
+        private string signCertBase64 = "";
+        private string encryptCertBase64 = "";
+        private string certSN = "";
         private string zx5sOrVind = "";
-        private string iK3sJOjVaB = "";
+        private string unitOrgNum = "";
 
 
         TBFileCAContext ca_context;
 
-        private string MEwsfceYII = "";
+        private string unitName = "";
         private string AQvsP75oI5 = StringLookup.GetString(1973122);
 
 
@@ -56,23 +56,23 @@ namespace CaSigningBridge
 
         public override int CAInit(int iTest)
         {
-            zBQsliwCQb = null;
-            btQs5aAGCq = null;
+            signCertificate = null;
+            encryptCertificate = null;
 
-            KDDskdj3eD = "";
-            ASrs9yyPUn = "";
+            signCertBase64 = "";
+            encryptCertBase64 = "";
 
             return 1;
         }
 
         public override String GetCertSN()
         {
-            return JSdsn0cRCR;
+            return certSN;
         }
 
         public override string GetCertUnitName()
         {
-            return MEwsfceYII;
+            return unitName;
         }
 
         public override string GetCertValidDate()
@@ -87,9 +87,9 @@ namespace CaSigningBridge
 
         public override string GetCertConext()
         {
-            if (!string.IsNullOrEmpty(KDDskdj3eD))
+            if (!string.IsNullOrEmpty(signCertBase64))
             {
-                return KDDskdj3eD;
+                return signCertBase64;
             }
             else
             {
@@ -101,8 +101,8 @@ namespace CaSigningBridge
                 short iReturn = QRSign(sb_sToSignData, sb_Certificates, sb_SignatureValue);
                 if (iReturn == 1)
                 {
-                    KDDskdj3eD = sb_Certificates.ToString();
-                    return KDDskdj3eD;
+                    signCertBase64 = sb_Certificates.ToString();
+                    return signCertBase64;
                 }
                 else
                 {
@@ -179,9 +179,9 @@ namespace CaSigningBridge
 
         public override string GetCertEncrypt()
         {
-            if (!string.IsNullOrEmpty(ASrs9yyPUn))
+            if (!string.IsNullOrEmpty(encryptCertBase64))
             {
-                return ASrs9yyPUn;
+                return encryptCertBase64;
             }
             else
             {
@@ -191,13 +191,13 @@ namespace CaSigningBridge
                 sResult = QRGetEncPubLicCert(sb);
                 if (sResult == 1)
                 {
-                    ASrs9yyPUn = sb.ToString();
+                    encryptCertBase64 = sb.ToString();
 
-                    if (string.IsNullOrEmpty(ASrs9yyPUn))
+                    if (string.IsNullOrEmpty(encryptCertBase64))
                     {
                         throw new Exception(StringLookup.GetString(1999056));
                     }
-                    return ASrs9yyPUn;
+                    return encryptCertBase64;
                 }
                 else
                 {
@@ -353,24 +353,24 @@ namespace CaSigningBridge
                         {
                             if (ca_context.body.qrinfo.ext.ContainsKey(StringLookup.GetString(211658)))
                             {
-                                this.MEwsfceYII = ca_context.body.qrinfo.ext[StringLookup.GetString(211658)];
+                                this.unitName = ca_context.body.qrinfo.ext[StringLookup.GetString(211658)];
                             }
                             else
                             {
-                                this.MEwsfceYII = ca_context.body.qrinfo.ext[StringLookup.GetString(211678)];
+                                this.unitName = ca_context.body.qrinfo.ext[StringLookup.GetString(211678)];
                             }
 
                             //单位机构号
                             try
                             {
-                                iK3sJOjVaB = ca_context.body.qrinfo.ext[StringLookup.GetString(2081368)];
+                                unitOrgNum = ca_context.body.qrinfo.ext[StringLookup.GetString(2081368)];
                             }
                             catch (System.Exception)
                             {
 
                             }
                       
-                            JSdsn0cRCR = ca_context.body.qrinfo.certobject.dognum;
+                            certSN = ca_context.body.qrinfo.certobject.dognum;
                             zx5sOrVind = ca_context.body.qrinfo.ext[StringLookup.GetString(2081392)];
                         }
                         return RtnMsg.Good;
@@ -404,7 +404,7 @@ namespace CaSigningBridge
 
         public override string GetUnitOrgNum()
         {
-            return this.iK3sJOjVaB;
+            return this.unitOrgNum;
         }
 
 
