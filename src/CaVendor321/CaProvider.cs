@@ -63,22 +63,22 @@ namespace CaVendor321
             {
                 return "";
             }
-            string text = "";
+            string unitName = "";
             string subject = signCert.Subject;
             // If the key is absent, IndexOf gives -1 and the substring starts at index 2. The +3
             // assumes the looked-up key is three characters long; the value runs to the next ','
             // or to the end of the subject.
-            int num = subject.IndexOf(Constants.Get(636426));
-            int num2 = subject.IndexOf(',', Math.Max(num, 0));
-            if (num2 == -1)
+            int start = subject.IndexOf(Constants.Get(636426));
+            int end = subject.IndexOf(',', Math.Max(start, 0));
+            if (end == -1)
             {
-                text = subject.Substring(num + 3, subject.Length - num - 3);
+                unitName = subject.Substring(start + 3, subject.Length - start - 3);
             }
             else
             {
-                text = subject.Substring(num + 3, num2 - num - 3);
+                unitName = subject.Substring(start + 3, end - start - 3);
             }
-            return text;
+            return unitName;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -140,15 +140,15 @@ namespace CaVendor321
                 axphEncAndDecAtv.BeginInit();
                 form.Controls.Add(axphEncAndDecAtv);
                 axphEncAndDecAtv.EndInit();
-                int num = axphEncAndDecAtv.SOF_EncryptData(appId, appSecret, text, "", "", data, serviceCode, encryptType);
-                if (num == 0)
+                int result = axphEncAndDecAtv.SOF_EncryptData(appId, appSecret, text, "", "", data, serviceCode, encryptType);
+                if (result == 0)
                 {
                     outData = axphEncAndDecAtv.outData;
                     outEmergencyData = axphEncAndDecAtv.outEmergencyData;
                 }
                 else
                 {
-                    ShowLog(Constants.Get(3651786) + num);
+                    ShowLog(Constants.Get(3651786) + result);
                     return "";
                 }
                 // When this app setting is present, the emergency ciphertext goes only to the
@@ -187,7 +187,7 @@ namespace CaVendor321
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDecryptSK(string encryptSk)
         {
-            string text = "";
+            string sessionKey = "";
             try
             {
                 AxphEncAndDecAtv axphEncAndDecAtv = new AxphEncAndDecAtv();
@@ -195,47 +195,47 @@ namespace CaVendor321
                 axphEncAndDecAtv.BeginInit();
                 form.Controls.Add(axphEncAndDecAtv);
                 axphEncAndDecAtv.EndInit();
-                int num = 1;
+                int result = 1;
                 // This app setting must match the one read in GetEncryptSK: when it is set, only
                 // the primary ciphertext was stored, so the input is decrypted whole with no '★'
                 // split.
                 if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings[Constants.Get(3651812)]))
                 {
-                    num = axphEncAndDecAtv.SOF_DecryptData(appId, appSecret, encryptSk, serviceCode, encryptType);
-                    if (num == 0)
+                    result = axphEncAndDecAtv.SOF_DecryptData(appId, appSecret, encryptSk, serviceCode, encryptType);
+                    if (result == 0)
                     {
-                        text = axphEncAndDecAtv.outData;
-                        return text;
+                        sessionKey = axphEncAndDecAtv.outData;
+                        return sessionKey;
                     }
-                    ShowLog(Constants.Get(3651882) + num);
+                    ShowLog(Constants.Get(3651882) + result);
                     return "";
                 }
                 // Without the app setting, the stored value is the primary ciphertext and the
                 // emergency copy joined by the separator GetEncryptSK appends; the part before '★'
                 // is decrypted normally and the part after is used as a token. A value with no '★'
                 // makes the [1] index throw, and the catch turns that into an empty result.
-                string text2 = encryptSk.Split(new char[]
+                string cipher = encryptSk.Split(new char[]
                 {
                         '★'
                 })[0];
-                string text3 = encryptSk.Split(new char[]
+                string emergencyToken = encryptSk.Split(new char[]
                 {
                         '★'
                 })[1];
-                num = axphEncAndDecAtv.SOF_DecryptData(appId, appSecret, text2, serviceCode, encryptType);
-                if (num == 0)
+                result = axphEncAndDecAtv.SOF_DecryptData(appId, appSecret, cipher, serviceCode, encryptType);
+                if (result == 0)
                 {
-                    text = axphEncAndDecAtv.outData;
+                    sessionKey = axphEncAndDecAtv.outData;
                 }
                 else
                 {
-                    ShowLog(Constants.Get(3651882) + num);
+                    ShowLog(Constants.Get(3651882) + result);
                     return "";
                 }
                 string outBussId = "";
                 string outUnisCid = "";
-                num = axphEncAndDecAtv.SOF_VerifyToken(text3);
-                if (num == 0)
+                result = axphEncAndDecAtv.SOF_VerifyToken(emergencyToken);
+                if (result == 0)
                 {
                     outBussId = axphEncAndDecAtv.outBussId;
                     outUnisCid = axphEncAndDecAtv.outUnisCid;
@@ -244,17 +244,17 @@ namespace CaVendor321
                 // result; a mismatch rejects the key. If this emergency call itself fails, the
                 // normal result is still returned, and a failed token check leaves outBussId and
                 // outUnisCid empty before this call.
-                num = axphEncAndDecAtv.SOF_DecryptDataEmergency(text2, text3, outBussId, outUnisCid);
-                if (num == 0)
+                result = axphEncAndDecAtv.SOF_DecryptDataEmergency(cipher, emergencyToken, outBussId, outUnisCid);
+                if (result == 0)
                 {
                     string outData = axphEncAndDecAtv.outData;
-                    if (!text.Equals(outData))
+                    if (!sessionKey.Equals(outData))
                     {
                         ShowLog(Constants.Get(3651908));
                         return "";
                     }
                 }
-                return text;
+                return sessionKey;
             }
             catch (Exception ex)
             {
@@ -286,20 +286,20 @@ namespace CaVendor321
             string text2 = "";
             if (ExtInfo != null)
             {
-                foreach (string text3 in ExtInfo.Keys)
+                foreach (string key in ExtInfo.Keys)
                 {
-                    if (text3 == Constants.Get(96180))
+                    if (key == Constants.Get(96180))
                     {
-                        text2 = ExtInfo[text3].ToString();
+                        text2 = ExtInfo[key].ToString();
                     }
-                    else if (text3 == Constants.Get(96212))
+                    else if (key == Constants.Get(96212))
                     {
                         // The value for this key is read and discarded.
-                        ExtInfo[text3].ToString();
+                        ExtInfo[key].ToString();
                     }
-                    else if (text3 == Constants.Get(96228))
+                    else if (key == Constants.Get(96228))
                     {
-                        text = ExtInfo[text3].ToString();
+                        text = ExtInfo[key].ToString();
                     }
                 }
             }
@@ -343,12 +343,12 @@ namespace CaVendor321
                     // The last argument is fixed at 1. A return of 0 yields the constant at 11324
                     // and any other result or exception yields the one at 69870, the same two
                     // values DataVerifyOnServer uses.
-                    int num2 = axphEncAndDecAtv.SOF_VerifySign(strCert, strSign, originData, num);
-                    if (num2 == 0)
+                    int result = axphEncAndDecAtv.SOF_VerifySign(strCert, strSign, originData, num);
+                    if (result == 0)
                     {
                         return Constants.Get(11324);
                     }
-                    ShowLog(Constants.Get(3651786) + num2);
+                    ShowLog(Constants.Get(3651786) + result);
                     return Constants.Get(69870);
                 }
                 catch (Exception ex)
@@ -382,27 +382,27 @@ namespace CaVendor321
             {
                 if (ExtInfo != null)
                 {
-                    foreach (string text in ExtInfo.Keys)
+                    foreach (string key in ExtInfo.Keys)
                     {
                         // ExtInfo values override the app settings loaded in the constructor, and
                         // apply for this scan and for every later encrypt, decrypt and verify call
                         // on this instance. A non-numeric encryptType throws, and the outer catch
                         // returns that error.
-                        if (text == Constants.Get(3683626))
+                        if (key == Constants.Get(3683626))
                         {
-                            appId = ExtInfo[text].ToString();
+                            appId = ExtInfo[key].ToString();
                         }
-                        else if (text == Constants.Get(3683650))
+                        else if (key == Constants.Get(3683650))
                         {
-                            appSecret = ExtInfo[text].ToString();
+                            appSecret = ExtInfo[key].ToString();
                         }
-                        else if (text == Constants.Get(3683676))
+                        else if (key == Constants.Get(3683676))
                         {
-                            serviceCode = ExtInfo[text].ToString();
+                            serviceCode = ExtInfo[key].ToString();
                         }
-                        else if (text == Constants.Get(3683700))
+                        else if (key == Constants.Get(3683700))
                         {
-                            encryptType = Convert.ToInt32(ExtInfo[text].ToString());
+                            encryptType = Convert.ToInt32(ExtInfo[key].ToString());
                         }
                     }
                 }

@@ -241,8 +241,8 @@ namespace CaVendor66
 			string result;
 			try
 			{
-				int num = SvsManager.VerifyCertSign(Encoding.UTF8.GetBytes(srcString), certBase64, signString);
-				if (num == 0)
+				int verifyCode = SvsManager.VerifyCertSign(Encoding.UTF8.GetBytes(srcString), certBase64, signString);
+				if (verifyCode == 0)
 				{
 					result = "验证失败";
 				}
@@ -286,13 +286,13 @@ namespace CaVendor66
 				this.ShowLog("PFXSK");
 				try
 				{
-					string text = File.ReadAllText(certPath).Replace(Environment.NewLine, "").Replace("\r", "");
-					text = text.Replace("-----BEGIN DWP FILE-----", "");
-					text = text.Replace("-----END DWP FILE-----", "");
+					string dwpText = File.ReadAllText(certPath).Replace(Environment.NewLine, "").Replace("\r", "");
+					dwpText = dwpText.Replace("-----BEGIN DWP FILE-----", "");
+					dwpText = dwpText.Replace("-----END DWP FILE-----", "");
 					object obj = this.sdocObject.GetType().InvokeMember("CreateDWP", BindingFlags.InvokeMethod, null, this.sdocObject, null);
 					obj.GetType().InvokeMember("LoadFromMemory", BindingFlags.InvokeMethod, null, obj, new object[]
 					{
-						text
+						dwpText
 					});
 					result = obj.GetType().InvokeMember("Encrypt", BindingFlags.InvokeMethod, null, obj, new object[]
 					{
@@ -310,14 +310,14 @@ namespace CaVendor66
 			this.ShowLog("KMC");
 			try
 			{
-				object obj2 = this.sdocObject.GetType().InvokeMember("GetCertificate", BindingFlags.InvokeMethod, null, this.sdocObject, null);
-				obj2 = obj2.GetType().InvokeMember("get_EncodeCert", BindingFlags.InvokeMethod, null, obj2, null);
-				object obj3 = this.sdocObject.GetType().InvokeMember("CreateDWP", BindingFlags.InvokeMethod, null, this.sdocObject, null);
-				obj3.GetType().InvokeMember("LoadFromMemory", BindingFlags.InvokeMethod, null, obj3, new object[]
+				object certificate = this.sdocObject.GetType().InvokeMember("GetCertificate", BindingFlags.InvokeMethod, null, this.sdocObject, null);
+				certificate = certificate.GetType().InvokeMember("get_EncodeCert", BindingFlags.InvokeMethod, null, certificate, null);
+				object dwp = this.sdocObject.GetType().InvokeMember("CreateDWP", BindingFlags.InvokeMethod, null, this.sdocObject, null);
+				dwp.GetType().InvokeMember("LoadFromMemory", BindingFlags.InvokeMethod, null, dwp, new object[]
 				{
-					obj2.ToString()
+					certificate.ToString()
 				});
-				result = obj3.GetType().InvokeMember("Encrypt", BindingFlags.InvokeMethod, null, obj3, new object[]
+				result = dwp.GetType().InvokeMember("Encrypt", BindingFlags.InvokeMethod, null, dwp, new object[]
 				{
 					data,
 					0
@@ -353,29 +353,29 @@ namespace CaVendor66
 		public override StringBuilder EpClientJS()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = ConfigurationManager.AppSettings["SvsServerUrl"];
-			if (string.IsNullOrEmpty(text))
+			string svsServerUrl = ConfigurationManager.AppSettings["SvsServerUrl"];
+			if (string.IsNullOrEmpty(svsServerUrl))
 			{
-				text = "1";
+				svsServerUrl = "1";
 			}
 			stringBuilder.AppendLine("<script>");
 			stringBuilder.AppendLine("function DianZiQianZhang(success,fail){");
-			string text2 = ConfigurationManager.AppSettings["SEALHTMLPATH"];
-			if (!string.IsNullOrEmpty(text2))
+			string sealHtmlPath = ConfigurationManager.AppSettings["SEALHTMLPATH"];
+			if (!string.IsNullOrEmpty(sealHtmlPath))
 			{
-				stringBuilder.AppendLine("    document.getElementById('ForSKF').innerHTML=\"<div id='axwebpdf'><object   classid='clsid:e6e09690-1039-407e-ae1b-f203586a53e3' id='static' width='0' height='0'></object><object classid='clsid:6BE7892E-F506-4FDC-8ED5-16856162E1EA' codebase='" + text2 + "' width='0' height='0' id='AxActiveXSignVedio_OCX'></object></div>\";");
+				stringBuilder.AppendLine("    document.getElementById('ForSKF').innerHTML=\"<div id='axwebpdf'><object   classid='clsid:e6e09690-1039-407e-ae1b-f203586a53e3' id='static' width='0' height='0'></object><object classid='clsid:6BE7892E-F506-4FDC-8ED5-16856162E1EA' codebase='" + sealHtmlPath + "' width='0' height='0' id='AxActiveXSignVedio_OCX'></object></div>\";");
 			}
 			else
 			{
-				stringBuilder.AppendLine("    document.getElementById('ForSKF').innerHTML=\"<div id='axwebpdf'><object   classid='clsid:e6e09690-1039-407e-ae1b-f203586a53e3' id='static' width='0' height='0'></object><object classid='clsid:6BE7892E-F506-4FDC-8ED5-16856162E1EA' codebase='" + text + "/epointcpca/UploadClient/Win/AxActiveXSignVedio_OCXWeb.cab#version=3,1,8,5' width='0' height='0' id='AxActiveXSignVedio_OCX'></object></div>\";");
+				stringBuilder.AppendLine("    document.getElementById('ForSKF').innerHTML=\"<div id='axwebpdf'><object   classid='clsid:e6e09690-1039-407e-ae1b-f203586a53e3' id='static' width='0' height='0'></object><object classid='clsid:6BE7892E-F506-4FDC-8ED5-16856162E1EA' codebase='" + svsServerUrl + "/epointcpca/UploadClient/Win/AxActiveXSignVedio_OCXWeb.cab#version=3,1,8,5' width='0' height='0' id='AxActiveXSignVedio_OCX'></object></div>\";");
 			}
 			stringBuilder.AppendLine("   var oTest=document.getElementById('axwebpdf');");
 			stringBuilder.AppendLine("   var axwebpdfctrl=oTest.childNodes[0];");
 			stringBuilder.AppendLine("   var estccctrlctrl=oTest.childNodes[1];");
-			stringBuilder.AppendLine("   estccctrlctrl.ServerIP = '" + text + "';");
-			stringBuilder.AppendLine("   axwebpdfctrl.ProductCode = \"" + text + "\";");
-			stringBuilder.AppendLine("   axwebpdfctrl.CompanyCode = \"" + text + "\";");
-			stringBuilder.AppendLine("   axwebpdfctrl.UserCode = \"" + text + "\";");
+			stringBuilder.AppendLine("   estccctrlctrl.ServerIP = '" + svsServerUrl + "';");
+			stringBuilder.AppendLine("   axwebpdfctrl.ProductCode = \"" + svsServerUrl + "\";");
+			stringBuilder.AppendLine("   axwebpdfctrl.CompanyCode = \"" + svsServerUrl + "\";");
+			stringBuilder.AppendLine("   axwebpdfctrl.UserCode = \"" + svsServerUrl + "\";");
 			stringBuilder.AppendLine("   if (axwebpdfctrl.SetCertPwd(estccctrlctrl.GetGBKPinValue()) == 0) {");
 			stringBuilder.AppendLine("       alert(estccctrlctrl.GetDebugMessage());");
 			stringBuilder.AppendLine("       return;");
@@ -496,14 +496,14 @@ namespace CaVendor66
 				{
 					0
 				});
-				object obj2 = obj.GetType().InvokeMember("get_SequenceNumber", BindingFlags.InvokeMethod, null, obj, new object[0]);
-				if (obj2 == null)
+				object sequenceNumber = obj.GetType().InvokeMember("get_SequenceNumber", BindingFlags.InvokeMethod, null, obj, new object[0]);
+				if (sequenceNumber == null)
 				{
 					findStr1 = "";
 				}
 				else
 				{
-					findStr1 = obj2.ToString();
+					findStr1 = sequenceNumber.ToString();
 				}
 			}
 			catch (Exception ex)
@@ -527,34 +527,34 @@ namespace CaVendor66
 					"1"
 				});
 				this.certObject = this.sdocObject.GetType().InvokeMember("GetCertificate", BindingFlags.InvokeMethod, null, this.sdocObject, new object[0]);
-				string text = ConfigurationManager.AppSettings["SEALHTMLPATH"];
-				string text2 = "验证失败";
-				if (!string.IsNullOrEmpty(text))
+				string sealHtmlPath = ConfigurationManager.AppSettings["SEALHTMLPATH"];
+				string verifyResult = "验证失败";
+				if (!string.IsNullOrEmpty(sealHtmlPath))
 				{
-					string[] array = text.Split(new char[]
+					string[] parts = sealHtmlPath.Split(new char[]
 					{
 						';'
 					});
-					if (array.Length != 0)
+					if (parts.Length != 0)
 					{
-						string text3 = this.certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, this.certObject, new object[]
+						string certInfo = this.certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, this.certObject, new object[]
 						{
-							array[0]
+							parts[0]
 						}).ToString();
-						for (int i = 1; i < array.Length; i++)
+						for (int i = 1; i < parts.Length; i++)
 						{
-							if (text3.Equals(array[i]))
+							if (certInfo.Equals(parts[i]))
 							{
-								text2 = "验证成功";
+								verifyResult = "验证成功";
 							}
 						}
 					}
 				}
 				else
 				{
-					text2 = "验证成功";
+					verifyResult = "验证成功";
 				}
-				result = text2;
+				result = verifyResult;
 			}
 			catch (Exception)
 			{
@@ -583,19 +583,19 @@ namespace CaVendor66
 				JObject sealPics = (JObject)JsonConvert.DeserializeObject(axWebPDFCtrl.GetAllSealPicB64());
 				this.sealImages = sealPics["iconData"] as JArray;
 				JArray jarray = JArray.Parse(sealPics["sealInfo"].ToString());
-				string text = "";
-				string text2 = "";
-				string text3 = "";
-				string text4 = "";
+				string sealName = "";
+				string signCertSN = "";
+				string validEnd = "";
+				string sealList = "";
 				for (int i = 0; i < jarray.Count; i++)
 				{
-					text = jarray[i]["SealName"].ToString();
-					text3 = jarray[i]["ValidEnd"].ToString();
-					text2 = jarray[i]["SignCertSN"].ToString();
-					text4 = text4 + text + "-" + text3 + "-" + text2 + ";";
+					sealName = jarray[i]["SealName"].ToString();
+					validEnd = jarray[i]["ValidEnd"].ToString();
+					signCertSN = jarray[i]["SignCertSN"].ToString();
+					sealList = sealList + sealName + "-" + validEnd + "-" + signCertSN + ";";
 				}
-				text4 = text4.Substring(0, text4.Length - 1);
-				result = text4;
+				sealList = sealList.Substring(0, sealList.Length - 1);
+				result = sealList;
 			}
 			catch (Exception)
 			{
@@ -634,21 +634,21 @@ namespace CaVendor66
 				base.WriteLog(NorvoBex.CABase.LogLevel.Info, "证书DN：" + certDN);
 				signatureInfo = this.GetSignatureInfo("");
 				base.WriteLog(NorvoBex.CABase.LogLevel.Info, "印章信息：" + signatureInfo);
-				string[] array = Regex.Split(signatureInfo, ";");
-				if (array.Length == 0)
+				string[] entries = Regex.Split(signatureInfo, ";");
+				if (entries.Length == 0)
 				{
 					return "";
 				}
-				int num = 1;
-				foreach (string text2 in array)
+				int sequence = 1;
+				foreach (string entry in entries)
 				{
-					int num2 = text2.IndexOf('-');
-					string name = text2.Substring(0, num2);
-					string value = text2.Substring(num2 + 1);
-					sealItem.ImageBase64 = this.sealImages[num - 1]["imageStr"].ToString();
+					int dashIndex = entry.IndexOf('-');
+					string name = entry.Substring(0, dashIndex);
+					string value = entry.Substring(dashIndex + 1);
+					sealItem.ImageBase64 = this.sealImages[sequence - 1]["imageStr"].ToString();
 					sealItem.SealValue = value;
 					Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealItem.ImageBase64)));
-					if (num == 2)
+					if (sequence == 2)
 					{
 						validTime = Convert.ToInt32(78).ToString();
 						applyDate = Convert.ToInt32(78).ToString();
@@ -658,8 +658,8 @@ namespace CaVendor66
 						validTime = "";
 						applyDate = "";
 					}
-					sealItem.Sequence = num.ToString();
-					num++;
+					sealItem.Sequence = sequence.ToString();
+					sequence++;
 					sealItem.Label = name;
 					sealItem.PosX = applyDate;
 					sealItem.PosY = validTime;

@@ -108,14 +108,14 @@ namespace ClientScripts
 
             // Every script tag below shares this prefix, so the loaded scripts resolve under the
             // application's virtual path; ApplicationPath is "/" at the site root.
-            string text = HttpContext.Current.Request.ApplicationPath + StringLookup.R8Cb3r2Forv(306700);
+            string scriptRoot = HttpContext.Current.Request.ApplicationPath + StringLookup.R8Cb3r2Forv(306700);
 
             // Each tag is the same opening string, then the path, then a file-specific tail; the
             // four tags load in the order written.
-            stringBuilder.AppendLine(StringLookup.R8Cb3r2Forv(306706) + text + StringLookup.R8Cb3r2Forv(3789786));
-            stringBuilder.AppendLine(StringLookup.R8Cb3r2Forv(306706) + text + StringLookup.R8Cb3r2Forv(3789886));
-            stringBuilder.AppendLine(StringLookup.R8Cb3r2Forv(306706) + text + StringLookup.R8Cb3r2Forv(3789952));
-            stringBuilder.AppendLine(StringLookup.R8Cb3r2Forv(306706) + text + StringLookup.R8Cb3r2Forv(3790030));
+            stringBuilder.AppendLine(StringLookup.R8Cb3r2Forv(306706) + scriptRoot + StringLookup.R8Cb3r2Forv(3789786));
+            stringBuilder.AppendLine(StringLookup.R8Cb3r2Forv(306706) + scriptRoot + StringLookup.R8Cb3r2Forv(3789886));
+            stringBuilder.AppendLine(StringLookup.R8Cb3r2Forv(306706) + scriptRoot + StringLookup.R8Cb3r2Forv(3789952));
+            stringBuilder.AppendLine(StringLookup.R8Cb3r2Forv(306706) + scriptRoot + StringLookup.R8Cb3r2Forv(3790030));
 
             return stringBuilder;
         }

@@ -77,18 +77,18 @@ namespace SealCertificate
     [MethodImpl(MethodImplOptions.NoInlining)]
     private bool OpenCertificate(bool verifyDevice, int certType)
     {
-      var num = -1;
+      var status = -1;
       if (verifyDevice)
-        num = Convert.ToUInt16(certObject.GetType().InvokeMember(StringLookup.GetString(2233818), BindingFlags.InvokeMethod, null, certObject, new object[0]));
-      if (!verifyDevice || (verifyDevice && num == 0))
+        status = Convert.ToUInt16(certObject.GetType().InvokeMember(StringLookup.GetString(2233818), BindingFlags.InvokeMethod, null, certObject, new object[0]));
+      if (!verifyDevice || (verifyDevice && status == 0))
       {
         certHandle = certObject.GetType().InvokeMember(StringLookup.GetString(2233848), BindingFlags.InvokeMethod, null, certObject, new object[2]
         {
           0,
           certType
         }).ToString();
-        num = Convert.ToUInt16(certObject.GetType().InvokeMember(StringLookup.GetString(2233876), BindingFlags.InvokeMethod, null, certObject, new object[0]));
-        if (num == 0)
+        status = Convert.ToUInt16(certObject.GetType().InvokeMember(StringLookup.GetString(2233876), BindingFlags.InvokeMethod, null, certObject, new object[0]));
+        if (status == 0)
           return true;
       }
       return false;
@@ -392,33 +392,33 @@ namespace SealCertificate
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override string GetEncryptSK(string sessionKey, string certPath)
     {
-      var num1 = -1;
-      var num2 = -1;
+      var sessionKeyLength = -1;
+      var certLength = -1;
       var input = "";
       string encryptSk;
       if (File.Exists(certPath))
       {
         ShowLog(StringLookup.GetString(2234892));
-        var str1 = File.ReadAllText(certPath).Replace(StringLookup.GetString(84280), "").Replace(StringLookup.GetString(84338), "");
-        var str2 = str1.Replace(StringLookup.GetString(81686), "");
-        var str3 = str2.Replace(StringLookup.GetString(81692), "");
+        var certBase64 = File.ReadAllText(certPath).Replace(StringLookup.GetString(84280), "").Replace(StringLookup.GetString(84338), "");
+        certBase64 = certBase64.Replace(StringLookup.GetString(81686), "");
+        certBase64 = certBase64.Replace(StringLookup.GetString(81692), "");
         try
         {
-          input = BytesToHex(Convert.FromBase64String(str3));
-          num1 = GetTextLength(sessionKey);
+          input = BytesToHex(Convert.FromBase64String(certBase64));
+          sessionKeyLength = GetTextLength(sessionKey);
           input = certObject.GetType().InvokeMember(StringLookup.GetString(2234664), BindingFlags.InvokeMethod, null, certObject, new object[2]
           {
             input,
             7
           }).ToString();
-          num2 = GetTextLength(input);
+          certLength = GetTextLength(input);
           encryptSk = certObject.GetType().InvokeMember(StringLookup.GetString(2234924), BindingFlags.InvokeMethod, null, certObject, new object[6]
           {
             StringLookup.GetString(69870),
             input,
-            num2,
+            certLength,
             sessionKey,
-            num1,
+            sessionKeyLength,
             0
           }).ToString();
         }
@@ -433,21 +433,21 @@ namespace SealCertificate
         ShowLog(StringLookup.GetString(2234998));
         try
         {
-          num1 = GetTextLength(sessionKey);
+          sessionKeyLength = GetTextLength(sessionKey);
           input = certObject.GetType().InvokeMember(StringLookup.GetString(2234284), BindingFlags.InvokeMethod, null, certObject, new object[3]
           {
             certHandle,
             1,
             7
           }).ToString();
-          num2 = GetTextLength(input);
+          certLength = GetTextLength(input);
           encryptSk = certObject.GetType().InvokeMember(StringLookup.GetString(2234924), BindingFlags.InvokeMethod, null, certObject, new object[6]
           {
             certHandle,
             input,
-            num2,
+            certLength,
             sessionKey,
-            num1,
+            sessionKeyLength,
             0
           }).ToString();
         }
