@@ -469,7 +469,7 @@ namespace CaProvider
                     }
                     PinDialog pinDialog = new PinDialog();
                     pinDialog.ShowDialog();
-                    this.userPin = pinDialog.lFsRAGslo5();
+                    this.userPin = pinDialog.GetPin();
                 }
                 result = this.userPin;
             }

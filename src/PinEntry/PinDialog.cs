@@ -36,10 +36,5 @@ namespace PinEntry
         {
             return pinBox.Text;
         }
-
-        public string lFsRAGslo5()
-        {
-            return GetPin();
-        }
     }
 }
