@@ -25,7 +25,7 @@ namespace CertificateAdapters
         private string EncryptCert = "";
         private string SN = "";
         private object g_obj;
-        private Type obj;
+        private Type comType;
 
         public override int CAType()
         {
@@ -46,8 +46,8 @@ namespace CertificateAdapters
         {
             try
             {
-                obj = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920)));
-                g_obj = Activator.CreateInstance(obj);
+                comType = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920)));
+                g_obj = Activator.CreateInstance(comType);
 
                 return 1;
             }
@@ -69,7 +69,7 @@ namespace CertificateAdapters
             g_obj = null;
             EncryptCert = "";
             SN = "";
-            obj = null;
+            comType = null;
         }
 
 
@@ -82,8 +82,8 @@ namespace CertificateAdapters
             // This lazy re-creation lets certificate reads work after CAClose or without CAInit.
             if (g_obj == null)
             {
-                obj = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920)));
-                g_obj = Activator.CreateInstance(obj);
+                comType = NorvoBex.ComFunction.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.R8Cb3r2Forv(584920)));
+                g_obj = Activator.CreateInstance(comType);
             }
             string val = g_obj.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(79620),
                 BindingFlags.InvokeMethod, null, g_obj, new object[0]).ToString();
@@ -95,24 +95,24 @@ namespace CertificateAdapters
             // delimiter is left, or when one sits at index 0.
             while (true)
             {
-                int num = val.IndexOf(ResourceStrings.StringLookup.R8Cb3r2Forv(585088));
+                int delimiterIndex = val.IndexOf(ResourceStrings.StringLookup.R8Cb3r2Forv(585088));
                 // If no entry is found, SealData keeps whatever it held before, or "" if it was
                 // never set.
-                if (num <= 0)
+                if (delimiterIndex <= 0)
                 {
                     break;
                 }
 
-                string text2 = val.Substring(0, num);
+                string entry = val.Substring(0, delimiterIndex);
                 // An entry without the inner separator makes IndexOf return -1 and Substring
                 // throw. Callers wrap this in their own catch, except CheckUserPin and
                 // GetEncryptSK.
-                string text3 = text2.Substring(0, text2.IndexOf(ResourceStrings.StringLookup.R8Cb3r2Forv(585098)));
-                int num2 = text2.IndexOf(ResourceStrings.StringLookup.R8Cb3r2Forv(585098)) + 2;
-                SealData = text2.Substring(num2, text2.Length - num2);
-                num2 = val.Length;
-                int num3 = num + 3;
-                val = val.Substring(num3, num2 - num3);
+                string entryName = entry.Substring(0, entry.IndexOf(ResourceStrings.StringLookup.R8Cb3r2Forv(585098)));
+                int position = entry.IndexOf(ResourceStrings.StringLookup.R8Cb3r2Forv(585098)) + 2;
+                SealData = entry.Substring(position, entry.Length - position);
+                position = val.Length;
+                int next = delimiterIndex + 3;
+                val = val.Substring(next, position - next);
             }
 
             return SealData;
@@ -188,11 +188,11 @@ namespace CertificateAdapters
 
         public override string GetCertUnitName()
         {
-            string text;
+            string unitName;
             try
             {
                 LoadCertContext();
-                text = g_obj.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(79326),
+                unitName = g_obj.GetType().InvokeMember(ResourceStrings.StringLookup.R8Cb3r2Forv(79326),
                     BindingFlags.InvokeMethod, null, g_obj, new object[]
                     {
                         EncryptCert,
@@ -207,11 +207,11 @@ namespace CertificateAdapters
                             EncryptCert,
                             34
                                 }).ToString().ToUpper().Contains(ResourceStrings.StringLookup.R8Cb3r2Forv(3514732))) 
-                                && new Regex(ResourceStrings.StringLookup.R8Cb3r2Forv(1753972), RegexOptions.IgnoreCase| RegexOptions.Compiled).Matches(text).Count > 0)
+                                && new Regex(ResourceStrings.StringLookup.R8Cb3r2Forv(1753972), RegexOptions.IgnoreCase| RegexOptions.Compiled).Matches(unitName).Count > 0)
                 {
                     // A unit name shorter than six characters makes Substring throw, and the catch
                     // then returns "".
-                    text = text.Substring(0, text.Length - 6);
+                    unitName = unitName.Substring(0, unitName.Length - 6);
                 }
             }
             catch (Exception exception)
@@ -221,7 +221,7 @@ namespace CertificateAdapters
                 return "";
             }
 
-            return text;
+            return unitName;
         }
 
         public override string GetCertValidDate()

@@ -80,12 +80,12 @@ namespace CertificateAuth
 				this.certificateCollection.CF_KeyUsage = 32;
 				this.certificateCollection.Quiet = 0;
 				this.certificateCollection.DEBUG = 0;
-				int num = this.certificateCollection.Load();
-				if (num == 0)
+				int certCount = this.certificateCollection.Load();
+				if (certCount == 0)
 				{
 					return false;
 				}
-				else if (num == 1)
+				else if (certCount == 1)
 				{
 					this.signCertificate = this.certificateCollection.GetAt(0);
 					return true;
@@ -117,12 +117,12 @@ namespace CertificateAuth
 				this.certificateCollection.CF_KeyUsage = 16;
 				this.certificateCollection.Quiet = 0;
 				this.certificateCollection.DEBUG = 0;
-				int num = this.certificateCollection.Load();
-				if (num == 0)
+				int certCount = this.certificateCollection.Load();
+				if (certCount == 0)
 				{
 					return false;
 				}
-				else if (num == 1)
+				else if (certCount == 1)
 				{
 					this.encryptCertificate = this.certificateCollection.GetAt(0);
 					return true;
@@ -449,12 +449,12 @@ namespace CertificateAuth
 				try
 				{
 					this.ShowLog(ResourceStrings.StringLookup.GetString(1544968));
-					string text = System.IO.File.ReadAllText(e).Replace(ResourceStrings.StringLookup.GetString(84280), "").Replace(ResourceStrings.StringLookup.GetString(84338), "").Replace(ResourceStrings.StringLookup.GetString(77370), "");
-					text = text.Replace(ResourceStrings.StringLookup.GetString(81686), "");
-					text = text.Replace(ResourceStrings.StringLookup.GetString(81692), "");
+					string certBase64 = System.IO.File.ReadAllText(e).Replace(ResourceStrings.StringLookup.GetString(84280), "").Replace(ResourceStrings.StringLookup.GetString(84338), "").Replace(ResourceStrings.StringLookup.GetString(77370), "");
+					certBase64 = certBase64.Replace(ResourceStrings.StringLookup.GetString(81686), "");
+					certBase64 = certBase64.Replace(ResourceStrings.StringLookup.GetString(81692), "");
 					// This uses certificateCollection without a null check, so CAInit must have
 					// run before the file branch is used.
-					this.encryptCertificate = this.certificateCollection.CreateCertificateBase64(text);
+					this.encryptCertificate = this.certificateCollection.CreateCertificateBase64(certBase64);
 					result = this.encryptCertificate.PublicEncrypt(d);
 				}
 				catch (System.Exception ex)
@@ -486,10 +486,10 @@ namespace CertificateAuth
 			try
 			{
 				this.LoadEncryptCertificate();
-				string text = this.encryptCertificate.PrivateDecrypt(d);
+				string decrypted = this.encryptCertificate.PrivateDecrypt(d);
 				// An empty result from local decryption falls back to the verification server,
 				// which must already exist from an earlier server verification.
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(decrypted))
 				{
 					System.Type type = this.verifyServer.GetType();
 					object[] args = new object[]
@@ -497,9 +497,9 @@ namespace CertificateAuth
 						d,
 						0
 					};
-					text = type.InvokeMember(ResourceStrings.StringLookup.GetString(232794), System.Reflection.BindingFlags.InvokeMethod, null, this.verifyServer, args).ToString();
+					decrypted = type.InvokeMember(ResourceStrings.StringLookup.GetString(232794), System.Reflection.BindingFlags.InvokeMethod, null, this.verifyServer, args).ToString();
 				}
-				return text;
+				return decrypted;
 			}
 			catch (System.Exception ex)
 			{
@@ -598,14 +598,14 @@ namespace CertificateAuth
 			{
 				// Any text from the cloud stamp check that contains the marker counts as success;
 				// anything else, including an empty string, is returned to the caller as is.
-				string text = this.InitCloudStamp(CaSignatureProvider.cloudStampConfig);
-				if (text.Contains(ResourceStrings.StringLookup.GetString(346662)))
+				string cloudStampResult = this.InitCloudStamp(CaSignatureProvider.cloudStampConfig);
+				if (cloudStampResult.Contains(ResourceStrings.StringLookup.GetString(346662)))
 				{
 					return ResourceStrings.StringLookup.GetString(11324);
 				}
 				else
 				{
-					return text;
+					return cloudStampResult;
 				}
 			}
 			catch (System.Exception e)
@@ -629,20 +629,20 @@ namespace CertificateAuth
 				axDocEdit.EndInit();
 				// PIN checks first try mode 36 and retry with mode 28 only when the first result
 				// is 0; any other non-1 result is returned unchanged.
-				int num = axDocEdit.CheckUserPin(36, d, "");
-				if (num == 1)
+				int pinResult = axDocEdit.CheckUserPin(36, d, "");
+				if (pinResult == 1)
 				{
 					result = 1;
 				}
 				else
 				{
-					if (num == 0)
+					if (pinResult == 0)
 					{
 						result = axDocEdit.CheckUserPin(28, d, "");
 					}
 					else
 					{
-						result = num;
+						result = pinResult;
 					}
 				}
 			}
@@ -756,14 +756,14 @@ namespace CertificateAuth
 						// The short pause gives the control time after the open API server is set
 						// up before the stamp request is made.
 						System.Threading.Thread.Sleep(500);
-						string text2 = axZJGGZYPDFPlugInCtrl.Ep_InitCloudStamp(array[1], array[2], array[3], array[4], certSN);
-						if (text2.Contains(ResourceStrings.StringLookup.GetString(346662)))
+						string cloudStampResult = axZJGGZYPDFPlugInCtrl.Ep_InitCloudStamp(array[1], array[2], array[3], array[4], certSN);
+						if (cloudStampResult.Contains(ResourceStrings.StringLookup.GetString(346662)))
 						{
-							result = text2;
+							result = cloudStampResult;
 						}
 						else
 						{
-							string text3 = ResourceStrings.StringLookup.GetString(1547982);
+							string message = ResourceStrings.StringLookup.GetString(1547982);
 							string text4 = array[1];
 							// Field 1 selects the suffix of the failure message; the first and
 							// last branches append the same text.
@@ -773,24 +773,24 @@ namespace CertificateAuth
 								{
 									if (!(text4 == ResourceStrings.StringLookup.GetString(144)))
 									{
-										text3 += ResourceStrings.StringLookup.GetString(1548014);
+										message += ResourceStrings.StringLookup.GetString(1548014);
 									}
 									else
 									{
-										text3 += ResourceStrings.StringLookup.GetString(1548038);
+										message += ResourceStrings.StringLookup.GetString(1548038);
 									}
 								}
 								else
 								{
-									text3 += ResourceStrings.StringLookup.GetString(1548026);
+									message += ResourceStrings.StringLookup.GetString(1548026);
 								}
 							}
 							else
 							{
-								text3 += ResourceStrings.StringLookup.GetString(1548014);
+								message += ResourceStrings.StringLookup.GetString(1548014);
 							}
-							text3 += ResourceStrings.StringLookup.GetString(1548050);
-							result = text3;
+							message += ResourceStrings.StringLookup.GetString(1548050);
+							result = message;
 						}
 					}
 				}
@@ -826,65 +826,65 @@ namespace CertificateAuth
 				zJQZInfo.certname = certUnitName;
 				zJQZInfo.signcert = certConext;
 				zJQZInfo.sealtime = certValidDate;
-				string text = "";
-				string text2 = "";
-				string text3 = this.InitCloudStamp(d);
-				if (text3.Contains(ResourceStrings.StringLookup.GetString(1544708)))
+				string sealPicH = "";
+				string sealPicW = "";
+				string cloudStampResult = this.InitCloudStamp(d);
+				if (cloudStampResult.Contains(ResourceStrings.StringLookup.GetString(1544708)))
 				{
-					return text3;
+					return cloudStampResult;
 				}
 				// The stamp result is split into records and each record into a header and a
 				// Base64 image; the header has the form type-name, split at the first hyphen.
-				string[] array = System.Text.RegularExpressions.Regex.Split(text3, ResourceStrings.StringLookup.GetString(346804));
-				if (array.Length == 0)
+				string[] seals = System.Text.RegularExpressions.Regex.Split(cloudStampResult, ResourceStrings.StringLookup.GetString(346804));
+				if (seals.Length == 0)
 				{
 					return "";
 				}
-				int num = 1;
-				foreach (string text4 in array)
+				int index = 1;
+				foreach (string seal in seals)
 				{
-					string[] array3 = System.Text.RegularExpressions.Regex.Split(text4, ResourceStrings.StringLookup.GetString(346662));
+					string[] sealParts = System.Text.RegularExpressions.Regex.Split(seal, ResourceStrings.StringLookup.GetString(346662));
 					// A header without a hyphen gives -1 here, and Substring then throws; the
 					// catch below turns that into an empty result.
-					int num2 = array3[0].IndexOf('-');
-					string text5 = array3[0].Substring(0, num2);
-					string text6 = array3[0].Substring(num2 + 1);
-					zJQZInfo.sealimg = array3[1];
-					zJQZInfo.sealname = text6;
+					int dashIndex = sealParts[0].IndexOf('-');
+					string sealType = sealParts[0].Substring(0, dashIndex);
+					string sealName = sealParts[0].Substring(dashIndex + 1);
+					zJQZInfo.sealimg = sealParts[1];
+					zJQZInfo.sealname = sealName;
 					// The size values are set only for certificates whose issuer contains the
 					// marker; otherwise they keep the value from the previous record or stay
 					// empty.
-					if (certDN.ToUpper().Contains(ResourceStrings.StringLookup.GetString(1161658)) && text5.Equals(ResourceStrings.StringLookup.GetString(11324)))
+					if (certDN.ToUpper().Contains(ResourceStrings.StringLookup.GetString(1161658)) && sealType.Equals(ResourceStrings.StringLookup.GetString(11324)))
 					{
-						text = ResourceStrings.StringLookup.GetString(1185508);
-						text2 = ResourceStrings.StringLookup.GetString(1185508);
+						sealPicH = ResourceStrings.StringLookup.GetString(1185508);
+						sealPicW = ResourceStrings.StringLookup.GetString(1185508);
 					}
-					if (certDN.ToUpper().Contains(ResourceStrings.StringLookup.GetString(1161658)) && text5.Equals(ResourceStrings.StringLookup.GetString(69864)))
+					if (certDN.ToUpper().Contains(ResourceStrings.StringLookup.GetString(1161658)) && sealType.Equals(ResourceStrings.StringLookup.GetString(69864)))
 					{
-						text2 = ResourceStrings.StringLookup.GetString(1185518);
+						sealPicW = ResourceStrings.StringLookup.GetString(1185518);
 						System.Drawing.Image image = System.Drawing.Image.FromStream(new System.IO.MemoryStream(EpSignature.epsignature.utils.Base64Util.decode(zJQZInfo.sealimg)));
 						int width = image.Width;
 						int height = image.Height;
 						image.Dispose();
 						// The height is scaled to a fixed width of 95 while keeping the aspect
 						// ratio: for a 190 by 100 image it becomes 95 / 190 * 100 = 50.
-						text = (95f / width * height).ToString(ResourceStrings.StringLookup.GetString(1185526));
+						sealPicH = (95f / width * height).ToString(ResourceStrings.StringLookup.GetString(1185526));
 					}
-					if (certDN.ToUpper().Contains(ResourceStrings.StringLookup.GetString(1161658)) && text5.Equals(ResourceStrings.StringLookup.GetString(144)))
+					if (certDN.ToUpper().Contains(ResourceStrings.StringLookup.GetString(1161658)) && sealType.Equals(ResourceStrings.StringLookup.GetString(144)))
 					{
-						text2 = ResourceStrings.StringLookup.GetString(1185518);
+						sealPicW = ResourceStrings.StringLookup.GetString(1185518);
 						System.Drawing.Image image2 = System.Drawing.Image.FromStream(new System.IO.MemoryStream(EpSignature.epsignature.utils.Base64Util.decode(zJQZInfo.sealimg)));
 						int width2 = image2.Width;
 						int height2 = image2.Height;
 						image2.Dispose();
-						text = (95f / width2 * height2).ToString(ResourceStrings.StringLookup.GetString(1185526));
+						sealPicH = (95f / width2 * height2).ToString(ResourceStrings.StringLookup.GetString(1185526));
 					}
 					// Indexes start at 1 and follow the record order of the service reply.
-					zJQZInfo.index = num.ToString();
-					num++;
-					zJQZInfo.sealtype = text5;
-					zJQZInfo.sealPicH = text;
-					zJQZInfo.sealPicW = text2;
+					zJQZInfo.index = index.ToString();
+					index++;
+					zJQZInfo.sealtype = sealType;
+					zJQZInfo.sealPicH = sealPicH;
+					zJQZInfo.sealPicW = sealPicW;
 					// The same info object is reused for every record, so it is serialized and
 					// parsed back to place an independent copy in the array.
 					jArray.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(zJQZInfo)));
