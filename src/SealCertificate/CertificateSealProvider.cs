@@ -144,8 +144,8 @@ namespace SealCertificate
             jobject1.Add(StringLookup.GetString(982164), "");
             jobject1.Add(StringLookup.GetString(982190), "");
             jobject1.Add(StringLookup.GetString(982240), GetCertUnitName());
-            jobject1.Add(StringLookup.GetString(982260), Convert.ToInt32(Convert.ToInt32((object) jobject[StringLookup.GetString(2234096)]) * 96 / 25.4).ToString());
-            jobject1.Add(StringLookup.GetString(982280), Convert.ToInt32(Convert.ToInt32((object) jobject[StringLookup.GetString(2234120)]) * 96 / 25.4).ToString());
+            jobject1.Add(StringLookup.GetString(982260), Convert.ToInt32(Convert.ToInt32(jobject[StringLookup.GetString(2234096)]) * 96 / 25.4).ToString());
+            jobject1.Add(StringLookup.GetString(982280), Convert.ToInt32(Convert.ToInt32(jobject[StringLookup.GetString(2234120)]) * 96 / 25.4).ToString());
             WriteLog(CABase.LogLevel.Debug, StringLookup.GetString(2234142) + jobject[StringLookup.GetString(2234120)]?.ToString() + StringLookup.GetString(2234172) + jobject[StringLookup.GetString(2234096)]?.ToString());
             jarray.Add(jobject1);
           }
