@@ -111,7 +111,7 @@ namespace Alvorio.ZTB.WebControls
             /// </summary>
             public bool HasSeal(string PDFPath)
             {
-                bool flag = false;
+                bool hasSeal = false;
                 StreamReader sr = null;
                 try
                 {
@@ -121,11 +121,11 @@ namespace Alvorio.ZTB.WebControls
                     {
                         if (str.StartsWith("/SealList"))
                         {
-                            flag = true;
+                            hasSeal = true;
                             break;
                         }
                     }
-                    return flag;
+                    return hasSeal;
                 }
                 catch
                 {

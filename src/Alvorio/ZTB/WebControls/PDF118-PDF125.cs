@@ -474,10 +474,10 @@ namespace Alvorio.ZTB.WebControls
                     JArray jarrName = JArray.Parse(fromObj.GetType().InvokeMember("GetSealInfo", BindingFlags.InvokeMethod, null, fromObj, new object[] { jsonStr }).ToString());
                     JArray nameArr = new JArray();
                     JArray timeArr = new JArray();
-                    foreach (JObject obj in jarrName)
+                    foreach (JObject seal in jarrName)
                     {
-                        string name = ((object)obj.GetValue("SEALNAME")).ToString();
-                        string time = ((object)obj.GetValue("SIGNTIME")).ToString();
+                        string name = seal.GetValue("SEALNAME").ToString();
+                        string time = seal.GetValue("SIGNTIME").ToString();
                         nameArr.Add(name);
                         timeArr.Add(time);
                     }
@@ -500,7 +500,7 @@ namespace Alvorio.ZTB.WebControls
                     string imgResult = "";
                     for (int i = 0; i < nameArr.Count; i++)
                     {
-                        string sealid = fromObj.GetType().InvokeMember("GetSealId", BindingFlags.InvokeMethod, null, fromObj, new object[] { cha, ((object)nameArr[i]).ToString() }).ToString();
+                        string sealid = fromObj.GetType().InvokeMember("GetSealId", BindingFlags.InvokeMethod, null, fromObj, new object[] { cha, nameArr[i].ToString() }).ToString();
                         //根据印章ID获取印章类型
                         string sealTypeStr = new EpSignature.epsignature.asn1.check.EpStampCheckApi().GetSeal(sealid).sealname;
                         if (sealTypeStr == "CA数字证书")
@@ -518,11 +518,11 @@ namespace Alvorio.ZTB.WebControls
                         }
                         if (i == nameArr.Count - 1)
                         {
-                            imgResult = imgResult + sealTypeStr + @"|" + ((object)timeArr[i]).ToString();
+                            imgResult = imgResult + sealTypeStr + @"|" + timeArr[i].ToString();
                         }
                         else
                         {
-                            imgResult = imgResult + sealTypeStr + @"|" + ((object)timeArr[i]).ToString() + @"@";
+                            imgResult = imgResult + sealTypeStr + @"|" + timeArr[i].ToString() + @"@";
                         }
                     }
 
