@@ -86,7 +86,7 @@ namespace NorvoBex.WebControls
         }
 
         /// <summary>
-        /// A native DLL's exports: flag is 0 when the DLL cannot be loaded (as on a machine without kernel32).
+        /// A native DLL's exports: loaded is 0 when the DLL cannot be loaded (as on a machine without kernel32).
         /// </summary>
         private class DllInvoke
         {
@@ -97,7 +97,7 @@ namespace NorvoBex.WebControls
             private static extern IntPtr GetProcAddress(IntPtr lib, string name);
 
             private readonly IntPtr lib;
-            public int flag;
+            public int loaded;
 
             public DllInvoke(string dllPath)
             {
@@ -109,7 +109,7 @@ namespace NorvoBex.WebControls
                 {
                     lib = IntPtr.Zero;
                 }
-                flag = lib == IntPtr.Zero ? 0 : 1;
+                loaded = lib == IntPtr.Zero ? 0 : 1;
             }
 
             /// <summary>

@@ -176,7 +176,7 @@ namespace NorvoBex.WebControls
             try
             {
                 // Starts at 1 so that an empty list returns false.
-                int Flag = 1;
+                int code = 1;
                 foreach (var signdatas in signDatas)
                 {
                     this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816174) + signdatas);
@@ -184,39 +184,39 @@ namespace NorvoBex.WebControls
                     int type = Signdatatype(signdatas);
                     if (type == 0)
                     {
-                        // A skipped entry leaves Flag unchanged.
+                        // A skipped entry leaves the code unchanged.
                         this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816214));
                     }
                     else if (type == 1)
                     {
                         // The library is loaded again for each type 1 entry.
-                        PDFSignCombiner.DllInvoke DllInvoke = new PDFSignCombiner.DllInvoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816250));
-                        if (DllInvoke.flag == 0)
+                        DllInvoke dll = new DllInvoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816250));
+                        if (dll.loaded == 0)
                         {
                             this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816286));
                             return false;
                         }
-                        ZENVIRO_MergeSeal_API fun = (ZENVIRO_MergeSeal_API)DllInvoke.Invoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816330), typeof(ZENVIRO_MergeSeal_API));
+                        ZENVIRO_MergeSeal_API mergeSeal = (ZENVIRO_MergeSeal_API)dll.Invoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816330), typeof(ZENVIRO_MergeSeal_API));
 
-                        if (fun == null)
+                        if (mergeSeal == null)
                         {
                             this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816362));
                             return false;
                         }
-                        Flag = fun(pdfPath, signdatas);
-                        this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + Flag.ToString());
+                        code = mergeSeal(pdfPath, signdatas);
+                        this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + code.ToString());
                     }
                     else
                     {
-                        Flag = ZENVIRO_MergeSealByFileName(pdfPath, ResourceStrings.StringLookup.R8Cb3r2Forv(1816454), signdatas);
-                        this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816466) + Flag.ToString());
+                        code = ZENVIRO_MergeSealByFileName(pdfPath, ResourceStrings.StringLookup.R8Cb3r2Forv(1816454), signdatas);
+                        this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816466) + code.ToString());
                     }
                     // The first merge that fails ends the list with false.
-                    if (type != 0 && Flag != 0)
+                    if (type != 0 && code != 0)
                         return false;
 
                 }
-                return Flag == 0;
+                return code == 0;
             }
             catch (Exception)
             {
@@ -386,11 +386,11 @@ namespace NorvoBex.WebControls
                     this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816978) + signdatas);
                     // The temp copy is the input and pdfPath the output, so each entry builds on
                     // the file written by the one before. A non-zero code stops the loop.
-                    int flag = pdfSeal.Pdf_PackLastSignPart(TemppathString, pdfPathString, signdatas);
+                    int result = pdfSeal.Pdf_PackLastSignPart(TemppathString, pdfPathString, signdatas);
                     File.Delete(Temppath);
-                    if (flag != 0)
+                    if (result != 0)
                     {
-                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + flag.ToString());
+                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + result.ToString());
                         return false;
                     }
                 }
@@ -432,15 +432,15 @@ namespace NorvoBex.WebControls
                     // The assembly and type are resolved again for each entry; if the type or
                     // method is missing, the null leads to an exception, which the catch logs as a
                     // failure.
-                    var obj = Assembly.Load(ResourceStrings.StringLookup.R8Cb3r2Forv(1817086)).GetType(ResourceStrings.StringLookup.R8Cb3r2Forv(1817134));
-                    System.Reflection.MethodInfo mi = obj.GetMethod(ResourceStrings.StringLookup.R8Cb3r2Forv(1817200));
-                    object driver = Activator.CreateInstance(obj);
+                    var driverType = Assembly.Load(ResourceStrings.StringLookup.R8Cb3r2Forv(1817086)).GetType(ResourceStrings.StringLookup.R8Cb3r2Forv(1817134));
+                    System.Reflection.MethodInfo mi = driverType.GetMethod(ResourceStrings.StringLookup.R8Cb3r2Forv(1817200));
+                    object driver = Activator.CreateInstance(driverType);
                     // The method must return a boxed int, otherwise the unboxing cast throws.
-                    var flag = (int)mi.Invoke(driver, new object[] { TemppathString, pdfPathString, signdatas });
+                    var result = (int)mi.Invoke(driver, new object[] { TemppathString, pdfPathString, signdatas });
                     File.Delete(Temppath);
-                    if (Convert.ToInt32(flag) != 0)
+                    if (result != 0)
                     {
-                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + flag.ToString());
+                        this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1817010) + result.ToString());
                         return false;
                     }
                 }
@@ -458,33 +458,33 @@ namespace NorvoBex.WebControls
         {
             try
             {
-                int Flag = 1;
+                int code = 1;
                 foreach (var signdatas in signDatas)
                 {
                     this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1817246) + signdatas);
                     // The library is loaded again for each entry.
-                    PDFSignCombiner.DllInvoke DllInvoke = new PDFSignCombiner.DllInvoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816250));
-                    if (DllInvoke.flag == 0)
+                    DllInvoke dll = new DllInvoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816250));
+                    if (dll.loaded == 0)
                     {
                         this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816286));
                         return false;
                     }
-                    ZENVIRO_MergeSeal_API fun = (ZENVIRO_MergeSeal_API)DllInvoke.Invoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816330), typeof(ZENVIRO_MergeSeal_API));
+                    ZENVIRO_MergeSeal_API mergeSeal = (ZENVIRO_MergeSeal_API)dll.Invoke(ResourceStrings.StringLookup.R8Cb3r2Forv(1816330), typeof(ZENVIRO_MergeSeal_API));
 
-                    if (fun == null)
+                    if (mergeSeal == null)
                     {
                         this.Log(LogLevel.Error, ResourceStrings.StringLookup.R8Cb3r2Forv(1816362));
                         return false;
                     }
-                    Flag = fun(pdfPath, signdatas);
-                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + Flag.ToString());
+                    code = mergeSeal(pdfPath, signdatas);
+                    this.Log(LogLevel.Debug, ResourceStrings.StringLookup.R8Cb3r2Forv(1816406) + code.ToString());
                     // As in MergeSealsByType, the first merge that fails ends the list with false.
-                    if (Flag != 0)
+                    if (code != 0)
                         return false;
 
                 }
                 // An empty list returns false.
-                return Flag == 0;
+                return code == 0;
             }
             catch (Exception)
             {
@@ -495,16 +495,15 @@ namespace NorvoBex.WebControls
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool MergeSealsWithFallback(string pdfPath, List<string> signDatas)
         {
-            bool flag = false;
-            flag = MergeSignatureData(pdfPath, signDatas);
-            if (!flag)
+            bool merged = MergeSignatureData(pdfPath, signDatas);
+            if (!merged)
             {
                 // Runs only when the first merge reports failure; it gets the same PDF path, which
                 // the first attempt may already have partly changed.
-                flag = MergeSignatureChunks(pdfPath, signDatas);
-                return flag;
+                merged = MergeSignatureChunks(pdfPath, signDatas);
+                return merged;
             }
-            return flag;
+            return merged;
         }
 
 

@@ -39,16 +39,16 @@ namespace NorvoBex.WebControls
                             using (FileStream fs = new FileStream(filePath, FileMode.Open))
                             {
                                 MemoryStream memStm = new MemoryStream();
-                                int num = 10240;
-                                byte[] buffer = new byte[num];
-                                int num2 = 0;
+                                int bufferSize = 10240;
+                                byte[] buffer = new byte[bufferSize];
+                                int total = 0;
                                 int count = 0;
-                                count = fs.Read(buffer, count, num);
+                                count = fs.Read(buffer, count, bufferSize);
                                 while (count > 0)
                                 {
                                     memStm.Write(buffer, 0, count);
-                                    num2 += count;
-                                    count = fs.Read(buffer, 0, num);
+                                    total += count;
+                                    count = fs.Read(buffer, 0, bufferSize);
                                 }
                                 documentBin = memStm.ToArray();
                                 memStm.Close();
